@@ -215,9 +215,10 @@ namespace IniFiles
             string value = ReadValue(section, key, HashLookup.kgy(42418));
             if (writeIfMissing && Operators.CompareString(value, HashLookup.kgy(42418), false) == 0)
             {
-                // Unlike the other readers this does not return early; the sentinel then fails
-                // int.TryParse, so the default is still the result.
+                // Returns early like the other readers: the sentinel text may itself parse as a
+                // number.
                 WriteValue(section, key, Conversions.ToString(defaultValue));
+                return defaultValue;
             }
 
             int result;

@@ -1,0 +1,263 @@
+// Host runner for the stand-in of the game's script API (not the real script host): loads a mod
+// assembly, creates its scripts, then reads commands from stdin and does the host's part (ticks,
+// key events, world steps) and prints what happens. Usage: mono Runner.exe path/to/Mod.dll < cmds
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using GTA;
+using GTA.Math;
+using GTA.Native;
+using GTA.StandIn;
+
+namespace Runner
+{
+    static class Program
+    {
+        static readonly List<Script> scripts = new List<Script>();
+        static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+        const float FrameSeconds = 1f / 60f;
+        static int notificationsShown;
+
+        static int Main(string[] args)
+        {
+            Thread.CurrentThread.CurrentCulture = Inv;
+            if (args.Length < 1) { Console.WriteLine("usage: Runner.exe <mod assembly> < commands"); return 2; }
+            var player = Game.Player.Character; // made first, so the player ped is always #1
+            if (!LoadScripts(Path.GetFullPath(args[0]))) return 1;
+
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0 || line.StartsWith("#")) continue;
+                Console.WriteLine("> " + line);
+                try { if (!Run(line)) break; }
+                catch (Exception e) { Console.WriteLine("error: " + e.Message); }
+            }
+            PrintUnknownNatives();
+            return 0;
+        }
+
+        static bool LoadScripts(string path)
+        {
+            string dir = Path.GetDirectoryName(path);
+            AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>
+            {
+                var name = new AssemblyName(e.Name).Name;
+                if (name == typeof(Game).Assembly.GetName().Name) return typeof(Game).Assembly;
+                var file = Path.Combine(dir, name + ".dll");
+                return File.Exists(file) ? Assembly.LoadFrom(file) : null;
+            };
+            Assembly asm;
+            try { asm = Assembly.LoadFrom(path); }
+            catch (Exception e) { Console.WriteLine("cannot load " + path + ": " + e.Message); return false; }
+
+            Type[] types;
+            try { types = asm.GetTypes(); }
+            catch (ReflectionTypeLoadException e)
+            {
+                types = e.Types.Where(t => t != null).ToArray();
+                foreach (var le in e.LoaderExceptions.Take(5)) Console.WriteLine("load error: " + le?.Message);
+            }
+            foreach (var t in types.Where(t => t.IsClass && !t.IsAbstract && typeof(Script).IsAssignableFrom(t)).OrderBy(t => t.FullName))
+            {
+                if (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+                {
+                    Console.WriteLine("no parameterless constructor: " + t.FullName);
+                    continue;
+                }
+                try { scripts.Add((Script)Activator.CreateInstance(t, true)); }
+                catch (Exception e) { Console.WriteLine("exception in constructor of " + t.FullName + ": " + Describe(e)); }
+            }
+            Console.WriteLine("scripts: " + (scripts.Count == 0 ? "none" : string.Join(", ", scripts.Select(s => s.GetType().FullName))));
+            return true;
+        }
+
+        static bool Run(string line)
+        {
+            var parts = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            string cmd = parts[0].ToLowerInvariant();
+            string rest = line.Substring(parts[0].Length).Trim();
+            switch (cmd)
+            {
+                case "quit": return false;
+                case "hold": Hold(ParseKey(rest)); break;
+                case "release": Release(ParseKey(rest)); break;
+                case "press": { var k = ParseKey(rest); Hold(k); Tick(1); Release(k); break; }
+                case "tick": Tick(parts.Length > 1 ? int.Parse(parts[1], Inv) : 1); break;
+                case "wait": Thread.Sleep(int.Parse(parts[1], Inv)); break;
+                case "type": UserInput.Enqueue(rest); break;
+                case "screen": PrintScreen(); break;
+                case "world": PrintWorld(); break;
+                case "natives": PrintUnknownNatives(); break;
+                case "player":
+                    Game.Player.Character.Position = Vec(parts, 1);
+                    Console.WriteLine("player at " + Game.Player.Character.Position.ToShortString());
+                    break;
+                case "spawn": Spawn(parts); break;
+                case "time":
+                    var hm = rest.Split(':');
+                    World.CurrentDayTime = new TimeSpan(int.Parse(hm[0], Inv), hm.Length > 1 ? int.Parse(hm[1], Inv) : 0, 0);
+                    Console.WriteLine("time " + World.CurrentDayTime.ToString(@"hh\:mm"));
+                    break;
+                default: Console.WriteLine("unknown command: " + cmd); break;
+            }
+            return true;
+        }
+
+        // ---- keys ----
+        static Keys ParseKey(string s)
+        {
+            s = s.Trim();
+            if (s.Length == 1 && char.IsDigit(s[0])) return Keys.D0 + (s[0] - '0');
+            if (s.Length > 0 && !char.IsDigit(s[0]) && Enum.TryParse(s, true, out Keys k)) return k;
+            throw new ArgumentException("not a key name (System.Windows.Forms.Keys): " + s);
+        }
+
+        static void Hold(Keys key)
+        {
+            Keyboard.Hold(key);
+            var e = new KeyEventArgs(key | Keyboard.Modifiers);
+            foreach (var s in scripts) Guard(s, "KeyDown", () => s.RaiseKeyDown(e));
+        }
+
+        static void Release(Keys key)
+        {
+            Keyboard.Release(key);
+            var e = new KeyEventArgs(key | Keyboard.Modifiers);
+            foreach (var s in scripts) Guard(s, "KeyUp", () => s.RaiseKeyUp(e));
+        }
+
+        // ---- frames ----
+        static readonly Dictionary<string, int> tickErrors = new Dictionary<string, int>();
+
+        static void Tick(int frames)
+        {
+            tickErrors.Clear();
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            for (int i = 0; i < frames; i++)
+            {
+                Frame.Clear();
+                foreach (var s in scripts)
+                {
+                    int now = Game.GameTime;
+                    if (s.LastTickTime >= 0 && s.Interval > 0 && now - s.LastTickTime < s.Interval) continue;
+                    s.LastTickTime = now;
+                    try { s.RaiseTick(); }
+                    catch (Exception e)
+                    {
+                        string key = "exception in Tick (" + s.GetType().FullName + "): " + Describe(e);
+                        tickErrors.TryGetValue(key, out int n);
+                        tickErrors[key] = n + 1;
+                    }
+                }
+                World.StepFrame(FrameSeconds);
+                int due = (int)((i + 1) * FrameSeconds * 1000) - (int)clock.ElapsedMilliseconds;
+                if (due > 0) Thread.Sleep(due);
+            }
+            foreach (var kv in tickErrors) Console.WriteLine(kv.Key + (kv.Value > 1 ? " [x" + kv.Value + "]" : ""));
+        }
+
+        static void Guard(Script s, string what, Action a)
+        {
+            try { a(); }
+            catch (Exception e) { Console.WriteLine("exception in " + what + " (" + s.GetType().FullName + "): " + Describe(e)); }
+        }
+
+        static string Describe(Exception e)
+        {
+            while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
+            string at = (e.StackTrace ?? "").Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.Length > 0);
+            return e.GetType().FullName + ": " + e.Message + (at != null ? " (" + at + ")" : "");
+        }
+
+        // ---- printing ----
+        static void PrintScreen()
+        {
+            var sb = new StringBuilder();
+            foreach (var t in Frame.Texts) sb.AppendLine("  " + t);
+            foreach (var r in Frame.Rects) sb.AppendLine("  " + r);
+            foreach (var s in Frame.Shapes) sb.AppendLine("  " + s);
+            if (Frame.CurrentSubtitle != null) sb.AppendLine("  subtitle '" + Frame.CurrentSubtitle + "'");
+            if (Frame.HelpText != null) sb.AppendLine("  help '" + Frame.HelpText + "'");
+            for (; notificationsShown < Frame.Notifications.Count; notificationsShown++)
+                sb.AppendLine("  notification '" + Frame.Notifications[notificationsShown] + "'");
+            var effects = new List<string>();
+            if (Log.NightVision) effects.Add("nightvision");
+            if (Log.SeeThrough) effects.Add("seethrough");
+            effects.AddRange(Log.ScreenEffects.Where(kv => kv.Value == 0 || kv.Value > Game.GameTime).Select(kv => "effect " + kv.Key));
+            if (effects.Count > 0) sb.AppendLine("  effects: " + string.Join(", ", effects));
+            Console.Write(sb.Length == 0 ? "  (nothing on screen)\n" : sb.ToString());
+        }
+
+        static void PrintWorld()
+        {
+            Console.WriteLine($"  frame {World.FrameCount}, time {World.CurrentDayTime:hh\\:mm}, time scale {Game.TimeScale:0.##}, wanted {Game.Player.WantedLevel}");
+            var player = Game.Player.Character;
+            foreach (var e in World.GetAllEntities()) Console.WriteLine("  " + Describe(e, player));
+            var cam = World.RenderingCamera;
+            Console.WriteLine("  camera: " + (cam == null
+                ? "gameplay" + (GameplayCamera.IsShaking ? ", shaking " + GameplayCamera.ShakeType : "")
+                : $"#{cam.Handle} at {cam.Position.ToShortString()}" + (cam.PointingAt != null ? " pointing at " + cam.PointingAt : "") + (cam.IsShaking ? ", shaking " + cam.ShakeType : "")));
+            foreach (var x in Log.Explosions) Console.WriteLine("  " + x);
+            foreach (var x in Log.Decals.Concat(Log.Particles).Concat(Log.Sounds)) Console.WriteLine("  " + x);
+            Log.ClearEvents();
+        }
+
+        static string Describe(Entity e, Ped player)
+        {
+            var sb = new StringBuilder();
+            sb.Append($"#{e.Handle} {e.Kind} {e.Model}{(e == player ? " (player)" : "")} pos {e.Position.ToShortString()} vel {e.Velocity.ToShortString()} heading {e.Heading:0.0} health {e.Health}/{e.MaxHealth} {(e.IsAlive ? "alive" : "dead")}");
+            if (e is Ped p)
+            {
+                if (p.IsRagdoll) sb.Append(" ragdoll");
+                if (p.TaskName != null) sb.Append(" task=" + p.TaskName);
+                if (p.LookTask != null) sb.Append(" look=" + p.LookTask);
+                if (p.CurrentVehicle != null) sb.Append($" in=#{p.CurrentVehicle.Handle}:{p.SeatIndex}");
+                if (p.Weapons.Current.Hash != WeaponHash.Unarmed) sb.Append(" weapon=" + p.Weapons.Current.Hash);
+                if (p.AnimDict != null) sb.Append($" anim={p.AnimDict}/{p.AnimName}@{p.AnimCurrentTime:0.00}{(p.IsPlayingAnim ? "" : " (ended)")}");
+            }
+            if (e is Vehicle v && v.DamageLog.Count > 0) sb.Append(" damage=[" + string.Join("; ", v.DamageLog) + "]");
+            if (e.AttachedTo != null) sb.Append($" attached-to=#{e.AttachedTo.Handle}");
+            if (e.FreezePosition) sb.Append(" frozen");
+            if (!e.IsVisible) sb.Append(" invisible");
+            if (e.Alpha != 255) sb.Append(" alpha=" + e.Alpha);
+            if (e.CurrentBlip != null) sb.Append(" " + e.CurrentBlip);
+            return sb.ToString();
+        }
+
+        static void PrintUnknownNatives()
+        {
+            if (Function.UnknownCalls.Count == 0) { Console.WriteLine("unknown natives: none"); return; }
+            Console.WriteLine("unknown natives: " + string.Join(", ", Function.UnknownCalls.OrderByDescending(kv => kv.Value)
+                .Select(kv => (Enum.IsDefined(typeof(Hash), kv.Key) ? kv.Key.ToString() : "0x" + ((ulong)kv.Key).ToString("X16")) + " x" + kv.Value)));
+        }
+
+        // ---- world commands ----
+        static Vector3 Vec(string[] p, int i) =>
+            new Vector3(float.Parse(p[i], Inv), float.Parse(p[i + 1], Inv), float.Parse(p[i + 2], Inv));
+
+        static void Spawn(string[] p)
+        {
+            if (p.Length < 6) { Console.WriteLine("usage: spawn ped|vehicle|prop <model> x y z [dead]"); return; }
+            var model = new Model(p[2]);
+            var pos = Vec(p, 3);
+            Entity e;
+            switch (p[1].ToLowerInvariant())
+            {
+                case "ped": e = World.CreatePed(model, pos); break;
+                case "vehicle": e = World.CreateVehicle(model, pos, 0f); break;
+                case "prop": e = World.CreateProp(model, pos, true, false); break;
+                default: Console.WriteLine("unknown kind: " + p[1]); return;
+            }
+            if (p.Length > 6 && p[6].Equals("dead", StringComparison.OrdinalIgnoreCase)) e.Health = 0;
+            Console.WriteLine($"spawned {e.Kind} #{e.Handle} {e.Model}{(e.IsDead ? " (dead)" : "")}");
+        }
+    }
+}
