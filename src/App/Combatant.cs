@@ -1,7 +1,6 @@
 using GTA;
 using GTA.Math;
 using GTA.Native;
-using GTA.UI;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using NAudio.Wave;

@@ -269,7 +269,7 @@ namespace App
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				internal static void SetConfigValue(object file, object section, object key, bool value)
 				{
-					((IniFiles.IniFile)file).hzj((string)section, (string)key, value);
+					((IniFiles.IniFile)file).WriteBool((string)section, (string)key, value);
 				}
 
 				[MethodImpl(MethodImplOptions.NoInlining)]

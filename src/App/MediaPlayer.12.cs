@@ -647,7 +647,7 @@ namespace App
                 }
                 else
                 {
-                    entry.jyq = System.Runtime.CompilerServices.RuntimeHelpers.GetObjectValue(value);
+                    entry.value = System.Runtime.CompilerServices.RuntimeHelpers.GetObjectValue(value);
                 }
 
                 entry.isReadOnly = readOnly;
@@ -668,7 +668,7 @@ namespace App
                 }
                 else
                 {
-                    value = System.Runtime.CompilerServices.RuntimeHelpers.GetObjectValue(entry.jyq);
+                    value = System.Runtime.CompilerServices.RuntimeHelpers.GetObjectValue(entry.value);
                 }
 
                 // Hidden entries are still stored and pulled but get no menu item, so their note

@@ -414,7 +414,7 @@ namespace App
 						}
 						else
 						{
-							GetStore().hzi((string)group, (string)key, (string)ToStringValue(value));
+							GetStore().WriteValue((string)group, (string)key, (string)ToStringValue(value));
 						}
 					}
 					else if (kind == TVarType.vector3Var)
@@ -478,7 +478,7 @@ namespace App
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				internal static void WriteString(object store, object section, object name, object content)
 				{
-					((IniFile)store).hzi((string)section, (string)name, (string)content);
+					((IniFile)store).WriteValue((string)section, (string)name, (string)content);
 				}
 
 				[MethodImpl(MethodImplOptions.NoInlining)]

@@ -1,5 +1,4 @@
 using GTA;
-using GTA.UI;
 using GTA.Native;
 using NAudio.Wave;
 using System;

@@ -69,7 +69,7 @@ namespace App
                         this.IsReady2 = false;
                         this.IsBusy = false;
                         IniFiles.IniFile settings = new IniFiles.IniFile(this.ReadCachedName(), "");
-                        settings.hzi(this.ReadText(), this.GetTextSafe(), "");
+                        settings.WriteValue(this.ReadText(), this.GetTextSafe(), "");
                     }
                 }
                 // With s set, a nonzero status reopens the busy panel and processes items instead

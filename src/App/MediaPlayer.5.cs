@@ -83,7 +83,7 @@ namespace App
                                 stamp[4] = (string)IntToText(GetNow().Hour);
                                 // The stamp is five values joined in a fixed order: random value,
                                 // millisecond plus year, month, minute, hour.
-                                settings.hzi((string)section, key, (string)ConcatArray(stamp));
+                                settings.WriteValue((string)section, key, (string)ConcatArray(stamp));
 
                                 // The caption is written only when the stored value is empty, so
                                 // an existing value is never overwritten.

@@ -30,9 +30,9 @@ namespace App
 				// Unlocked when the trimmed identity matches either of two strings, or a third one
 				// while Control is held down; the third check uses TrimText rather than
 				// String.Trim.
-				bool unlocked = this.CompareStrings(((string)this.Identity).Trim(), Localization.HashLookup.GetString(64242), false) == 0
-					|| this.CompareStrings(((string)this.Identity).Trim(), this.GetLocalizedString(65334), false) == 0
-					|| (this.CompareStrings(this.TrimText(this.Identity), Localization.HashLookup.GetString(65402), false) == 0 && Engine.NativeCalls.IsKeyPressed(Keys.ControlKey));
+				bool unlocked = Actions.CompareStrings(((string)this.Identity).Trim(), Localization.HashLookup.GetString(64242), false) == 0
+					|| Actions.CompareStrings(((string)this.Identity).Trim(), this.GetLocalizedString(65334), false) == 0
+					|| (Actions.CompareStrings(this.TrimText(this.Identity), Localization.HashLookup.GetString(65402), false) == 0 && Engine.NativeCalls.IsKeyPressed(Keys.ControlKey));
 				// This branch skips LoadMedia, the log write and SaveState entirely and always
 				// reports success.
 				if (unlocked)
@@ -48,13 +48,13 @@ namespace App
 						{
 							foreach (Trainer.MenuScreen.MenuPage page in menu.Pages)
 							{
-								if (this.GetMenuItemValue(page, this.GetLocalizedString(65470)) != null)
+								if (Actions.GetMenuItemValue(page, this.GetLocalizedString(65470)) != null)
 								{
-									((Trainer.MenuScreen.MenuItem)this.GetMenuItemValue(page, this.GetLocalizedString(65470))).Id = this.GetLocalizedString(65502);
+									((Trainer.MenuScreen.MenuItem)Actions.GetMenuItemValue(page, this.GetLocalizedString(65470))).Id = this.GetLocalizedString(65502);
 								}
-								if (this.GetMenuItemValue(page, this.GetLocalizedString(1346)) != null)
+								if (Actions.GetMenuItemValue(page, this.GetLocalizedString(1346)) != null)
 								{
-									((Trainer.MenuScreen.MenuItem)this.GetMenuItemValue(page, this.GetLocalizedString(1346))).Id = this.GetLocalizedString(43690);
+									((Trainer.MenuScreen.MenuItem)Actions.GetMenuItemValue(page, this.GetLocalizedString(1346))).Id = this.GetLocalizedString(43690);
 								}
 							}
 						}
@@ -122,27 +122,27 @@ namespace App
 					this.Path = Localization.HashLookup.GetString(66002);
 					this.IsLocked = false;
 				}
-				else if (this.CompareStrings(this.ConfigSource, ((string)this.ResolveName(this.ConcatTwo(name, this.GetLocalizedString(66026)))).ToLower(), false) == 0)
+				else if (Actions.CompareStrings(this.ConfigSource, ((string)this.ResolveName(this.ConcatTwo(name, this.GetLocalizedString(66026)))).ToLower(), false) == 0)
 				{
 					notice = Localization.HashLookup.GetString(66072);
 					this.Path = this.GetLocalizedString(66104);
 				}
-				else if (this.CompareStrings(this.ConfigSource, this.ToLowerText(this.ResolveName(string.Concat(name, Localization.HashLookup.GetString(66142)))), false) == 0)
+				else if (Actions.CompareStrings(this.ConfigSource, this.ToLowerText(this.ResolveName(string.Concat(name, Localization.HashLookup.GetString(66142)))), false) == 0)
 				{
 					notice = (string)this.GetLocalizedString(66188);
 					this.Path = this.GetLocalizedString(66218);
 				}
-				else if (this.CompareStrings(this.ConfigSource, this.ToLowerText(this.ResolveName(string.Concat(name, (string)this.GetLocalizedString(66254)))), false) == 0)
+				else if (Actions.CompareStrings(this.ConfigSource, this.ToLowerText(this.ResolveName(string.Concat(name, (string)this.GetLocalizedString(66254)))), false) == 0)
 				{
 					notice = (string)this.GetLocalizedString(66298);
 					this.Path = this.GetLocalizedString(66324);
 					this.IsLocked = false;
 				}
-				else if (this.CompareStrings(this.ConfigSource, this.ToLowerText(this.ResolveName(this.ConcatTwo(name, Localization.HashLookup.GetString(66356)))), false) == 0)
+				else if (Actions.CompareStrings(this.ConfigSource, this.ToLowerText(this.ResolveName(this.ConcatTwo(name, Localization.HashLookup.GetString(66356)))), false) == 0)
 				{
 					this.Path = Localization.HashLookup.GetString(66398);
 				}
-				else if (this.CompareStrings(this.ConfigSource, this.ToLowerText(this.ResolveName(string.Concat(name, Localization.HashLookup.GetString(66412)))), false) == 0)
+				else if (Actions.CompareStrings(this.ConfigSource, this.ToLowerText(this.ResolveName(string.Concat(name, Localization.HashLookup.GetString(66412)))), false) == 0)
 				{
 					this.Path = this.GetLocalizedString(66456);
 				}
@@ -152,7 +152,7 @@ namespace App
 				}
 				// An empty notice means no notice-bearing suffix matched, so the method returns
 				// false even though the media loaded.
-				if (this.CompareStrings(notice, "", false) == 0)
+				if (Actions.CompareStrings(notice, "", false) == 0)
 				{
 					this.ShowSubtitleFor(this.GetLocalizedString(64406), 1500);
 					return false;
@@ -164,13 +164,13 @@ namespace App
 					{
 						foreach (Trainer.MenuScreen.MenuPage page in menu.Pages)
 						{
-							if (this.GetMenuItemValue(page, Localization.HashLookup.GetString(1346)) != null)
+							if (Actions.GetMenuItemValue(page, Localization.HashLookup.GetString(1346)) != null)
 							{
-								((Trainer.MenuScreen.MenuItem)this.GetMenuItemValue(page, this.GetLocalizedString(1346))).Id = this.GetLocalizedString(43690);
+								((Trainer.MenuScreen.MenuItem)Actions.GetMenuItemValue(page, this.GetLocalizedString(1346))).Id = this.GetLocalizedString(43690);
 							}
-							if (this.GetMenuItemValue(page, this.GetLocalizedString(66488)) != null)
+							if (Actions.GetMenuItemValue(page, this.GetLocalizedString(66488)) != null)
 							{
-								((Trainer.MenuScreen.MenuItem)this.GetMenuItemValue(page, this.GetLocalizedString(66488))).Id = this.GetLocalizedString(66508);
+								((Trainer.MenuScreen.MenuItem)Actions.GetMenuItemValue(page, this.GetLocalizedString(66488))).Id = this.GetLocalizedString(66508);
 							}
 						}
 					}
@@ -191,17 +191,17 @@ namespace App
 			public void DrawOverlay()
 			{
 				IniFiles.IniFile ini = new IniFiles.IniFile(this.ReadCachedName(), "");
-				if (this.CompareStrings(ini.ReadOrWriteString(this.ReadText(), this.GetTextSafe(), "", true), this.Caption, false) != 0)
+				if (Actions.CompareStrings(ini.ReadOrWriteString(this.ReadText(), this.GetTextSafe(), "", true), this.Caption, false) != 0)
 				{
 					if (ini.ReadOrWriteBool(this.ReadOptional(), this.GetTextSafe(), true, true))
 					{
-						this.ForwardEfFlag(ini, this.ReadOptional(), this.GetTextSafe(), false);
+						Actions.ForwardEfFlag(ini, this.ReadOptional(), this.GetTextSafe(), false);
 					}
 					return;
 				}
 				// The stored value is cleared before drawing, so the overlay shows once per
 				// matching entry.
-				ini.WriteString(this.ReadText(), this.GetTextSafe(), "");
+				ini.WriteValue(this.ReadText(), this.GetTextSafe(), "");
 				this.ProcessEntries(false);
 				// A non-zero status aborts with a message and sets StatusCode to -2 with the flags
 				// reset.
@@ -219,10 +219,10 @@ namespace App
 				bool playAnimation = true;
 				this.CallNative((Hash)7856627101237848957L, new InputArgument[]
 				{
-					(InputArgument)this.ToInputArgument(0.0),
+					(InputArgument)Actions.ToInputArgument(0.0),
 					1.0
 				});
-				this.SetRelativeHeading(180f);
+				Actions.SetRelativeHeading(180f);
 				Engine.NativeCalls.RequestAnimationDictionary(this.GetLocalizedString(66566), true, false);
 				// Retries starting the animation for up to one second, stopping early once the
 				// player is seen playing it.
@@ -297,34 +297,6 @@ namespace App
 				}
 				return result;
 			}
-			
-			private object Identity;
-			
-			private double StatusCode;
-			
-			private bool isActive;
-			
-			public bool IsCompleted;
-			
-			private bool IsReady2;
-			
-			private object ConfigSource;
-			
-			public bool IsActive;
-			
-			public short Level2;
-			
-			public bool IsEnabled;
-			
-			private object Path;
-			
-			public bool IsLocked;
-			
-			public List<Trainer.MenuScreen> Items;
-			
-			public object Caption;
-			
-			public object Details;
 		}
 	}
 }

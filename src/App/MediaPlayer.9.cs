@@ -95,13 +95,13 @@ namespace App
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal static void ForwardEfFlag(object iniFile, object section, object key, bool value)
 			{
-				((IniFile)iniFile).hzj((string)section, (string)key, value);
+				((IniFile)iniFile).WriteBool((string)section, (string)key, value);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal static void ForwardEfPair(object iniFile, object section, object key, object value)
 			{
-				((IniFile)iniFile).hzi((string)section, (string)key, (string)value);
+				((IniFile)iniFile).WriteValue((string)section, (string)key, (string)value);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -178,7 +178,7 @@ namespace App
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal static object GetFileNameOnly(object path)
 			{
-				return Path.GetFileName((string)path);
+				return System.IO.Path.GetFileName((string)path);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]

@@ -354,7 +354,7 @@ namespace Combat
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object ResolveThird(object squad, object ped) { return ((MediaPlayer.Squad)squad).TrackPed((GTA.Ped)ped); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void AddRecord(object iniFile, object section, object key, bool flag) { ((IniFile)iniFile).AddRecord((string)section, (string)key, flag); }
+        internal static void AddRecord(object iniFile, object section, object key, bool flag) { ((IniFile)iniFile).WriteBool((string)section, (string)key, flag); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool HandleKeyUp(object handler, object args) { return ((Engine.NativeCalls.KeyboardHandler)handler).HandleKeyUp((KeyEventArgs)args); }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -372,7 +372,7 @@ namespace Combat
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool IsHumanPed(object ped) { return ((GTA.Ped)ped).IsHuman; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ToPedInputArgument(object ped) { return (InputArgument)(GTA.Ped)ped; }
+        internal static InputArgument ToPedInputArgument(object ped) { return (InputArgument)(GTA.Ped)ped; }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static Vector3 CameraDirection() { return GameplayCamera.Direction; }
         /// <summary>

@@ -10,7 +10,6 @@ using System.Xml.Serialization;
 using GTA;
 using GTA.Native;
 using GTA.Math;
-using DataManager;
 using System.Runtime.CompilerServices;
 using Microsoft.VisualBasic.CompilerServices;
 

@@ -310,7 +310,7 @@ namespace Combat
                 DeleteEntity(ped);
                 // The effect is registered and its clock is started last. startTime is the moment
                 // setup finished, not the moment of construction.
-                og.Add(this);
+                bleedEffects.Add(this);
                 startTime = GetNow();
             }
 

@@ -294,7 +294,7 @@ namespace Combat
                         anims.Add(TStartupAnim.runAndFall);
                     }
 
-                    startupAnim = anims[NextRandom(PedScript.randomSource, 0, anims.Count)];
+                    startupAnim = anims[((Random)PedScript.randomSource).Next(0, anims.Count)];
                     drunkFactor = NextRandomDouble(PedScript.randomSource);
                     StateStart = GetNow();
                     return;

@@ -48,10 +48,10 @@ namespace Combat
       internal static void Reset() => Bootstrap.kjx();
 
       [MethodImpl(MethodImplOptions.NoInlining)]
-      internal static bool HasNoInstance() => pending == null;
+      internal static bool HasNoInstance() => ActionHelper.pending == null;
 
       [MethodImpl(MethodImplOptions.NoInlining)]
-      internal static EntityLightPulse GetInstance() => (EntityLightPulse) pending;
+      internal static EntityLightPulse GetInstance() => (EntityLightPulse) ActionHelper.pending;
 
       [MethodImpl(MethodImplOptions.NoInlining)]
       internal static DateTime GetCurrentTime() => DateAndTime.Now;

@@ -361,12 +361,6 @@ namespace Combat
             public object Context;
             public object Target;
             public bool IsActive;
-            /// <summary>
-            /// There are two separate special-attack slots, a primary and a secondary, each held
-            /// independently.
-            /// </summary>
-            private TSpecialAttack specialAttack;
-            private TSpecialAttack secondarySpecialAttack;
             public bool IsAirborne;
             public double Threshold;
             public double Gain;
@@ -385,7 +379,7 @@ namespace Combat
             private List<Entity> trackedEntities;
             public bool IsDisabled;
             public object Filter;
-            private DateTime LastUpdate;
+            internal DateTime LastUpdate;
             public double FallHeight;
             private double CurrentSpeed;
             private DateTime LastStateTime;
@@ -534,7 +528,7 @@ namespace Combat
             private Vector3 Anchor2;
             private Vector3 Aim;
             private Vector3 CurrentPosition;
-            public Vector3 Momentum;
+            public double Momentum;
             public bool IsCollided;
             public bool IsEngaged;
             public bool IsLocked2;

@@ -8,6 +8,10 @@ using Engine;
 namespace Combat {
 	public partial class PedScript : Script {
 			private partial class PedState {
+			/// <summary>
+			/// There are two separate special-attack slots, a primary and a secondary, each held
+			/// independently.
+			/// </summary>
 			public TSpecialAttack specialAttack = TSpecialAttack.groundPunch;
 			
 			public TSpecialAttack secondarySpecialAttack = TSpecialAttack.none;
@@ -80,7 +84,7 @@ namespace Combat {
 				impactRadius = 0.104;
 				fallThreshold = -60d;
 				ReachDistance = 1.2;
-				Momentum = ZeroVector();
+				Momentum = 0d;
 				Damping = 4d;
 				Direction3 = 1;
 				Rate2 = 0.0001;
@@ -150,7 +154,7 @@ namespace Combat {
 				LastUpdate3 = GetNow().Subtract(new TimeSpan(1, 1, 1));
 				// True only when this ped is the player's own character. It decides squad
 				// registration and the grab handle's IsReversed below.
-				IsActive = NativeCalls.EntitiesEqual(Target, GetPlayer().Character);
+				IsActive = NativeCalls.EntitiesEqual(Target, ((Player)GetPlayer()).Character);
 				IsSessionActive();
 
 				// The flag is static and cleared before the notice is shown, so only the first
@@ -176,14 +180,14 @@ namespace Combat {
 				Config = new ActorData(this);
 
 				Handle = new App.Grabbing.AttachmentController(Target);
-				Handle.IsMirrored = false;
-				Handle.BaseOffset2.Z = 0f;
+				((App.Grabbing.AttachmentController)Handle).IsMirrored = false;
+				((App.Grabbing.AttachmentController)Handle).BaseOffset2.Z = 0f;
 				// IsReversed is cleared only for non-player peds. The player's handle keeps its
 				// constructed value.
 				if (!IsActive) {
-					Handle.IsReversed = false;
+					((App.Grabbing.AttachmentController)Handle).IsReversed = false;
 				}
-				Handle.Config.SetGrabAnim(Config.GrabAnimation, Config.IsGrabbing);
+				((App.Grabbing.AttachmentController.GrabController)((App.Grabbing.AttachmentController)Handle).Config).SetGrabAnim(((ActorData)Config).GrabAnimation, ((ActorData)Config).IsGrabbing);
 
 				ApplyOverlayStyle(binding);
 				LoadRecords();

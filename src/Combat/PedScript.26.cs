@@ -6,7 +6,6 @@ using NAudio.Wave;
 using GTA;
 using GTA.Math;
 using GTA.Native;
-using GTA.UI;
 using Engine;
 using Localization;
 
@@ -24,10 +23,10 @@ namespace Combat
 			{
 				if (this.CurrentSpeed >= 200.0)
 				{
-					this.SetPedWetnessHeight(this.Target, -1f);
+					PedState.SetPedWetnessHeight(this.Target, -1f);
 				}
 
-				TimeSpan elapsed = this.GetNow().Subtract(this.LastResetTime);
+				TimeSpan elapsed = PedState.GetNow().Subtract(this.LastResetTime);
 				// Level 4 keeps effects coming even after the 200 ms window since LastResetTime
 				// has passed.
 				bool active = elapsed.TotalMilliseconds < 200.0 || this.Level == 4;
@@ -43,36 +42,36 @@ namespace Combat
 						return;
 					}
 
-					this.LastSpawnTime = this.GetNow();
+					this.LastSpawnTime = PedState.GetNow();
 					// Scale is speed over 400, capped at 2. At speed 300 it is 0.75, so size = 0.1
 					// + 0.05 * (1 - 0.375) = 0.13125; at speed 800 or more size falls to 0.1.
-					double scale = this.MinDouble(2.0, this.CurrentSpeed / 400.0);
+					double scale = PedState.MinDouble(2.0, this.CurrentSpeed / 400.0);
 					double size = 0.1 + 0.05 * (1.0 - scale / 2.0);
 
 					// The speed-scaled set on these four bones appears only above speed 200, where
 					// scale exceeds 0.5.
 					if (scale > 0.5)
 					{
-						this.SpawnedEffects.Add(NativeCalls.StartEffectOnBone(this.Target, 57005, this.LookupValue(47424), this.LookupValue(7772), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), scale * this.BlendWeight, size, -1, null, -1.0, -1.0, true));
-						this.SpawnedEffects.Add(NativeCalls.StartEffectOnBone(this.Target, 18905, this.LookupValue(47424), this.LookupValue(7772), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), scale * this.BlendWeight, size, -1, null, -1.0, -1.0, true));
-						this.SpawnedEffects.Add(NativeCalls.StartEffectOnBone(this.Target, 52301, HashLookup.Resolve(47424), this.LookupValue(7772), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), scale * this.BlendWeight, size, -1, null, -1.0, -1.0, true));
-						this.SpawnedEffects.Add(NativeCalls.StartEffectOnBone(this.Target, 14201, HashLookup.Resolve(47424), this.LookupValue(7772), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), scale * this.BlendWeight, size, -1, null, -1.0, -1.0, true));
+						this.SpawnedEffects.Add(NativeCalls.StartEffectOnBone(this.Target, 57005, PedState.LookupValue(47424), PedState.LookupValue(7772), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), scale * this.BlendWeight, size, -1, null, -1.0, -1.0, true));
+						this.SpawnedEffects.Add(NativeCalls.StartEffectOnBone(this.Target, 18905, PedState.LookupValue(47424), PedState.LookupValue(7772), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), scale * this.BlendWeight, size, -1, null, -1.0, -1.0, true));
+						this.SpawnedEffects.Add(NativeCalls.StartEffectOnBone(this.Target, 52301, HashLookup.Resolve(47424), PedState.LookupValue(7772), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), scale * this.BlendWeight, size, -1, null, -1.0, -1.0, true));
+						this.SpawnedEffects.Add(NativeCalls.StartEffectOnBone(this.Target, 14201, HashLookup.Resolve(47424), PedState.LookupValue(7772), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), scale * this.BlendWeight, size, -1, null, -1.0, -1.0, true));
 					}
 
 					// The fixed small set below is added on every spawn, whatever the speed.
 					scale = 0.15;
 					size = 0.2;
-					this.SpawnedEffects.Add(NativeCalls.StartEffectOnBone(this.Target, 57005, HashLookup.Resolve(47424), this.LookupValue(7772), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), scale * this.BlendWeight, size, -1, null, -1.0, -1.0, true));
-					this.SpawnedEffects.Add(NativeCalls.StartEffectOnBone(this.Target, 18905, this.LookupValue(47424), this.LookupValue(7772), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), scale * this.BlendWeight, size, -1, null, -1.0, -1.0, true));
-					this.SpawnedEffects.Add(NativeCalls.StartEffectOnBone(this.Target, 52301, this.LookupValue(47424), this.LookupValue(7772), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), scale * this.BlendWeight, size, -1, null, -1.0, -1.0, true));
-					this.SpawnedEffects.Add(NativeCalls.StartEffectOnBone(this.Target, 14201, HashLookup.Resolve(47424), this.LookupValue(7772), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), scale * this.BlendWeight, size, -1, null, -1.0, -1.0, true));
+					this.SpawnedEffects.Add(NativeCalls.StartEffectOnBone(this.Target, 57005, HashLookup.Resolve(47424), PedState.LookupValue(7772), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), scale * this.BlendWeight, size, -1, null, -1.0, -1.0, true));
+					this.SpawnedEffects.Add(NativeCalls.StartEffectOnBone(this.Target, 18905, PedState.LookupValue(47424), PedState.LookupValue(7772), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), scale * this.BlendWeight, size, -1, null, -1.0, -1.0, true));
+					this.SpawnedEffects.Add(NativeCalls.StartEffectOnBone(this.Target, 52301, PedState.LookupValue(47424), PedState.LookupValue(7772), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), scale * this.BlendWeight, size, -1, null, -1.0, -1.0, true));
+					this.SpawnedEffects.Add(NativeCalls.StartEffectOnBone(this.Target, 14201, HashLookup.Resolve(47424), PedState.LookupValue(7772), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), scale * this.BlendWeight, size, -1, null, -1.0, -1.0, true));
 
 					// The three extra bones get effects only while IsEnabled is false.
 					if (!this.IsEnabled)
 					{
-						this.SpawnedEffects.Add(NativeCalls.StartEffectOnBone(this.Target, 31086, this.LookupValue(47424), this.LookupValue(7772), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), scale * this.BlendWeight, size, -1, null, -1.0, -1.0, true));
-						this.SpawnedEffects.Add(NativeCalls.StartEffectOnBone(this.Target, 45509, this.LookupValue(47424), this.LookupValue(7772), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), scale * this.BlendWeight, size, -1, null, -1.0, -1.0, true));
-						this.SpawnedEffects.Add(NativeCalls.StartEffectOnBone(this.Target, 40269, this.LookupValue(47424), HashLookup.Resolve(7772), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), scale * this.BlendWeight, size, -1, null, -1.0, -1.0, true));
+						this.SpawnedEffects.Add(NativeCalls.StartEffectOnBone(this.Target, 31086, PedState.LookupValue(47424), PedState.LookupValue(7772), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), scale * this.BlendWeight, size, -1, null, -1.0, -1.0, true));
+						this.SpawnedEffects.Add(NativeCalls.StartEffectOnBone(this.Target, 45509, PedState.LookupValue(47424), PedState.LookupValue(7772), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), scale * this.BlendWeight, size, -1, null, -1.0, -1.0, true));
+						this.SpawnedEffects.Add(NativeCalls.StartEffectOnBone(this.Target, 40269, PedState.LookupValue(47424), HashLookup.Resolve(7772), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), scale * this.BlendWeight, size, -1, null, -1.0, -1.0, true));
 					}
 
 					// Every handle in the list is refreshed, including ones added on earlier
@@ -94,14 +93,14 @@ namespace Combat
 					this.WasTriggered = false;
 					// Moving LastSpawnTime an hour back makes sure the next activation passes the
 					// 500 ms throttle at once.
-					this.LastSpawnTime = this.GetNow().Subtract(new TimeSpan(1, 0, 0));
-					if (this.GetIntListCount(this.SpawnedEffects) > 0)
+					this.LastSpawnTime = PedState.GetNow().Subtract(new TimeSpan(1, 0, 0));
+					if (PedState.GetIntListCount(this.SpawnedEffects) > 0)
 					{
 						foreach (int effect in this.SpawnedEffects)
 						{
-							this.SetGlobalMode(effect);
+							PedState.SetGlobalMode(effect);
 						}
-						this.ClearIntList(this.SpawnedEffects);
+						PedState.ClearIntList(this.SpawnedEffects);
 					}
 				}
 			}
@@ -112,7 +111,7 @@ namespace Combat
 				// since LastCheckTime; zero or less just returns IsEnabled.
 				if (milliseconds > 0)
 				{
-					return this.GetNow().Subtract(this.LastCheckTime).TotalMilliseconds <= milliseconds;
+					return PedState.GetNow().Subtract(this.LastCheckTime).TotalMilliseconds <= milliseconds;
 				}
 				return this.IsEnabled;
 			}
@@ -127,7 +126,7 @@ namespace Combat
 
 				if (this.Mode > 0)
 				{
-					this.LastSampleTime = this.GetNow();
+					this.LastSampleTime = PedState.GetNow();
 					return;
 				}
 
@@ -157,7 +156,7 @@ namespace Combat
 				}
 
 				// Presses within 500 ms of bar are ignored.
-				if (this.GetNow().Subtract(this.bar).TotalMilliseconds < 500.0)
+				if (PedState.GetNow().Subtract(this.bar).TotalMilliseconds < 500.0)
 				{
 					return;
 				}
@@ -180,7 +179,7 @@ namespace Combat
 					this.IsLoaded = false;
 					this.ShouldPlay = this.IsEnabled && !this.IsCleanupNeeded;
 					this.IsReady2 = this.ShouldPlay && this.Level > 0;
-					this.Distance2 = this.GetEntityVelocity(this.Target).Length();
+					this.Distance2 = PedState.GetEntityVelocity(this.Target).Length();
 					this.IsInverted = !release;
 					this.Level = 1;
 					this.ReleaseThrusters();
@@ -188,13 +187,13 @@ namespace Combat
 					{
 						// On release, LastUpdateTime is set 200 seconds back so any timer measured
 						// from it counts as long expired.
-						this.LastUpdateTime = this.GetNow().Subtract(new TimeSpan(0, 0, 0, 200));
+						this.LastUpdateTime = PedState.GetNow().Subtract(new TimeSpan(0, 0, 0, 200));
 					}
 					else
 					{
-						this.LastUpdateTime = this.GetNow();
+						this.LastUpdateTime = PedState.GetNow();
 					}
-					this.PressStart = this.GetNow();
+					this.PressStart = PedState.GetNow();
 				}
 				else if (this.Level == 4 && this.IsEnabled && !release)
 				{
@@ -202,7 +201,7 @@ namespace Combat
 					this.ShouldPlay = true;
 					this.IsReady2 = true;
 					this.HasCooldown = false;
-					this.LastUpdateTime = this.GetNow();
+					this.LastUpdateTime = PedState.GetNow();
 					this.PressStart = DateAndTime.Now;
 				}
 			}

@@ -60,7 +60,7 @@ namespace Combat
                 }
                 if (!((NativeCalls.OverlayHandler)anchorObject).IsOpen())
                 {
-                    CancelTask(((MediaPlayer.OptionGroup)((PedState)activeWrapper).Options).GetSheet());
+                    CancelTask(((MediaPlayer.OptionGroup)((PedState)activeWrapper).Menu).GetSheet());
                 }
                 return;
             }

@@ -128,7 +128,7 @@ namespace Combat
                 {
                     // Range grows with the target's speed; the checked cast throws
                     // OverflowException if the rounded sum exceeds short.MaxValue.
-                    var flag3 = this.UpdateTargeting(this.GetEntityPosition(targetedEntity), checked((short) Math.Round((double) (maxDistance + this.GetEntityVelocity(targetedEntity).Length()))), minSpeed, shouldCheckSpeed);
+                    var flag3 = this.UpdateTargeting(PedState.GetEntityPosition(targetedEntity), checked((short) Math.Round((double) (maxDistance + PedState.GetEntityVelocity(targetedEntity).Length()))), minSpeed, shouldCheckSpeed);
                     return flag3;
                 }
                 var flag4 = this.UpdateTargeting(vec, maxDistance, minSpeed, shouldCheckSpeed);

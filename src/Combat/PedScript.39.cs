@@ -172,15 +172,15 @@ namespace Combat
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            private ActionItem FindEntry(GTA.Entity entity)
+            private ActionHelper FindEntry(GTA.Entity entity)
             {
                 // Returns the first record whose ped matches, or null if none does.
-                ActionItem result = (ActionItem)null;
-                using (List<ActionItem>.Enumerator enumerator = PedScript.playerRecords.GetEnumerator())
+                ActionHelper result = (ActionHelper)null;
+                using (List<ActionHelper>.Enumerator enumerator = PedScript.playerRecords.GetEnumerator())
                 {
                     while (enumerator.MoveNext())
                     {
-                        ActionItem item = enumerator.Current;
+                        ActionHelper item = enumerator.Current;
                         if (IsEqualObjects(item.Ped, entity))
                         {
                             result = item;

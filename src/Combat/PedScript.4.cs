@@ -5,7 +5,6 @@ using GTA;
 using GTA.Native;
 using GTA.Math;
 using System.Windows.Forms;
-using GTA.UI;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using System.Runtime.CompilerServices;

@@ -451,10 +451,10 @@ namespace Combat
 
 			/// <summary>
 			/// The InputArgument wrappers below convert values into arguments for native calls.
-			/// Each result is returned boxed as object, so the caller must pass it on without
-			/// changing its type.
+			/// Each returns the InputArgument it builds, so the caller can pass it on as an
+			/// argument of a native call.
 			/// </summary>
-			internal static object WrapInt(int value)
+			internal static InputArgument WrapInt(int value)
 			{
 				return (InputArgument)value;
 			}
@@ -605,17 +605,17 @@ namespace Combat
 				return Math.Round(value);
 			}
 
-			internal static object WrapEntity(object entity)
+			internal static InputArgument WrapEntity(object entity)
 			{
 				return (InputArgument)(Entity)entity;
 			}
 
-			internal static object WrapFloat(float value)
+			internal static InputArgument WrapFloat(float value)
 			{
 				return (InputArgument)value;
 			}
 
-			internal static object WrapDouble(double value)
+			internal static InputArgument WrapDouble(double value)
 			{
 				return (InputArgument)value;
 			}
@@ -800,7 +800,7 @@ namespace Combat
 				PedScript.ApplyNativeFlag(target, flag, enabled);
 			}
 
-			internal static object WrapBool(bool value)
+			internal static InputArgument WrapBool(bool value)
 			{
 				return (InputArgument)value;
 			}

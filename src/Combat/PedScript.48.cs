@@ -147,7 +147,7 @@ namespace Combat
                                 {
                                     // Each bone gets a burst with random rotation in [-90, 90) per
                                     // axis. Scale grows with intensity, from 0.75 up to 1.5.
-                                    NativeCalls.efv(NativeCalls.dzr, HashLookup.kgy(70560), HashLookup.kgy(45392), NativeCalls.eqv(subject.GetBoneCoord(bone)), new Vector3(randomSource.Next(-90, 90), randomSource.Next(-90, 90), randomSource.Next(-90, 90)), 1.5 * this.intensity, 1.0);
+                                    NativeCalls.efv(NativeCalls.dzr, HashLookup.kgy(70560), HashLookup.kgy(45392), NativeCalls.eqv(subject.GetBoneCoord(bone)), new Vector3(((Random)randomSource).Next(-90, 90), ((Random)randomSource).Next(-90, 90), ((Random)randomSource).Next(-90, 90)), 1.5 * this.intensity, 1.0);
                                 }
 
                                 if (this.intensity < 1.0)

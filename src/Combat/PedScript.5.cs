@@ -44,8 +44,8 @@ namespace Combat
                 overlayShown = false;
                 if (activeWrapper != null)
                 {
-                    CancelTask(ReadCurrentValue(((PedState)activeWrapper).MenuRef));
-                    ((MenuScreen)ReadCurrentValue(((PedState)activeWrapper).MenuRef)).OpenedAt = DateAndTime.Now;
+                    CancelTask(ReadCurrentValue(((PedState)activeWrapper).Menu));
+                    ((MenuScreen)ReadCurrentValue(((PedState)activeWrapper).Menu)).OpenedAt = DateAndTime.Now;
                 }
                 if (activeGrab != null)
                 {
@@ -56,7 +56,7 @@ namespace Combat
             if (isActive2)
             {
                 bool menusClosed = !((MenuScreen)activeHandler).ShouldRefresh
-                    && (activeWrapper == null || !((MenuScreen)ReadCurrentValue(((PedState)activeWrapper).MenuRef)).ShouldRefresh)
+                    && (activeWrapper == null || !((MenuScreen)ReadCurrentValue(((PedState)activeWrapper).Menu)).ShouldRefresh)
                     && !hasTarget
                     && !((MenuScreen)cameraTarget).ShouldRefresh
                     && !((MenuScreen)cameraBlip).ShouldRefresh
@@ -75,7 +75,7 @@ namespace Combat
 
             if (activeWrapper != null)
             {
-                if (((MenuScreen)ReadCurrentValue(((PedState)activeWrapper).MenuRef)).ShouldRefresh)
+                if (((MenuScreen)ReadCurrentValue(((PedState)activeWrapper).Menu)).ShouldRefresh)
                 {
                     menuWasOpen = true;
                 }
@@ -98,20 +98,20 @@ namespace Combat
 
             if (activeWrapper != null)
             {
-                if (CompareStrings(((MenuScreen.MenuItem)ReadCurrent(ReadCurrentValue(((PedState)activeWrapper).MenuRef))).Id, GetLocalizedText(15596), false) == 0)
+                if (CompareStrings(((MenuScreen.MenuItem)ReadCurrent(ReadCurrentValue(((PedState)activeWrapper).Menu))).Id, GetLocalizedText(15596), false) == 0)
                 {
                     ((PedState)activeWrapper).FlightState = PedState.TForcedFlightState.hyper;
                 }
-                else if (CompareStrings(((MenuScreen.MenuItem)ReadCurrent(ReadCurrentValue(((PedState)activeWrapper).MenuRef))).Id, GetLocalizedText(15246), false) == 0)
+                else if (CompareStrings(((MenuScreen.MenuItem)ReadCurrent(ReadCurrentValue(((PedState)activeWrapper).Menu))).Id, GetLocalizedText(15246), false) == 0)
                 {
                     ((PedState)activeWrapper).FlightState = PedState.TForcedFlightState.fast;
                     SetRotation(((PedState)activeWrapper).Target, default(GTA.Math.Vector3));
                 }
-                else if (CompareStrings(((MenuScreen.MenuItem)ReadCurrent(ReadCurrentValue(((PedState)activeWrapper).MenuRef))).Id, GetLocalizedText(14990), false) == 0)
+                else if (CompareStrings(((MenuScreen.MenuItem)ReadCurrent(ReadCurrentValue(((PedState)activeWrapper).Menu))).Id, GetLocalizedText(14990), false) == 0)
                 {
                     ((PedState)activeWrapper).FlightState = PedState.TForcedFlightState.slow;
                 }
-                else if (CompareStrings(((MenuScreen)ReadCurrentValue(((PedState)activeWrapper).MenuRef)).GetSelectedItem().Id, GetLocalizedText(14678), false) == 0)
+                else if (CompareStrings(((MenuScreen)ReadCurrentValue(((PedState)activeWrapper).Menu)).GetSelectedItem().Id, GetLocalizedText(14678), false) == 0)
                 {
                     ((PedState)activeWrapper).FlightState = PedState.TForcedFlightState.idle;
                 }
@@ -143,30 +143,30 @@ namespace Combat
                 }
             }
 
-            for (int index = GetTaskCount(jobRecords) - 1; index >= 0; index--)
+            for (int index = GetTaskCount(bleedEffects) - 1; index >= 0; index--)
             {
                 try
                 {
-                    ProcessJobStep(jobRecords[index]);
+                    ProcessJobStep(bleedEffects[index]);
                 }
                 catch (Exception ex)
                 {
                     SetProjectError(ex);
-                    jobRecords.RemoveAt(index);
+                    bleedEffects.RemoveAt(index);
                     ClearProjectError();
                 }
             }
 
-            for (int index = GetActionCount(actionRecords) - 1; index >= 0; index--)
+            for (int index = GetActionCount(controllerEvents) - 1; index >= 0; index--)
             {
                 try
                 {
-                    RunControllerEvent(actionRecords[index]);
+                    RunControllerEvent(controllerEvents[index]);
                 }
                 catch (Exception ex)
                 {
                     SetProjectError(ex);
-                    RemoveActionAt(actionRecords, index);
+                    RemoveActionAt(controllerEvents, index);
                     ClearProjectError();
                 }
             }

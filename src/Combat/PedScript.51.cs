@@ -354,15 +354,15 @@ namespace Combat {
 				}
 
 				public void WriteInt(string section, string key, int value) {
-					((IniFile)((SpawnEntry)((PedState)Owner).Source).Context).hzi(section, key, Conversions.ToString(value));
+					((IniFile)((SpawnEntry)((PedState)Owner).Source).Context).WriteValue(section, key, Conversions.ToString(value));
 				}
 
 				public void WriteDouble(string section, string key, double value) {
-					((IniFile)((SpawnEntry)((PedState)Owner).Source).Context).hzi(section, key, (string)DoubleToString(value));
+					((IniFile)((SpawnEntry)((PedState)Owner).Source).Context).WriteValue(section, key, (string)DoubleToString(value));
 				}
 
 				public void WriteColor(string section, string key, System.Drawing.Color value) {
-					((IniFile)((SpawnEntry)((PedState)Owner).Source).Context).hzk(section, key, value);
+					((IniFile)((SpawnEntry)((PedState)Owner).Source).Context).WriteColor(section, key, value);
 				}
 
 				public void WriteBool(string section, string key, bool value) {

@@ -358,7 +358,7 @@ namespace Combat
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 internal static void InvokeWithStrings(object file, object section, object key, object value)
                 {
-                    ((global::IniFiles.IniFile)file).WriteString((string)section, (string)key, (string)value);
+                    ((global::IniFiles.IniFile)file).WriteValue((string)section, (string)key, (string)value);
                 }
 
                 [MethodImpl(MethodImplOptions.NoInlining)]

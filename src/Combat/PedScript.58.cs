@@ -528,7 +528,7 @@ namespace Combat
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 public AttackContext(PedState owner, int creation = -1) : base(owner, creation)
                 {
-                    this.ResetSession();
+                    AttackContext.ResetSession();
                     this.aimPoint = default(Vector3);
                     this.lastPosition = default(Vector3);
                     this.lastOwner = null;
@@ -558,11 +558,11 @@ namespace Combat
                     this.Target = entity;
                     // A valid target already held by the owner's controller takes priority over
                     // the entity that was passed in.
-                    if (this.IsHandleValid(((App.Grabbing.AttachmentController)((PedState)this.Owner).Handle).Target2))
+                    if (AttackContext.IsHandleValid(((App.Grabbing.AttachmentController)((PedState)this.Owner).Handle).Target2))
                     {
                         this.Target = ((App.Grabbing.AttachmentController)((PedState)this.Owner).Handle).Target2;
                     }
-                    if (!this.IsHandleValid(this.Target))
+                    if (!AttackContext.IsHandleValid(this.Target))
                     {
                         return;
                     }
@@ -577,17 +577,17 @@ namespace Combat
                     {
                         return;
                     }
-                    if (this.HasEntity(PedScript.menuHost, this.Target))
+                    if (AttackContext.HasEntity(PedScript.menuHost, this.Target))
                     {
                         return;
                     }
 
                     // The flags are set and any existing hold is released before PainLevel becomes
                     // 1, so the new grab never overlaps an older one.
-                    this.SetFlagOne(((PedState)this.Owner).ThirteenthPart, true);
-                    this.SetFlagTwo(((PedState)this.Owner).ThirteenthPart, false);
+                    AttackContext.SetFlagOne(((PedState)this.Owner).ThirteenthPart, true);
+                    AttackContext.SetFlagTwo(((PedState)this.Owner).ThirteenthPart, false);
                     this.Detach2(true);
-                    if (this.IsHeldState(((App.Grabbing.AttachmentController)((PedState)this.Owner).Handle).Controller))
+                    if (AttackContext.IsHeldState(((App.Grabbing.AttachmentController)((PedState)this.Owner).Handle).Controller))
                     {
                         ((App.Grabbing.AttachmentController.AttachmentHandler)((App.Grabbing.AttachmentController)((PedState)this.Owner).Handle).Controller).Release(true);
                     }
@@ -598,7 +598,7 @@ namespace Combat
                     this.IsPending = false;
                     if (Engine.NativeCalls.Exists(this.Target))
                     {
-                        Vector3 position = this.GetPosition2(this.targetPed);
+                        Vector3 position = AttackContext.GetPosition2(this.targetPed);
                         // The effects are applied with a pull strength of 0.75 only when the
                         // target is more than 1.5 units from the computed offset point; at 1.4
                         // units nothing is applied, at 2.0 it is.
@@ -618,7 +618,7 @@ namespace Combat
                         Engine.NativeCalls.FollowEntity(this.Target, this.targetPed, 3.0, 2000);
                     }
                     // Starts the timing for this grab.
-                    this.lastCheckTime = this.GetCurrentTime6();
+                    this.lastCheckTime = AttackContext.GetCurrentTime6();
                 }
 
                 [MethodImpl(MethodImplOptions.NoInlining)]
@@ -668,7 +668,7 @@ namespace Combat
                     {
                         return false;
                     }
-                    if (this.IsHandleValid(((App.MediaPlayer.Actions.BodyParts.AttachmentController)this.Owner2).ActiveTarget) && this.IsAttachedToEntity(((App.MediaPlayer.Actions.BodyParts.AttachmentController)this.Owner2).ActiveTarget, this.targetPed))
+                    if (AttackContext.IsHandleValid(((App.MediaPlayer.Actions.BodyParts.AttachmentController)this.Owner2).ActiveTarget) && AttackContext.IsAttachedToEntity(((App.MediaPlayer.Actions.BodyParts.AttachmentController)this.Owner2).ActiveTarget, this.targetPed))
                     {
                         return this.PainLevel == 0;
                     }

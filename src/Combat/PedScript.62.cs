@@ -3,6 +3,8 @@ using System.Runtime.CompilerServices;
 using GTA;
 using GTA.Math;
 using Microsoft.VisualBasic;
+using NativeFunctions = Engine.NativeCalls;
+using NativeHash = Localization.HashLookup;
 
 namespace Combat
 {

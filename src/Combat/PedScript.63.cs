@@ -34,14 +34,14 @@ namespace Combat
 
                     // Detach the target left from an earlier finished run before clearing isDone
                     // for this one.
-                    if (this.isDone && this.IsValidEntity(this.Target))
+                    if (this.isDone && BlastEffectRoutine.IsValidEntity(this.Target))
                     {
-                        this.DetachEntity(this.Target);
+                        BlastEffectRoutine.DetachEntity(this.Target);
                     }
                     this.isDone = false;
 
-                    Vector3 position = this.GetBoneCoord6(this.body, Bone.SKEL_R_Hand);
-                    Vector3 ground = NativeCalls.edr(position + this.GetWorldUp());
+                    Vector3 position = BlastEffectRoutine.GetBoneCoord6(this.body, Bone.SKEL_R_Hand);
+                    Vector3 ground = NativeCalls.edr(position + BlastEffectRoutine.GetWorldUp());
                     // The charge counts as grounded only when the ground probe lands within 1 unit
                     // vertically of the hand bone.
                     bool onGround = Math.Abs(ground.Z - position.Z) < 1f;
@@ -55,7 +55,7 @@ namespace Combat
                         double angle = 0;
                         do
                         {
-                            NativeCalls.efv(NativeCalls.dzr, Localization.HashLookup.kgy(47116), this.ResolveHash(45392), this.ProjectToGround(this.AddVectors(position, this.ScaleVector7(this.GetWorldUp(), 0.15f))), new Vector3(90f, (float)angle, 0f), 3 * this.heightOffset, 1);
+                            NativeCalls.efv(NativeCalls.dzr, Localization.HashLookup.kgy(47116), BlastEffectRoutine.ResolveHash(45392), BlastEffectRoutine.ProjectToGround(BlastEffectRoutine.AddVectors(position, BlastEffectRoutine.ScaleVector7(BlastEffectRoutine.GetWorldUp(), 0.15f))), new Vector3(90f, (float)angle, 0f), 3 * this.heightOffset, 1);
                             angle += 45;
                         }
                         while (angle <= 360);
@@ -65,18 +65,18 @@ namespace Combat
                         NativeCalls.eir(position, NativeCalls.TDecalTypes.burn4, 2 * this.heightOffset, 2 * this.heightOffset, 20, 1, 0.1, 0.1, 0.1);
                         NativeCalls.eir(position, NativeCalls.TDecalTypes.bang_concrete_bang, 2.5 * this.heightOffset, 2.5 * this.heightOffset, 20, 1, 0.1, 0.1, 0.1);
                         NativeCalls.eir(position, NativeCalls.TDecalTypes.bang_concrete_bang2, 2.5 * this.heightOffset, 2.5 * this.heightOffset, 20, 1, 0.1, 0.1, 0.1);
-                        NativeCalls.efv(NativeCalls.dzr, this.ResolveHash(47144), this.ResolveHash(45392), this.ProjectToGround(position + this.ScaleVector7(Vector3.WorldUp, 0.25f)), new Vector3(0f, 0f, 0f), 4 * this.heightOffset, 1);
+                        NativeCalls.efv(NativeCalls.dzr, BlastEffectRoutine.ResolveHash(47144), BlastEffectRoutine.ResolveHash(45392), BlastEffectRoutine.ProjectToGround(position + BlastEffectRoutine.ScaleVector7(Vector3.WorldUp, 0.25f)), new Vector3(0f, 0f, 0f), 4 * this.heightOffset, 1);
                     }
                     else if (((PedState)this.Owner).IsEnabled && this.isArmed)
                     {
                         // In the air, while the owner is enabled and armed, the charge explodes
                         // only with a valid target within 2 units. In every other airborne case it
                         // still explodes.
-                        if (this.IsValidEntity(this.Target) == false)
+                        if (BlastEffectRoutine.IsValidEntity(this.Target) == false)
                         {
                             return;
                         }
-                        if (this.GetPosition3(this.Target).DistanceTo(this.GetPosition3(this.body)) > 2f)
+                        if (BlastEffectRoutine.GetPosition3(this.Target).DistanceTo(BlastEffectRoutine.GetPosition3(this.body)) > 2f)
                         {
                             return;
                         }
@@ -84,21 +84,21 @@ namespace Combat
 
                     // The explosion is raised 0.25 units up from the hand or ground point and is
                     // attributed to body.
-                    NativeCalls.elb(this.AddVectors(position, this.ScaleVector7(this.GetWorldUp(), 0.25f)), NativeCalls.TExplosionType.Tanker, 0.1, 1, false, true, (Entity)this.body);
+                    NativeCalls.elb(BlastEffectRoutine.AddVectors(position, BlastEffectRoutine.ScaleVector7(BlastEffectRoutine.GetWorldUp(), 0.25f)), NativeCalls.TExplosionType.Tanker, 0.1, 1, false, true, (Entity)this.body);
 
                     List<Entity> victims = new List<Entity>();
                     // For example, heightOffset 1 and AlertRadius 2 give a radius of 14, so props
                     // are searched only within 5.6.
                     double radius = 7 * this.heightOffset * this.AlertRadius;
 
-                    Prop[] props = (Prop[])this.FindNearbyProps(this.GetPosition3(this.body), (float)(radius * 0.4));
+                    Prop[] props = (Prop[])BlastEffectRoutine.FindNearbyProps(BlastEffectRoutine.GetPosition3(this.body), (float)(radius * 0.4));
                     foreach (Prop prop in props)
                     {
                         // Each candidate is checked on its own, so one bad entity does not stop
                         // the rest of the scan.
                         try
                         {
-                            if (NativeCalls.ecz(prop) && !this.HasAttachment(prop))
+                            if (NativeCalls.ecz(prop) && !BlastEffectRoutine.HasAttachment(prop))
                             {
                                 victims.Add(prop);
                             }
@@ -110,12 +110,12 @@ namespace Combat
                         }
                     }
 
-                    Vehicle[] vehicles = (Vehicle[])this.FindNearbyVehicles(this.GetPosition3(this.body), (float)radius);
+                    Vehicle[] vehicles = (Vehicle[])BlastEffectRoutine.FindNearbyVehicles(BlastEffectRoutine.GetPosition3(this.body), (float)radius);
                     foreach (Vehicle vehicle in vehicles)
                     {
                         try
                         {
-                            if (NativeCalls.ecz(vehicle) && !this.HasAttachment(vehicle))
+                            if (NativeCalls.ecz(vehicle) && !BlastEffectRoutine.HasAttachment(vehicle))
                             {
                                 victims.Add(vehicle);
                             }
@@ -127,21 +127,21 @@ namespace Combat
                         }
                     }
 
-                    Ped[] peds = (Ped[])this.FindNearbyPeds(((Entity)this.body).Position, (float)radius);
+                    Ped[] peds = (Ped[])BlastEffectRoutine.FindNearbyPeds(((Entity)this.body).Position, (float)radius);
                     foreach (Ped ped in peds)
                     {
                         try
                         {
                             // Peds in vehicles and peds related to body are left out here. Vehicle
                             // occupants are handled through their vehicle below.
-                            if (NativeCalls.ecz(ped) && !this.AreRelated(ped, this.body) && !this.HasAttachment(ped) && !ped.IsInVehicle())
+                            if (NativeCalls.ecz(ped) && !BlastEffectRoutine.AreRelated(ped, this.body) && !BlastEffectRoutine.HasAttachment(ped) && !ped.IsInVehicle())
                             {
                                 victims.Add(ped);
                             }
                         }
                         catch (Exception ex)
                         {
-                            this.SetErrorState(ex);
+                            BlastEffectRoutine.SetErrorState(ex);
                             ProjectData.ClearProjectError();
                         }
                     }
@@ -160,27 +160,27 @@ namespace Combat
                             // Damage falls off linearly and is clamped to 0.1..1. With radius 10,
                             // a victim 4 units away gets 0.6, and anything at or beyond the radius
                             // still gets 0.1.
-                            double damageFactor = this.Maximum(0.1, this.Minimum(1, 1 - victim.Position.DistanceTo(this.GetPosition3(this.body)) / radius));
-                            if (this.AreRelated(victim, this.Target))
+                            double damageFactor = BlastEffectRoutine.Maximum(0.1, BlastEffectRoutine.Minimum(1, 1 - victim.Position.DistanceTo(BlastEffectRoutine.GetPosition3(this.body)) / radius));
+                            if (BlastEffectRoutine.AreRelated(victim, this.Target))
                             {
                                 damageFactor = 1;
                             }
 
-                            Vector3 direction = this.NormalizeVector9(victim.Position - this.GetPosition3(this.body));
+                            Vector3 direction = BlastEffectRoutine.NormalizeVector9(victim.Position - BlastEffectRoutine.GetPosition3(this.body));
                             double strength = 1;
                             List<Ped> occupants = new List<Ped>();
                             // A small upward bias lifts pushed entities instead of sliding them
                             // along the ground.
                             direction.Z = (float)(direction.Z + 0.1);
 
-                            if (this.IsTrackable(victim))
+                            if (BlastEffectRoutine.IsTrackable(victim))
                             {
                                 NativeCalls.ecy((Ped)victim, 2000, 2000, NativeCalls.TRagdollType.arms_windMill, true, true, false);
                                 // The checked cast throws on overflow. The catch below then skips
                                 // only this victim.
                                 if (this.HasDetectedTarget)
                                 {
-                                    ((PedState)this.Owner).ApplyDamage((Ped)victim, checked((int)this.RoundValue(((ActorData)((PedState)this.Owner).Config).ComponentI * damageFactor)), null, true, -1);
+                                    ((PedState)this.Owner).ApplyDamage((Ped)victim, checked((int)BlastEffectRoutine.RoundValue(((ActorData)((PedState)this.Owner).Config).ComponentI * damageFactor)), null, true, -1);
                                 }
                                 else
                                 {
@@ -192,7 +192,7 @@ namespace Combat
                                 occupants.AddRange((IEnumerable<Ped>)NativeCalls.eqq((Vehicle)victim, position, 200, 200, 0, 1, 0.2, true, true));
                                 // A vehicle tied to the target is thrown harder and higher (1.1)
                                 // than other vehicles (0.65).
-                                if (this.AreRelated(victim, this.Target))
+                                if (BlastEffectRoutine.AreRelated(victim, this.Target))
                                 {
                                     strength = 1.1;
                                     direction.Z = (float)(direction.Z + 0.2);
@@ -205,17 +205,17 @@ namespace Combat
 
                             // When this check on the target succeeds, it overrides the earlier
                             // lift and drives the target downward at strength 1.1.
-                            if (this.AreRelated(victim, this.Target) && NativeCalls.eli(this.Target, 2, IntersectOptions.Map, 0.5))
+                            if (BlastEffectRoutine.AreRelated(victim, this.Target) && NativeCalls.eli(this.Target, 2, IntersectOptions.Map, 0.5))
                             {
                                 direction.Z = -0.7f;
                                 strength = 1.1;
                             }
 
-                            this.PushEntity(victim, this.ScaleVector7(direction, 10f), this.AddVectors(Vector3.WorldNorth, Vector3.WorldEast));
+                            BlastEffectRoutine.PushEntity(victim, BlastEffectRoutine.ScaleVector7(direction, 10f), BlastEffectRoutine.AddVectors(Vector3.WorldNorth, Vector3.WorldEast));
                             // force = direction × 25 × heightOffset × strength × MaximumRange. For
                             // example, a unit direction with heightOffset 1, strength 0.65 and
                             // MaximumRange 2 gives a length of about 32.5.
-                            Vector3 force = this.ScaleVector7(this.ScaleVector7(this.ScaleVector7(this.ScaleVector7(direction, 25f), (float)this.heightOffset), (float)strength), (float)this.MaximumRange);
+                            Vector3 force = BlastEffectRoutine.ScaleVector7(BlastEffectRoutine.ScaleVector7(BlastEffectRoutine.ScaleVector7(BlastEffectRoutine.ScaleVector7(direction, 25f), (float)this.heightOffset), (float)strength), (float)this.MaximumRange);
 
                             NativeCalls.EffectRequest request = NativeCalls.ece(victim, force, 500, Bone.SKEL_ROOT, "");
                             // fsu is set only when the force length exceeds the configured
@@ -228,7 +228,7 @@ namespace Combat
                             foreach (Ped occupant in occupants)
                             {
                                 NativeCalls.ecy(occupant, 2000, 2000, NativeCalls.TRagdollType.arms_windMill, true, true, false);
-                                this.PushEntity(occupant, this.ScaleVector7(direction, 10f), this.GetWorldNorth() + this.GetWorldEast());
+                                BlastEffectRoutine.PushEntity(occupant, BlastEffectRoutine.ScaleVector7(direction, 10f), BlastEffectRoutine.GetWorldNorth() + BlastEffectRoutine.GetWorldEast());
 
                                 NativeCalls.EffectRequest occupantRequest = NativeCalls.ece(occupant, force, 500, Bone.SKEL_ROOT, "");
                                 occupantRequest.fsu = force.Length() > ((ActorData)((PedState)this.Owner).Config).ShieldLevel;
@@ -239,7 +239,7 @@ namespace Combat
                         catch (Exception ex)
                         {
                             ProjectData.SetProjectError(ex);
-                            this.ClearErrorState();
+                            BlastEffectRoutine.ClearErrorState();
                         }
                     }
                 }

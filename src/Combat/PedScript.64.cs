@@ -336,7 +336,7 @@ namespace Combat
                 /// </summary>
                 public AimAssist(PedState owner, int index = -1, bool enabled = false) : base(owner, index)
                 {
-                    Reset();
+                    Reset(false);
                     this.isEnabled = false;
                     this.hasStarted = false;
                     this.Destination = new Vector3();

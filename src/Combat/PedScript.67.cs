@@ -5,6 +5,8 @@ using GTA;
 using GTA.Math;
 using GTA.Native;
 using NAudio.Wave;
+using NativeFunctions = Engine.NativeCalls;
+using NativeHash = Localization.HashLookup;
 
 
 

@@ -376,7 +376,7 @@ namespace Combat {
         /// Mutable per-actor record for flight physics, body pose, appearance and power levels;
         /// every field is public and written directly by callers.
         /// </summary>
-        private class ActorData {
+        private partial class ActorData {
             public object TargetEntity;
             public int SlotIndex;
             public int StateIndex;

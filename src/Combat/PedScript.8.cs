@@ -276,15 +276,15 @@ namespace Combat
             // animations. No match leaves the current choice unchanged.
             if (Operators.CompareString((string)((Trainer.MenuScreen.MenuItem)ReadCurrent(cameraTarget)).Id, Localization.HashLookup.GetString(2628), false) == 0)
             {
-                ((App.MediaPlayer.OptionGroup)state.Menu).FindEntry((string)GetLocalizedText(18108), "", "").SelectedValue = App.Grabbing.AttachmentController.GrabController.TGrabAnim.oneHand;
+                ((App.MediaPlayer.OptionGroup)state.Menu).FindEntry((string)GetLocalizedText(18108), "", "").value = App.Grabbing.AttachmentController.GrabController.TGrabAnim.oneHand;
             }
             else if (Operators.CompareString((string)((Trainer.MenuScreen.MenuItem)ReadCurrent(cameraTarget)).Id, (string)GetLocalizedText(2686), false) == 0)
             {
-                ((App.MediaPlayer.OptionGroup)state.Menu).FindEntry((string)GetLocalizedText(18108), "", "").SelectedValue = App.Grabbing.AttachmentController.GrabController.TGrabAnim.oneHandOnRightSide;
+                ((App.MediaPlayer.OptionGroup)state.Menu).FindEntry((string)GetLocalizedText(18108), "", "").value = App.Grabbing.AttachmentController.GrabController.TGrabAnim.oneHandOnRightSide;
             }
             else if (CompareStrings(((Trainer.MenuScreen)cameraTarget).GetSelectedItem().Id, Localization.HashLookup.GetString(2740), false) == 0)
             {
-                ((App.MediaPlayer.OptionGroup)state.Menu).FindEntry((string)GetLocalizedText(18108), "", "").SelectedValue = App.Grabbing.AttachmentController.GrabController.TGrabAnim.twoHands;
+                ((App.MediaPlayer.OptionGroup)state.Menu).FindEntry((string)GetLocalizedText(18108), "", "").value = App.Grabbing.AttachmentController.GrabController.TGrabAnim.twoHands;
             }
             // The choice is saved and the activity is checked before the animation is written to
             // the menu and applied.

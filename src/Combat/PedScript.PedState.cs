@@ -7,9 +7,6 @@ namespace Combat
 {
 	public partial class PedScript : Script {
 		private partial class PedState {
-			private List<int> handles = new List<int>(8);
-			private DateTime lastScan;
-			private List<AirDashRecord> entries = new List<AirDashRecord>(8);
 			/// <summary>
 			/// Returns a boxed bool, true when any record's Data matches the ped, false when
 			/// entries is empty.

@@ -8,7 +8,6 @@ namespace Combat
     using GTA;
     using GTA.Math;
     using GTA.Native;
-    using GTA.UI;
     using App.Grabbing;
     using Engine;
 
@@ -21,19 +20,19 @@ namespace Combat
             {
                 // The held entity is hidden and made fully transparent; alpha is written even when
                 // it is already invisible.
-                if (this.IsValidEntity(this.AttachedEntity))
+                if (PedState.IsValidEntity(this.AttachedEntity))
                 {
                     if (((Entity) this.AttachedEntity).IsVisible)
                     {
-                        this.SetVisible(this.AttachedEntity, false);
+                        PedState.SetVisible(this.AttachedEntity, false);
                     }
-                    this.SetAlpha(this.AttachedEntity, 0);
+                    PedState.SetAlpha(this.AttachedEntity, 0);
                 }
-                if (this.IsValidEntity(this.anchorEntity))
+                if (PedState.IsValidEntity(this.anchorEntity))
                 {
-                    if (this.GetVisible(this.anchorEntity))
+                    if (PedState.GetVisible(this.anchorEntity))
                     {
-                        this.SetVisible(this.anchorEntity, false);
+                        PedState.SetVisible(this.anchorEntity, false);
                     }
                     ((Entity) this.anchorEntity).Alpha = 0;
                 }
@@ -46,29 +45,29 @@ namespace Combat
                 {
                     return;
                 }
-                if (this.GetFreezePosition(this.AttachedEntity))
+                if (PedState.GetFreezePosition(this.AttachedEntity))
                 {
-                    this.SetFreezePosition(this.AttachedEntity, false);
+                    PedState.SetFreezePosition(this.AttachedEntity, false);
                 }
-                if (this.GetFreezePosition(this.anchorEntity))
+                if (PedState.GetFreezePosition(this.anchorEntity))
                 {
-                    this.SetFreezePosition(this.anchorEntity, false);
+                    PedState.SetFreezePosition(this.anchorEntity, false);
                 }
                 if (!s)
                 {
                     // The configured position is applied with its Z as the X offset and Friction
                     // as the Z offset; the rotation is fixed at 65, 0, 45 degrees.
-                    this.AttachTo2(this.anchorEntity, this.Target, ((Ped) this.Target).GetBoneIndex(Bone.SkelHead), new Vector3(((PedScript.ActorData) this.Config).TargetPosition.Z, ((PedScript.ActorData) this.Config).TargetPosition.Y, (float) ((PedScript.ActorData) this.Config).Friction), new Vector3(65f, 0f, 45f));
+                    PedState.AttachTo2(this.anchorEntity, this.Target, ((Ped) this.Target).GetBoneIndex(Bone.SkelHead), new Vector3(((PedScript.ActorData) this.Config).TargetPosition.Z, ((PedScript.ActorData) this.Config).TargetPosition.Y, (float) ((PedScript.ActorData) this.Config).Friction), new Vector3(65f, 0f, 45f));
                 }
                 else
                 {
-                    this.AttachTo2(this.anchorEntity, this.Target, this.GetBoneIndex2(this.Target, Bone.SkelHead), new Vector3(((PedScript.ActorData) this.Config).WindVector.Z, ((PedScript.ActorData) this.Config).WindVector.Y, (float) ((PedScript.ActorData) this.Config).AimDelay), new Vector3(65f, 0f, 45f));
+                    PedState.AttachTo2(this.anchorEntity, this.Target, PedState.GetBoneIndex2(this.Target, Bone.SkelHead), new Vector3(((PedScript.ActorData) this.Config).WindVector.Z, ((PedScript.ActorData) this.Config).WindVector.Y, (float) ((PedScript.ActorData) this.Config).AimDelay), new Vector3(65f, 0f, 45f));
                 }
                 bool needsAttach;
                 // Reattach whenever the anchor has left the head, the flag is clear, or the held
                 // entity has slipped off the anchor; otherwise the physical attach is skipped to
                 // avoid redoing it every call.
-                if (!this.IsAttachedTo4(this.anchorEntity, this.Target) || !this.isAttached)
+                if (!PedState.IsAttachedTo4(this.anchorEntity, this.Target) || !this.isAttached)
                 {
                     needsAttach = true;
                 }
@@ -79,18 +78,18 @@ namespace Combat
                 if (needsAttach)
                 {
                     this.isAttached = true;
-                    this.SetFreezePosition(this.anchorEntity, false);
-                    this.SetFreezePosition(this.AttachedEntity, false);
+                    PedState.SetFreezePosition(this.anchorEntity, false);
+                    PedState.SetFreezePosition(this.AttachedEntity, false);
                     ((Entity) this.AttachedEntity).Detach();
                     // Collision is turned off between all three pairs so the anchor, the held
                     // entity and the character's head do not push each other apart.
                     NativeCalls.SetNoCollision(this.anchorEntity, this.Target, false);
                     NativeCalls.SetNoCollision(this.AttachedEntity, this.Target, false);
                     NativeCalls.SetNoCollision(this.anchorEntity, this.AttachedEntity, false);
-                    NativeCalls.AttachPhysically(this.AttachedEntity, this.anchorEntity, 0, 0, Vector3.Zero, this.ZeroVector(), this.ZeroVector(), false, 0.0, false, false, false, 0);
+                    NativeCalls.AttachPhysically(this.AttachedEntity, this.anchorEntity, 0, 0, Vector3.Zero, PedState.ZeroVector(), PedState.ZeroVector(), false, 0.0, false, false, false, 0);
                     NativeCalls.SetCollision(this.AttachedEntity, false, true);
                 }
-                ((Entity) this.AttachedEntity).Rotation = this.ScaleVector(o, 0.0);
+                ((Entity) this.AttachedEntity).Rotation = PedState.ScaleVector(o, 0.0);
                 this.ResetAttachments();
             }
 
@@ -105,8 +104,8 @@ namespace Combat
                     this.isAttached = false;
                     // The same native is called on both entities only when they were attached, so
                     // clearing twice does nothing more.
-                    Function.Call(unchecked((Hash) (-5116459798881995739L)), new InputArgument[] { (InputArgument) this.ToInputArgument(this.AttachedEntity) });
-                    this.CallNative(unchecked((Hash) (-5116459798881995739L)), new InputArgument[] { (InputArgument) this.ToInputArgument(this.anchorEntity) });
+                    Function.Call(unchecked((Hash) (-5116459798881995739L)), new InputArgument[] { (InputArgument) PedState.ToInputArgument(this.AttachedEntity) });
+                    PedState.CallNative(unchecked((Hash) (-5116459798881995739L)), new InputArgument[] { (InputArgument) PedState.ToInputArgument(this.anchorEntity) });
                 }
             }
 
@@ -133,11 +132,11 @@ namespace Combat
                     }
                     if (s)
                     {
-                        this.specialAttack = (PedScript.TSpecialAttack) this.ToInt(value);
+                        this.specialAttack = (PedScript.TSpecialAttack) PedState.ToInt(value);
                     }
                     else
                     {
-                        this.secondarySpecialAttack = (PedScript.TSpecialAttack) this.ToInt(value);
+                        this.secondarySpecialAttack = (PedScript.TSpecialAttack) PedState.ToInt(value);
                     }
                 }
             }
@@ -151,18 +150,18 @@ namespace Combat
                 {
                     return;
                 }
-                if (this.IsInEntitySet(PedScript.menuHost, o))
+                if (PedState.IsInEntitySet(PedScript.menuHost, o))
                 {
                     return;
                 }
-                if (this.IsStateCheckPassed(this.ThirteenthPart))
+                if (PedState.IsStateCheckPassed(this.ThirteenthPart))
                 {
                     ((AttachmentController) this.ThirteenthPart).ReleaseRightEntry(false);
                     return;
                 }
-                if (this.GetToggleable(this.Anchor4))
+                if (PedState.GetToggleable(this.Anchor4))
                 {
-                    this.SetToggleable(this.Anchor4, false);
+                    PedState.SetToggleable(this.Anchor4, false);
                     return;
                 }
                 // Pickup starts only from the zero state; otherwise the grab loop is advanced
@@ -173,7 +172,7 @@ namespace Combat
                 }
                 else
                 {
-                    ((global::App.Grabbing.AttachmentController) this.Handle).RunMainLoop(false, true, !this.IsMovable(((global::App.Grabbing.AttachmentController) this.Handle).Controller), false, false);
+                    ((global::App.Grabbing.AttachmentController) this.Handle).RunMainLoop(false, true, !PedState.IsMovable(((global::App.Grabbing.AttachmentController) this.Handle).Controller), false, false);
                 }
             }
 
@@ -190,17 +189,17 @@ namespace Combat
             [MethodImpl(MethodImplOptions.NoInlining)]
             public bool CanAttach(Entity o)
             {
-                if (!this.IsValidEntity(o))
+                if (!PedState.IsValidEntity(o))
                 {
                     return false;
                 }
                 // Entities the filter does not report as checked can always be attached; checked
                 // ones only when they are the target itself.
-                if (!this.IsEntityChecked(this.Filter, o))
+                if (!PedState.IsEntityChecked(this.Filter, o))
                 {
                     return true;
                 }
-                return this.IsEqualObjects(o, this.Target);
+                return PedState.IsEqualObjects(o, this.Target);
             }
         }
     }

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using GTA;
 using GTA.Math;
+using NativeFunctions = Engine.NativeCalls;
+using NativeHash = Localization.HashLookup;
 
 namespace Combat
 {

@@ -21,5 +21,22 @@ namespace Engine
         {
             return typeof(NativeCalls).Assembly.GetName().Name;
         }
+
+        // Declarations only below: signatures inferred from the call sites in src (notes: gaps.md,
+        // part A); every body is a placeholder and the TODO tag names the owning part.
+        // TODO(part1)
+        internal static bool ebe(System.Windows.Forms.Keys p0) { throw new System.NotImplementedException(); }
+        // TODO(part1)
+        internal static bool egp(object p0) { throw new System.NotImplementedException(); }
+        // TODO(part1)
+        internal static bool egu(object p0, bool p1) { throw new System.NotImplementedException(); }
+        // TODO(part1)
+        internal static bool egw() { throw new System.NotImplementedException(); }
+        // TODO(part1)
+        internal static void egy(bool p0) { throw new System.NotImplementedException(); }
+        // TODO(part1)
+        internal static void eha(object p0, bool p1) { throw new System.NotImplementedException(); }
+        // TODO(part1)
+        internal static void ejc(object p0, GTA.Math.Vector2 p1, GTA.Math.Vector2 p2, double p3, System.Drawing.Color p4, short p5, short p6, short p7, double p8, GTA.Math.Vector2 p9) { throw new System.NotImplementedException(); }
     }
 }

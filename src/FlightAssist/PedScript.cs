@@ -10,7 +10,7 @@ using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using SpawnMod;
 
-namespace FlightAssist
+namespace Combat
 {
     public partial class PedScript : Script
     {
@@ -44,7 +44,7 @@ namespace FlightAssist
                     continue;
                 }
 
-                ((IniFile)iniStore).WriteString(string.Concat((string)GetLocalizedText(486), (string)ToLowerCase(command)), (string)GetLocalizedText(332), "");
+                ((IniFile)iniStore).WriteValue(string.Concat((string)GetLocalizedText(486), (string)ToLowerCase(command)), (string)GetLocalizedText(332), "");
                 ResetState();
 
                 ScriptMain.SpawnEntry entry = ((ScriptMain)fileIndex).FindEntryByName(targetName);

@@ -1170,7 +1170,7 @@ namespace Trainer
                         try
                         {
                             EnsureSettingsFile();
-                            ((IniFile)settingsFile).hzi((string)LookupString(44092), string.Concat((string)LookupString(44126), (string)MenuName), (string)IntToString(Pages.IndexOf((MenuPage)lastPage)));
+                            ((IniFile)settingsFile).WriteValue((string)LookupString(44092), string.Concat((string)LookupString(44126), (string)MenuName), (string)IntToString(Pages.IndexOf((MenuPage)lastPage)));
                             WriteSetting(settingsFile, LookupString(44140), string.Concat((string)LookupString(44126), (string)MenuName), IntToString(lastIndex));
                         }
                         catch (Exception ex)
@@ -1589,7 +1589,7 @@ namespace Trainer
         public void SaveFilter()
         {
             EnsureSettingsFile();
-            ((IniFile)settingsFile).hzi((string)LookupString(43836), (string)MenuName, filter);
+            ((IniFile)settingsFile).WriteValue((string)LookupString(43836), (string)MenuName, filter);
         }
 
         /// <summary>
@@ -1988,7 +1988,7 @@ namespace Trainer
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void WriteSetting(object file, object section, object key, object value) => ((IniFile)file).hzi((string)section, (string)key, (string)value);
+        internal static void WriteSetting(object file, object section, object key, object value) => ((IniFile)file).WriteValue((string)section, (string)key, (string)value);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool CheckScript()

@@ -302,6 +302,8 @@ namespace GTA
         public bool HasWeapon(WeaponHash hash) => hash == WeaponHash.Unarmed || weapons.ContainsKey(hash);
         public void Remove(WeaponHash hash) { weapons.Remove(hash); if (current?.Hash == hash) current = null; }
         public void RemoveAll() { weapons.Clear(); current = null; }
+        // The ped lets go of the weapon in hand.
+        public void Drop() { if (current != null) Remove(current.Hash); }
         public Weapon this[WeaponHash hash] => weapons.TryGetValue(hash, out var w) ? w : null;
     }
 
@@ -543,6 +545,7 @@ namespace GTA
         public void TurnTo(Entity target, int duration = -1) => Set("TurnTo #" + target?.Handle);
         public void UseMobilePhone() => Set("UseMobilePhone");
         public void WanderAround() => Set("WanderAround");
+        public void WanderAround(Vector3 position, float radius) => Set("WanderAround " + V(position));
         public void StandStill(int duration) => Set("StandStill");
         public void HandsUp(int duration) => Set("HandsUp");
         public void WarpIntoVehicle(Vehicle vehicle, VehicleSeat seat)

@@ -190,6 +190,16 @@ namespace GTA.Native
         SET_TEXT_WRAP,
         SET_TEXT_RIGHT_JUSTIFY,
         SET_TEXT_JUSTIFICATION,
+
+        // Natives for the helper layer's part 1 (menus, settings, nested types)
+
+        // Natives for part 2 (src/App)
+
+        // Natives for part 3 (first half of src/Combat)
+
+        // Natives for part 4 (rest of src/Combat)
+
+        // Natives for the jobs
     }
 
     /// <summary>Weapon hashes: the game's values (the mod compares them with raw numbers).</summary>

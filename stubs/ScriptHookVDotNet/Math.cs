@@ -28,7 +28,7 @@ namespace GTA.Math
         public static Vector3 RelativeBottom => new Vector3(0f, 0f, -1f);
 
         // double, as the mod's call sites use it (see the surface note).
-        public double Length() => System.Math.Sqrt(X * X + Y * Y + Z * Z);
+        public float Length() => (float)System.Math.Sqrt(X * X + Y * Y + Z * Z);
         public float LengthSquared() => X * X + Y * Y + Z * Z;
 
         public float DistanceTo(Vector3 position) => (float)(position - this).Length();

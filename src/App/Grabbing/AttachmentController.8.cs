@@ -73,10 +73,10 @@ namespace App.Grabbing
         /// without naming the type. CallNativeFunction casts the array back before Function.Call.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ToInputArgEntity(object entity) => (InputArgument)((Entity)entity);
+        internal static InputArgument ToInputArgEntity(object entity) => (InputArgument)((Entity)entity);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ToInputArgInt(int value) => (InputArgument)value;
+        internal static InputArgument ToInputArgInt(int value) => (InputArgument)value;
 
         /// <summary>
         /// The arguments object must be an InputArgument[]. Any other type throws at the cast
@@ -237,7 +237,7 @@ namespace App.Grabbing
         internal static Vector3 GetOffsetFromWorld(object entity, Vector3 position) => ((Entity)entity).GetOffsetFromWorldCoords(position);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object ToInputArgString(object text) => (InputArgument)(string)text;
+        internal static InputArgument ToInputArgString(object text) => (InputArgument)(string)text;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool IsPropStateActive(object controller) => ((GrabController)controller).HasMultipleGrabs();

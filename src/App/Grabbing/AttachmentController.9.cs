@@ -264,7 +264,7 @@ namespace App.Grabbing
 				// While isGrabbing is set, being airborne, mirrored or within 500 ms after
 				// cooldownEnd forces the right-side one-hand pose. Being airborne on its own
 				// forces oneHand. Otherwise the stored AnimType is used.
-				bool flag = this.isGrabbing && (controller.IsAirborne || controller.IsMirrored || this.GetCurrentTime().Subtract(controller.cooldownEnd).TotalMilliseconds < 500.0);
+				bool flag = this.isGrabbing && (controller.IsAirborne || controller.IsMirrored || GrabController.GetCurrentTime().Subtract(controller.cooldownEnd).TotalMilliseconds < 500.0);
 				if (flag)
 				{
 					return AttachmentController.GrabController.TGrabAnim.oneHandOnRightSide;
@@ -343,7 +343,7 @@ namespace App.Grabbing
 				if (flag)
 				{
 					this.grabCount = 1;
-					this.grabStart = this.GetCurrentTime();
+					this.grabStart = GrabController.GetCurrentTime();
 				}
 			}
 

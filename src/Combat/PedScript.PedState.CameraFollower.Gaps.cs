@@ -1,0 +1,47 @@
+// Members that src uses on Combat.PedScript.PedState.CameraFollower but that no file of it declared (notes: gaps.md, part B).
+// A "TODO(combat)" member has a placeholder body or is a plain field nothing sets yet; an
+// "Undeclared before" field is one the code sets and reads; a "Same helper as" member is the
+// small helper a sibling class already defines, with the same body.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+using GTA;
+using GTA.Math;
+using GTA.Native;
+using Microsoft.VisualBasic;
+using Microsoft.VisualBasic.CompilerServices;
+using Engine;
+using Localization;
+using IniFiles;
+
+namespace Combat
+{
+    partial class PedScript
+    {
+        partial class PedState
+        {
+            partial class CameraFollower
+            {
+                // Same helper as Combat.PedScript.PositionSmoother.InitializeHost (Combat/PedScript.12.cs:57); called at Combat/PedScript.46.cs:351.
+                internal static void InitializeHost()
+                {
+                    ScriptHost.Bootstrap.kjx();
+                }
+
+                // TODO(combat) placeholder; used at Combat/PedScript.46.cs:385
+                internal void ReleaseHost(object p0) { throw new System.NotImplementedException(); }
+
+                // Same helper as Combat.PedScript.PedState.TaskBase.RefreshHost (Combat/PedScript.53.cs:31); called at Combat/PedScript.46.cs:388.
+                internal static void RefreshHost(object state) => ((PedState)state).EnablePathing();
+
+                // TODO(combat) placeholder; used at Combat/PedScript.46.cs:397
+                internal GTA.Math.Vector3 Stabilize(GTA.Math.Vector3 p0) { throw new System.NotImplementedException(); }
+
+                // TODO(combat) placeholder; used at Combat/PedScript.46.cs:397
+                internal GTA.Math.Vector3 GetUpOffset() { throw new System.NotImplementedException(); }
+            }
+        }
+    }
+}

@@ -1,0 +1,50 @@
+// Members that src uses on Combat.PedScript.PedState.DashTracker but that no file of it declared (notes: gaps.md, part B).
+// A "TODO(combat)" member has a placeholder body or is a plain field nothing sets yet; an
+// "Undeclared before" field is one the code sets and reads; a "Same helper as" member is the
+// small helper a sibling class already defines, with the same body.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+using GTA;
+using GTA.Math;
+using GTA.Native;
+using Microsoft.VisualBasic;
+using Microsoft.VisualBasic.CompilerServices;
+using Engine;
+using Localization;
+using IniFiles;
+
+namespace Combat
+{
+    partial class PedScript
+    {
+        partial class PedState
+        {
+            partial class DashTracker
+            {
+                // TODO(combat) placeholder; used at Combat/PedScript.21.cs:123
+                internal DashTracker(Combat.PedScript.PedState p0, int p1) : base(p0, p1) { throw new System.NotImplementedException(); }
+
+                // Undeclared before; set and read at Combat/PedScript.71.cs:27 and 20 more.
+                internal object owner;
+
+                // Undeclared before; set and read at Combat/PedScript.71.cs:49 and 7 more.
+                internal System.DateTime lastTick;
+
+                // Undeclared before; set and read at Combat/PedScript.71.cs:185 and 2 more.
+                internal int DamageOverride;
+
+                // Undeclared before; set and read at Combat/PedScript.71.cs:186 and 1 more.
+                internal double Weight;
+
+                // Undeclared before; set and read at Combat/PedScript.71.cs:188.
+                internal System.DateTime lastPunchTime;
+
+                // TODO(combat) never set; read at Combat/PedScript.71.cs:256 and 1 more
+                internal static Combat.PedScript.PedState.DashTracker cachedInstance;
+            }
+        }
+    }
+}

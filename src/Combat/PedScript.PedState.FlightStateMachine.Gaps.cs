@@ -1,0 +1,32 @@
+// Members that src uses on Combat.PedScript.PedState.FlightStateMachine but that no file of it declared (notes: gaps.md, part B).
+// A "TODO(combat)" member has a placeholder body or is a plain field nothing sets yet; an
+// "Undeclared before" field is one the code sets and reads; a "Same helper as" member is the
+// small helper a sibling class already defines, with the same body.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+using GTA;
+using GTA.Math;
+using GTA.Native;
+using Microsoft.VisualBasic;
+using Microsoft.VisualBasic.CompilerServices;
+using Engine;
+using Localization;
+using IniFiles;
+
+namespace Combat
+{
+    partial class PedScript
+    {
+        partial class PedState
+        {
+            partial class FlightStateMachine
+            {
+                // TODO(combat) placeholder; used at Combat/PedState.ApproachBehavior.cs:412
+                internal void EnsureBootstrapped() { throw new System.NotImplementedException(); }
+            }
+        }
+    }
+}

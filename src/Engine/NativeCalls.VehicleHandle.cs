@@ -1,0 +1,13 @@
+// Declarations only: signatures inferred from the call sites in src (see shared notes gaps.md, part A).
+// Every body is a placeholder; the TODO tag names the part that owns the member.
+namespace Engine
+{
+    internal static partial class NativeCalls
+    {
+        internal partial class VehicleHandle
+        {
+            // TODO(part1)
+            internal void Release(bool p0, int p1) { throw new System.NotImplementedException(); }
+        }
+    }
+}
