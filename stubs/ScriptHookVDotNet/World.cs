@@ -42,6 +42,26 @@ namespace GTA
         internal static T AddEntity<T>(T e) where T : Entity { entities.Add(e); return e; }
         internal static void Remove(Entity e) { entities.Remove(e); }
 
+        /// <summary>Stand-in: back to a new world (tests start from it): no entities but a new
+        /// player ped, keys released, time scale 1, noon, no wanted level, nothing drawn or logged.</summary>
+        public static void Reset()
+        {
+            foreach (var e in entities.ToArray()) e.Delete();
+            entities.Clear();
+            Game.TimeScale = 1f;
+            Game.Player.WantedLevel = 0;
+            CurrentDayTime = new TimeSpan(12, 0, 0);
+            GameplayCamera.ResetPosition();
+            RenderingCamera = null;
+            DestroyAllCameras();
+            Keyboard.ReleaseAll();
+            Keyboard.EndFrame();
+            UserInput.Answers.Clear();
+            Frame.Clear();
+            Frame.Notifications.Clear();
+            Log.ClearEvents();
+        }
+
         public static Entity GetEntityByHandle(int handle) => entities.FirstOrDefault(e => e.Handle == handle);
 
         public static Ped CreatePed(Model model, Vector3 position) => CreatePed(model, position, 0f);
