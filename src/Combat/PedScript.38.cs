@@ -151,7 +151,7 @@ namespace Combat
                 // just switched off and the second when it was just switched on.
                 if (!IsActive3)
                 {
-                    Engine.NativeCalls.PlaySoundOnEntity(ConcatStrings(Engine.NativeCalls.GetSoundRoot(), Localization.HashLookup.GetString(49760)), Target, false, 1.0, 150.0, false, false, 0.0);
+                    Engine.NativeCalls.PlaySoundOnEntity(ConcatStrings(Engine.NativeCalls.eas(), Localization.HashLookup.GetString(49760)), Target, false, 1.0, 150.0, false, false, 0.0);
                 }
                 else
                 {

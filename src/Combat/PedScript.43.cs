@@ -66,7 +66,7 @@ namespace Combat
 
 			internal static object GetSessionValue()
 			{
-				return Engine.NativeCalls.GetSessionValue();
+				return Engine.NativeCalls.eas();
 			}
 
 			internal static object GetPlayerCharacter(object player)

@@ -99,7 +99,7 @@ namespace Combat
                             // overrides the hold.
                             Engine.NativeCalls.AttachPhysically(Target, item.Value, 24817, 0, default(Vector3), default(Vector3), default(Vector3), false, 0.0d, false, false, false, 0);
                             Engine.NativeCalls.StopPedTasks((Ped)Target);
-                            Engine.NativeCalls.PlaySound(ConcatStrings(Engine.NativeCalls.GetVoicePrefix(), GetLabel(71274)), Target, false, 0.85d, 150.0d, false, false, 0.0d);
+                            Engine.NativeCalls.PlaySound(ConcatStrings(Engine.NativeCalls.eas(), GetLabel(71274)), Target, false, 0.85d, 150.0d, false, false, 0.0d);
                             // The two particle calls differ only in rotation (+90 and -90 degrees
                             // on X), so the effect is mirrored around bone 57005.
                             Engine.NativeCalls.StartParticleOnBone(Target, 57005, Localization.HashLookup.GetString(50002), GetLabel(45392), new Vector3(0.05f, 0.05f, 0f), new Vector3(90f, 0f, 0f), 1.0d, 1.0d);

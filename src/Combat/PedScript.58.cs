@@ -348,7 +348,7 @@ namespace Combat
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 internal static object GetPlayer()
                 {
-                    return Engine.NativeCalls.GetPlayer();
+                    return Engine.NativeCalls.eas();
                 }
 
                 /// <summary>

@@ -125,7 +125,7 @@ namespace Combat
 
                         if (Level < 4 && !IsEnabled)
                         {
-                            RightThruster = NativeFunctions.CreateThruster(ConcatStrings(NativeFunctions.GetSoundPrefix(), LookupValue(47532)), Target, true, 1d, 65d, false, false, 9500d);
+                            RightThruster = NativeFunctions.CreateThruster(ConcatStrings(NativeFunctions.eas(), LookupValue(47532)), Target, true, 1d, 65d, false, false, 9500d);
                         }
                     }
                 }

@@ -421,27 +421,34 @@ namespace GTA
         public string AnimDict { get; internal set; }
         public string AnimName { get; internal set; }
         public int AnimStartTime { get; internal set; }
+        /// <summary>Stand-in: the phase at AnimStartTime and the rate since then (SET_ENTITY_ANIM_SPEED).</summary>
+        public float AnimStartPhase { get; internal set; }
+        public float AnimRate { get; internal set; } = 1f;
         public int AnimDuration { get; internal set; } = 1000;
         public bool AnimLooped { get; internal set; }
         /// <summary>Stays on its last frame when done (anim flag 2), so it still counts as playing.</summary>
         public bool AnimHoldLastFrame { get; internal set; }
         /// <summary>Stand-in: starts an anim as TASK_PLAY_ANIM does (flags: 1 = loop, 2 = hold the last frame).</summary>
-        public void PlayAnim(string dict, string name, int durationMs = -1, int flags = 0)
+        public void PlayAnim(string dict, string name, int durationMs = -1, int flags = 0, float startPhase = 0f)
         {
-            AnimDict = dict; AnimName = name; AnimStartTime = Game.GameTime;
+            AnimDict = dict; AnimName = name; AnimStartTime = Game.GameTime; AnimStartPhase = startPhase; AnimRate = 1f;
             AnimDuration = durationMs > 0 ? durationMs : 1000;
             AnimLooped = (flags & 1) != 0; AnimHoldLastFrame = (flags & 2) != 0;
         }
         /// <summary>Playing: looped, holding its last frame, or not yet at its end.</summary>
         public bool IsPlayingAnim => AnimDict != null && (AnimLooped || AnimHoldLastFrame || AnimCurrentTime < 1f);
         public void StopAnim() { AnimDict = AnimName = null; }
+        /// <summary>Stand-in: goes on from the given phase (SET_ENTITY_ANIM_CURRENT_TIME).</summary>
+        public void SetAnimTime(float phase) { AnimStartPhase = phase; AnimStartTime = Game.GameTime; }
+        /// <summary>Stand-in: goes on from the current phase at the given rate (negative runs backward).</summary>
+        public void SetAnimRate(float rate) { AnimStartPhase = AnimCurrentTime; AnimStartTime = Game.GameTime; AnimRate = rate; }
         /// <summary>0..1 over the duration (1 s unless given), from the game timer.</summary>
         public float AnimCurrentTime
         {
             get
             {
                 if (AnimDict == null) return 0f;
-                float t = (Game.GameTime - AnimStartTime) / (float)AnimDuration;
+                float t = AnimStartPhase + (Game.GameTime - AnimStartTime) * AnimRate / AnimDuration;
                 return AnimLooped ? t % 1f : System.Math.Min(1f, System.Math.Max(0f, t));
             }
         }

@@ -198,6 +198,22 @@ namespace GTA.Native
         // Natives for part 3 (first half of src/Combat)
 
         // Natives for part 4 (rest of src/Combat)
+        SET_ENTITY_ANIM_SPEED,
+        ATTACH_ENTITY_TO_ENTITY_PHYSICALLY,
+        APPLY_DAMAGE_TO_PED,
+        SET_ENTITY_COLLISION,
+        SET_ENTITY_NO_COLLISION_ENTITY,
+        SET_PARTICLE_FX_LOOPED_ALPHA,
+        SET_PARTICLE_FX_LOOPED_COLOUR,
+        GET_SOUND_ID,
+        STOP_SOUND,
+        PLAY_PAIN,
+        CLEAR_PED_SECONDARY_TASK,
+        SET_PED_COMPONENT_VARIATION,
+        SET_PED_MOVE_RATE_OVERRIDE,
+        RESET_PED_RAGDOLL_TIMER,
+        TASK_VEHICLE_TEMP_ACTION,
+        SET_DRAW_ORIGIN,
 
         // Natives for the jobs
     }

@@ -150,16 +150,17 @@ namespace GTA.Native
         [Native(Hash.REMOVE_ANIM_DICT)]
         static object AnimDictRequest(InputArgument[] a) => null;
         [Native(Hash.HAS_ANIM_DICT_LOADED)] static object AnimDictLoaded(InputArgument[] a) => true;
-        /// <summary>Flags 1 = loop, 2 = hold the last frame. Without a duration the anim is taken to last 1 s.</summary>
+        /// <summary>Flags 1 = loop, 2 = hold the last frame. Without a duration the anim is taken to last 1 s.
+        /// The rate argument (a[7]) is the phase the anim starts at, as in the game.</summary>
         [Native(Hash.TASK_PLAY_ANIM)]
-        static object TaskPlayAnim(InputArgument[] a) { P(a, 0)?.PlayAnim(S(a, 1), S(a, 2), I(a, 5), I(a, 6)); return null; }
+        static object TaskPlayAnim(InputArgument[] a) { P(a, 0)?.PlayAnim(S(a, 1), S(a, 2), I(a, 5), I(a, 6), F(a, 7)); return null; }
         static bool Playing(Ped p, InputArgument[] a) => p != null && p.AnimDict != null && p.AnimDict == S(a, 1) && p.AnimName == S(a, 2);
         [Native(Hash.IS_ENTITY_PLAYING_ANIM)]
         static object IsPlayingAnim(InputArgument[] a) { var p = P(a, 0); return Playing(p, a) && p.IsPlayingAnim; }
         [Native(Hash.GET_ENTITY_ANIM_CURRENT_TIME)]
         static object AnimCurrentTime(InputArgument[] a) { var p = P(a, 0); return Playing(p, a) ? p.AnimCurrentTime : 0f; }
         [Native(Hash.SET_ENTITY_ANIM_CURRENT_TIME)]
-        static object SetAnimCurrentTime(InputArgument[] a) { var p = P(a, 0); if (Playing(p, a)) p.AnimStartTime = Game.GameTime - (int)(F(a, 3) * p.AnimDuration); return null; }
+        static object SetAnimCurrentTime(InputArgument[] a) { var p = P(a, 0); if (Playing(p, a)) p.SetAnimTime(F(a, 3)); return null; }
         [Native(Hash.STOP_ANIM_TASK)]
         static object StopAnim(InputArgument[] a) { var p = P(a, 0); if (Playing(p, a)) p.StopAnim(); return null; }
 
