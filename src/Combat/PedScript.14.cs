@@ -136,7 +136,7 @@ namespace Combat
                 CallNative(GTA.Native.Hash.SET_PED_RELATIONSHIP_GROUP_HASH, new GTA.Native.InputArgument[] { GetPed(), ((PedScript)Target).groupIndex });
                 // The owner is linked to the handle of the ped state's target.
                 SetOwnerHandle(Target, GetHandle(((PedState)Context).Target));
-                ((GTA.WeaponCollection)GetWeapons(GetPed())).Drop();
+                ((GTA.WeaponCollection)WeaponsOf(GetPed())).Drop();
                 // The start time is taken last, so it marks the moment the ped was fully taken
                 // over.
                 StateStart = Microsoft.VisualBasic.DateAndTime.Now;

@@ -116,9 +116,9 @@ namespace Combat
                     dropTime = GetNow();
                     // The capsule runs 2 units along the ped's direction of motion with radius 8.
                     // A victim found straight ahead is taken before the nearby list is scanned.
-                    RaycastResult rayRaw = RaycastCapsule(GetPosition(((PedState)Context).Target), AddVectors(GetPosition(((PedState)Context).Target), NormalizeVector(GetVelocity(((PedState)Context).Target)) * 2f), 8f, IntersectOptions.Everything);
-                    bool inRayHitsAlive = rayRaw.DitHitEntity && IsValidEntity(rayRaw.HitEntity) && IsAliveEntity(rayRaw.HitEntity);
-                    if (inRayHitsAlive && ToBool(NotObject(CallToEntity(Target, rayRaw.HitEntity))))
+                    RaycastResult rayRaw = World.RaycastCapsule(GetPosition(((PedState)Context).Target), AddVectors(GetPosition(((PedState)Context).Target), NormalizeVector(GetVelocity(((PedState)Context).Target)) * 2f), 8f, IntersectOptions.Everything);
+                    bool inRayHitsAlive = rayRaw.DitHitEntity && IsValidEntity(rayRaw.HitEntity) && IsAlive(rayRaw.HitEntity);
+                    if (inRayHitsAlive && ToBool(InvertValue(CallToEntity(Target, rayRaw.HitEntity))))
                     {
                         Target2 = (Ped)rayRaw.HitEntity;
                         lastHitTime = DateAndTime.Now;
@@ -140,10 +140,10 @@ namespace Combat
                         {
                             // Only peds within 17 units qualify. Exceptions for a single ped are
                             // swallowed, so one bad handle does not stop the scan.
-                            bool isInRange = Engine.NativeCalls.EntityExists(pedX) && ToBool(NotObject(CallToEntity(Target, pedX))) && Engine.NativeCalls.IsWithinRange(((PedState)Context).Target, pedX, 17);
+                            bool isInRange = Engine.NativeCalls.EntityExists(pedX) && ToBool(InvertValue(CallToEntity(Target, pedX))) && Engine.NativeCalls.IsWithinRange(((PedState)Context).Target, pedX, 17);
                             if (ToBool(isInRange))
                             {
-                                bool isFree = ToBool(NotObject(InvokeTransition(Target, this, pedX)));
+                                bool isFree = ToBool(InvertValue(InvokeTransition(Target, this, pedX)));
                                 if (isFree)
                                 {
                                     Target2 = pedX;
@@ -159,7 +159,7 @@ namespace Combat
                         catch (Exception ex)
                         {
                             ProjectData.SetProjectError(ex);
-                            ClearProjectErrorState();
+                            ClearProjectError();
                         }
                     }
 
@@ -189,7 +189,7 @@ namespace Combat
                         catch (Exception ex)
                         {
                             SetProjectError(ex);
-                            ClearProjectErrorState();
+                            ClearProjectError();
                         }
                     }
 
@@ -226,7 +226,7 @@ namespace Combat
                     if (distance > 10d)
                     {
                         RaycastResult rayAhead = World.RaycastCapsule(GetPosition(((PedState)Context).Target), GetPosition(((PedState)Context).Target) + ScaleVector(Vector3.Normalize(GetVelocity(((PedState)Context).Target)), 2f), 8f, IntersectOptions.Everything);
-                        bool aheadHitsAlive = rayAhead.DitHitEntity && IsValidEntity(rayAhead.HitEntity) && IsAliveEntity(rayAhead.HitEntity);
+                        bool aheadHitsAlive = rayAhead.DitHitEntity && IsValidEntity(rayAhead.HitEntity) && IsAlive(rayAhead.HitEntity);
                         if (aheadHitsAlive && Conversions.ToBoolean(Operators.NotObject(CallToEntity(Target, rayAhead.HitEntity))))
                         {
                             Target2 = (Ped)rayAhead.HitEntity;
@@ -274,7 +274,7 @@ namespace Combat
                 {
                     // A ped off screen gets no start-up animation and gets its control back at
                     // once.
-                    if (!IsOnScreen(GetPed()))
+                    if (!IsEntityOnScreen(GetPed()))
                     {
                         RestorePedControl();
                         return;

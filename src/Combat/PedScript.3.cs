@@ -261,7 +261,7 @@ namespace Combat
                 {
                     alertedHandles.Remove(task.PedHandle);
                 }
-                task.Remove();
+                task.remove();
                 // Removing from activeTasks while the foreach is running is only sound because the
                 // loop breaks straight after; continuing to enumerate would throw.
                 activeTasks.Remove(task);

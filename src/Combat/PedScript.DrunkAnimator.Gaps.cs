@@ -22,26 +22,30 @@ namespace Combat
     {
         partial class DrunkAnimator
         {
-            // TODO(combat) placeholder; used at Combat/PedScript.3.cs:264
-            internal void Remove() { throw new System.NotImplementedException(); }
+            // Tears the animator down: the ped goes back to the relationship group it had before it
+            // was taken over (kept in Argument), then its state is removed.
+            internal void remove()
+            {
+                if (IsValidEntity(((PedState)Context).Target))
+                {
+                    CallNative(GTA.Native.Hash.SET_PED_RELATIONSHIP_GROUP_HASH, new GTA.Native.InputArgument[] { GetPed(), Argument });
+                }
+                ((PedState)Context).remove();
+            }
 
-            // TODO(combat) placeholder; used at Combat/PedScript.10.cs:256
-            internal void remove() { throw new System.NotImplementedException(); }
+            // Same start-up call as Combat.PedScript.PedState.CombatTask.ResetScriptState (Combat/PedScript.54.cs:97).
+            internal static void ResetStateCache()
+            {
+                ScriptHost.Bootstrap.kjx();
+            }
 
-            // TODO(combat) placeholder; used at Combat/PedScript.14.cs:118
-            internal void ResetStateCache() { throw new System.NotImplementedException(); }
+            internal static int GetRelationshipGroup(GTA.Ped ped) => ped.RelationshipGroup;
 
-            // TODO(combat) placeholder; used at Combat/PedScript.14.cs:135
-            internal int GetRelationshipGroup(GTA.Ped p0) { throw new System.NotImplementedException(); }
-
-            // TODO(combat) placeholder; used at Combat/PedScript.14.cs:138 and 2 more
-            internal void SetOwnerHandle(object p0, int p1) { throw new System.NotImplementedException(); }
+            // A victim that is let go (or the ped itself once taken over) is no longer claimed.
+            internal static void SetOwnerHandle(object owner, int handle) => ((PedScript)owner).UntrackVehicle(handle);
 
             // Same helper as Combat.PedScript.AvoidanceState.GetHandle (Combat/PedScript.75.cs:200); called at Combat/PedScript.14.cs:138 and 2 more.
             internal static int GetHandle(object entity) => ((Entity)entity).Handle;
-
-            // TODO(combat) placeholder; used at Combat/PedScript.14.cs:139
-            internal object GetWeapons(GTA.Ped p0) { throw new System.NotImplementedException(); }
 
             // Same helper as Combat.PedScript.PedState.DashTracker.GetNow (Combat/PedScript.71.cs:267); called at Combat/PedScript.15.cs:31 and 15 more.
             internal static DateTime GetNow()
@@ -49,14 +53,12 @@ namespace Combat
                 return Microsoft.VisualBasic.DateAndTime.Now;
             }
 
-            // TODO(combat) placeholder; used at Combat/PedScript.15.cs:56
-            internal bool IsEnteringVehicle(object p0) { throw new System.NotImplementedException(); }
+            internal static bool IsEnteringVehicle(object ped) => ((GTA.Ped)ped).IsGettingIntoAVehicle;
 
-            // TODO(combat) placeholder; used at Combat/PedScript.15.cs:61
-            internal bool IsGettingUpPed(object p0) { throw new System.NotImplementedException(); }
+            internal static bool IsGettingUpPed(object ped) => ((GTA.Ped)ped).IsGettingUp;
 
-            // TODO(combat) placeholder; used at Combat/PedScript.15.cs:68
-            internal void TickController(object p0) { throw new System.NotImplementedException(); }
+            // The per-tick step of the ped's powers.
+            internal static void TickController(object state) => ((PedState)state).UpdateSegments();
 
             // Same helper as Combat.PedScript.ActionHelper.GetMaxHealth (Combat/PedScript.19.cs:359); called at Combat/PedScript.15.cs:87.
             internal static int GetMaxHealth(object ped) => ((GTA.Ped)ped).MaxHealth;
@@ -66,9 +68,6 @@ namespace Combat
             {
                 return ((Ped)ped).Task;
             }
-
-            // TODO(combat) placeholder; used at Combat/PedScript.15.cs:119
-            internal GTA.RaycastResult RaycastCapsule(object p0, GTA.Math.Vector3 p1, float p2, GTA.IntersectOptions p3) { throw new System.NotImplementedException(); }
 
             // Same helper as Combat.PedScript.AvoidanceState.NormalizeVector (Combat/PedScript.75.cs:208); called at Combat/PedScript.15.cs:119.
             internal static GTA.Math.Vector3 NormalizeVector(GTA.Math.Vector3 vector) {
@@ -81,47 +80,48 @@ namespace Combat
                 return Engine.NativeCalls.ecz(entity);
             }
 
-            // TODO(combat) placeholder; used at Combat/PedScript.15.cs:120 and 1 more
-            internal bool IsAliveEntity(GTA.Entity p0) { throw new System.NotImplementedException(); }
+            // Whether the ped is already converted (PedScript.IsPedTracked).
+            internal static object CallToEntity(object owner, object entity) => ((PedScript)owner).IsPedTracked((Entity)entity);
 
-            // TODO(combat) placeholder; used at Combat/PedScript.15.cs:121 and 2 more
-            internal object NotObject(object p0) { throw new System.NotImplementedException(); }
+            internal static bool HasLoadedState(object entity) => Engine.NativeCalls.EntityExists(entity);
 
-            // TODO(combat) placeholder; used at Combat/PedScript.15.cs:121 and 3 more
-            internal object CallToEntity(object p0, object p1) { throw new System.NotImplementedException(); }
+            // Whether another animator has claimed the ped (PedScript.EvaluateTarget).
+            internal static object InvokeTransition(object owner, Combat.PedScript.DrunkAnimator animator, GTA.Ped ped) => ((PedScript)owner).EvaluateTarget(animator, ped);
 
-            // TODO(combat) placeholder; used at Combat/PedScript.15.cs:127 and 3 more
-            internal bool HasLoadedState(object p0) { throw new System.NotImplementedException(); }
+            // Claims the victim for this animator.
+            internal static void SetTransition(object owner, int handle) => ((PedScript)owner).TrackVehicle(handle);
 
-            // TODO(combat) placeholder; used at Combat/PedScript.15.cs:146
-            internal object InvokeTransition(object p0, Combat.PedScript.DrunkAnimator p1, GTA.Ped p2) { throw new System.NotImplementedException(); }
+            internal static GTA.Native.InputArgument DoubleToInputArgument(double value)
+            {
+                return (GTA.Native.InputArgument)value;
+            }
 
-            // TODO(combat) placeholder; used at Combat/PedScript.15.cs:150
-            internal void SetTransition(object p0, object p1) { throw new System.NotImplementedException(); }
-
-            // TODO(combat) placeholder; used at Combat/PedScript.15.cs:162 and 1 more
-            internal void ClearProjectErrorState() { throw new System.NotImplementedException(); }
-
-            // TODO(combat) placeholder; used at Combat/PedScript.15.cs:223
-            internal GTA.Native.InputArgument DoubleToInputArgument(double p0) { throw new System.NotImplementedException(); }
-
-            // TODO(combat) placeholder; used at Combat/PedScript.15.cs:223 and 1 more
-            internal GTA.Native.InputArgument IntToInputArgument(int p0) { throw new System.NotImplementedException(); }
+            internal static GTA.Native.InputArgument IntToInputArgument(int value)
+            {
+                return (GTA.Native.InputArgument)value;
+            }
 
             // Same helper as Combat.PedScript.AvoidanceState.GetCurrentVehicle (Combat/PedScript.75.cs:269); called at Combat/PedScript.15.cs:246 and 1 more.
             internal static object GetCurrentVehicle(object ped) => ((Ped)ped).CurrentVehicle;
 
-            // TODO(combat) placeholder; used at Combat/PedScript.15.cs:249 and 1 more
-            internal void CallBnv(object p0) { throw new System.NotImplementedException(); }
+            // The ped attacks its DefaultAnchor.
+            internal static void CallBnv(object state) => ((PedState)state).ApplyEffects2();
 
-            // TODO(combat) placeholder; used at Combat/PedScript.15.cs:251
-            internal GTA.Math.Vector2 WorldToScreen(object p0) { throw new System.NotImplementedException(); }
+            // Screen position of a world point; (-1, -1) when it is off screen.
+            internal static GTA.Math.Vector2 WorldToScreen(GTA.Math.Vector3 position)
+            {
+                OutputArgument x = new OutputArgument();
+                OutputArgument y = new OutputArgument();
+                Function.Call(Hash._WORLD3D_TO_SCREEN2D, position.X, position.Y, position.Z, x, y);
+                return new GTA.Math.Vector2(x.GetResult<float>(), y.GetResult<float>());
+            }
 
-            // TODO(combat) placeholder; used at Combat/PedScript.15.cs:277
-            internal bool IsOnScreen(GTA.Ped p0) { throw new System.NotImplementedException(); }
-
-            // TODO(combat) placeholder; used at Combat/PedScript.15.cs:279 and 1 more
-            internal void RestorePedControl() { throw new System.NotImplementedException(); }
+            // Ends the start-up phase; the ped then rests a second (endedAt) before it hunts.
+            internal void RestorePedControl()
+            {
+                State = 0;
+                endedAt = GetNow();
+            }
 
             // Same helper as Combat.PedScript.PedState.AttackContext.NextRandomDouble (Combat/PedScript.61.cs:48); called at Combat/PedScript.15.cs:298.
             internal static double NextRandomDouble(object random)
@@ -132,14 +132,31 @@ namespace Combat
             // Same helper as Combat.PedScript.PedState.DashTracker.IsRagdoll (Combat/PedScript.71.cs:273); called at Combat/PedScript.15.cs:313.
             internal static Boolean IsRagdoll(Object ped) => ((Ped) ped).IsRagdoll;
 
-            // TODO(combat) placeholder; used at Combat/PedScript.15.cs:324
-            internal void UpdateRagdollLoop() { throw new System.NotImplementedException(); }
+            // The start-up animations (chosen once, run each pass while the ped is on its feet):
+            // Drunk totters from side to side, up to drunkFactor units per second.
+            internal void UpdateRagdollLoop()
+            {
+                GetPed().Velocity += GetPed().RightVector * (float)((NextRandomDouble(PedScript.randomSource) * 2d - 1d) * drunkFactor);
+            }
 
-            // TODO(combat) placeholder; used at Combat/PedScript.15.cs:327
-            internal void UpdateRecoveryLoop() { throw new System.NotImplementedException(); }
+            // VeryDrunk goes down and tries to stand up again.
+            internal void UpdateRecoveryLoop()
+            {
+                Engine.NativeCalls.SetRagdoll(GetPed(), 500, 500, Engine.NativeCalls.TRagdollType.try_toStand, true, true, false);
+            }
 
-            // TODO(combat) placeholder; used at Combat/PedScript.15.cs:330
-            internal void UpdateFallLoop() { throw new System.NotImplementedException(); }
+            // runAndFall runs ahead for the first half of the start-up phase, then falls.
+            internal void UpdateFallLoop()
+            {
+                if (GetNow().Subtract(StateStart).TotalMilliseconds < 250d + 250d * drunkFactor)
+                {
+                    GetPed().Velocity = GetPed().ForwardVector * 5f + new GTA.Math.Vector3(0f, 0f, GetPed().Velocity.Z);
+                }
+                else
+                {
+                    Engine.NativeCalls.SetRagdoll(GetPed(), 1000, 1000, Engine.NativeCalls.TRagdollType.Normal, true, true, false);
+                }
+            }
         }
     }
 }

@@ -215,6 +215,9 @@ namespace GTA.Native
         TASK_VEHICLE_TEMP_ACTION,
         SET_DRAW_ORIGIN,
 
+        // Natives for src/Combat's own parts (issue 7)
+        _WORLD3D_TO_SCREEN2D,
+
         // Natives for the jobs
     }
 
