@@ -95,11 +95,11 @@ namespace Combat
 						continue;
 					}
 
-					// Blend drops by blendStep per blast and stops at zero; for example 0.3 minus
+					// Blend drops by smallStep per blast and stops at zero; for example 0.3 minus
 					// 0.5 becomes 0. The start time restarts only when a step is applied.
-					if (blendStep > 0d)
+					if (smallStep > 0d)
 					{
-						state.Blend -= blendStep;
+						state.Blend -= smallStep;
 						if (state.Blend < 0d)
 						{
 							state.Blend = 0d;
@@ -108,10 +108,10 @@ namespace Combat
 					}
 
 					// The screen effect plays only for active entries and only when
-					// screenEffectName is not empty.
-					if (state.IsActive && CompareStrings(screenEffectName, "", false) != 0)
+					// statusText is not empty.
+					if (state.IsActive && CompareStrings(statusText, "", false) != 0)
 					{
-						Function.Call(Hash._START_SCREEN_EFFECT, screenEffectName, 500, false);
+						Function.Call(Hash._START_SCREEN_EFFECT, (string)statusText, 500, false);
 					}
 				}
 
@@ -120,18 +120,18 @@ namespace Combat
 					NativeCalls.AddExplosion(position, NativeCalls.TExplosionType.Bullet, 0.5, 0.5, true, true, (Entity)ExcludedEntity);
 				}
 
-				// A blastScale of zero or less turns off all three particle effects.
-				if (blastScale > 0d)
+				// A halfStep of zero or less turns off all three particle effects.
+				if (halfStep > 0d)
 				{
-					NativeCalls.StartParticleEffect(NativeCalls.PlayerPed, GetNativeHash(45830), GetNativeHash(7492), NormalizeCoords(position), new Vector3(0f, 0f, 0f), 0.4 * blastScale, 1d, false, 2000, ((Player)GetPlayer()).Character, -1d, -1d, true);
+					NativeCalls.StartParticleEffect(NativeCalls.PlayerPed, GetNativeHash(45830), GetNativeHash(7492), NormalizeCoords(position), new Vector3(0f, 0f, 0f), 0.4 * halfStep, 1d, false, 2000, ((Player)GetPlayer()).Character, -1d, -1d, true);
 					// Each colour call reads the most recently started effect, so it has to come
 					// straight after the StartParticleEffect it tints.
 					DrawGreenMarker(GetMarkerHandle(), 50d, 255d, 50d);
-					NativeCalls.StartParticleEffect(NativeCalls.PlayerPed, GetNativeHash(45854), GetNativeHash(45392), NormalizeCoords(position), new Vector3(0f, 0f, 0f), 0.5 * blastScale, 1d, false, 2000, (Entity)GetPlayerCharacter(Game.Player), -1d, -1d, true);
+					NativeCalls.StartParticleEffect(NativeCalls.PlayerPed, GetNativeHash(45854), GetNativeHash(45392), NormalizeCoords(position), new Vector3(0f, 0f, 0f), 0.5 * halfStep, 1d, false, 2000, (Entity)GetPlayerCharacter(Game.Player), -1d, -1d, true);
 					NativeCalls.SetEffectColour(GetMarkerHandle(), 50d, 255d, 50d);
-					// This third effect sets its scale near zero and passes 10 times blastScale in
+					// This third effect sets its scale near zero and passes 10 times halfStep in
 					// the next argument, with a 200 duration in place of 2000.
-					NativeCalls.StartParticleEffect(NativeCalls.PlayerPed, HashLookup.Get(45890), GetNativeHash(45938), NormalizeCoords(position), new Vector3(0f, 0f, 0f), 0.0001, 10d * blastScale, false, 200, (Entity)GetPlayerCharacter(Game.Player), -1d, -1d, true);
+					NativeCalls.StartParticleEffect(NativeCalls.PlayerPed, HashLookup.Get(45890), GetNativeHash(45938), NormalizeCoords(position), new Vector3(0f, 0f, 0f), 0.0001, 10d * halfStep, false, 200, (Entity)GetPlayerCharacter(Game.Player), -1d, -1d, true);
 					NativeCalls.SetEffectColour(GetMarkerHandle(), 50d, 255d, 50d);
 				}
 			}

@@ -221,7 +221,7 @@ namespace Combat
                             // fsu is set only when the force length exceeds the configured
                             // ShieldLevel.
                             request.fsu = force.Length() > ((ActorData)((PedState)this.Owner).Config).ShieldLevel;
-                            request.fta = ((ActorData)((PedState)this.Owner).Config).dst;
+                            request.fta = ((ActorData)((PedState)this.Owner).Config).PowerLevel;
                             request.ftb = ((ActorData)((PedState)this.Owner).Config).ChargeLevel;
 
                             // Occupants receive the same ragdoll, push and force as their vehicle.
@@ -232,7 +232,7 @@ namespace Combat
 
                                 NativeCalls.EffectRequest occupantRequest = NativeCalls.ece(occupant, force, 500, Bone.SKEL_ROOT, "");
                                 occupantRequest.fsu = force.Length() > ((ActorData)((PedState)this.Owner).Config).ShieldLevel;
-                                occupantRequest.fta = ((ActorData)((PedState)this.Owner).Config).dst;
+                                occupantRequest.fta = ((ActorData)((PedState)this.Owner).Config).PowerLevel;
                                 occupantRequest.ftb = ((ActorData)((PedState)this.Owner).Config).ChargeLevel;
                             }
                         }

@@ -198,7 +198,7 @@ namespace Combat
                             // The flag is set only when the force magnitude exceeds the configured
                             // ShieldLevel.
                             request.fsu = force.Length() > config.ShieldLevel;
-                            request.fta = config.dst;
+                            request.fta = config.PowerLevel;
                             request.ftb = config.ChargeLevel;
 
                             foreach (Ped occupant in occupants)
@@ -209,7 +209,7 @@ namespace Combat
                                 // values of their own.
                                 NativeCalls.EffectRequest occupantRequest = NativeCalls.ece(occupant, force, checked((int)RoundDouble(500d * ComputeEntityScore(Owner, entity))), Bone.SKEL_ROOT, "");
                                 occupantRequest.fsu = force.Length() > config.ShieldLevel;
-                                occupantRequest.fta = config.dst;
+                                occupantRequest.fta = config.PowerLevel;
                                 occupantRequest.ftb = config.ChargeLevel;
                             }
                         }

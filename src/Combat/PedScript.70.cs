@@ -153,7 +153,7 @@ namespace Combat
                     {
                         if (state.IsEnabled)
                         {
-                            PedScript.CheckState(Owner);
+                            CheckState(Owner);
                         }
                         // The wait scales with GetElapsed. For example, a factor of 2 waits 500
                         // ms. Queued attacks skip the wait.

@@ -22,14 +22,19 @@ namespace Combat
     {
         partial class ActorData
         {
-            // TODO(combat) placeholder; used at Combat/PedScript.21.cs:180
-            internal ActorData(Combat.PedScript.PedState p0) { throw new System.NotImplementedException(); }
+            // The other values are the character's settings and start at zero; the four drawables
+            // that decide whether an outfit swap applies start at -1, which marks "no variant"
+            // (ApplyDrawable, ApplySecondaryDrawable, ApplyPedComponents, ApplyPedProps).
+            internal ActorData(Combat.PedScript.PedState state)
+            {
+                HandsVariant = (Engine.NativeCalls.pedDrawableID)(-1);
+                HeadVariant = (Engine.NativeCalls.pedDrawableID)(-1);
+                HandsDrawable = (Engine.NativeCalls.pedDrawableID)(-1);
+                HeadDrawable = (Engine.NativeCalls.pedDrawableID)(-1);
+            }
 
             // TODO(combat) never set; read at Combat/PedScript.31.cs:42
             internal int MaxRagdollTicks;
-
-            // TODO(combat) never set; read at Combat/PedScript.63.cs:224 and 4 more
-            internal object dst;
         }
     }
 }

@@ -51,15 +51,6 @@ namespace Combat
 
             // Undeclared before; set and read at Combat/PedScript.16.cs:153 and 1 more.
             internal System.DateTime Timestamp;
-
-            // TODO(combat) never set; read at Combat/PedScript.2.2.cs:100 and 1 more
-            internal double blendStep;
-
-            // TODO(combat) never set; read at Combat/PedScript.2.2.cs:112 and 1 more
-            internal string screenEffectName;
-
-            // TODO(combat) never set; read at Combat/PedScript.2.2.cs:124 and 3 more
-            internal double blastScale;
         }
     }
 }

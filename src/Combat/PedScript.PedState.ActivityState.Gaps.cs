@@ -24,8 +24,10 @@ namespace Combat
         {
             partial class ActivityState
             {
-                // TODO(combat) placeholder; used at Combat/PedScript.21.cs:49
-                internal ActivityState(Combat.PedScript.PedState p0) { throw new System.NotImplementedException(); }
+                internal ActivityState(Combat.PedScript.PedState owner)
+                {
+                    this.owner = owner;
+                }
             }
         }
     }

@@ -27,8 +27,8 @@ namespace Combat
                 // Same helper as Combat.PedScript.PedState.PedChaseTask.IsRagdolled (Combat/n.p.u.5d.cs:243); called at Combat/PedScript.70.cs:39.
                 internal static bool IsRagdolled(object entity) => ((GTA.Ped)entity).IsRagdoll;
 
-                // TODO(combat) placeholder; used at Combat/PedScript.70.cs:41 and 6 more
-                internal void SetTaskUpdate(Combat.PedScript.PedState.ArcCamera p0, bool p1) { throw new System.NotImplementedException(); }
+                // Same as Combat.PedScript.PedState.DashTracker.ApplyCombatMode (Combat/PedScript.71.cs:280): ends the attack.
+                internal static void SetTaskUpdate(Combat.PedScript.PedState.ArcCamera camera, bool force) => camera.Reset(force);
 
                 // Same helper as Combat.PedScript.PedState.BlastEffectRoutine.ScaleVector7 (Combat/PedScript.64.cs:154); called at Combat/PedScript.70.cs:65 and 4 more.
                 internal static Vector3 ScaleVector11(Vector3 vector, float factor)
@@ -42,8 +42,8 @@ namespace Combat
                     return ((Entity)entity).GetOffsetFromWorldCoords(worldCoords);
                 }
 
-                // TODO(combat) placeholder; used at Combat/PedScript.70.cs:66 and 1 more
-                internal void FinishTask(object p0) { throw new System.NotImplementedException(); }
+                // Same as Combat.PedScript.PedState.DashTracker.ResetPunch (Combat/PedScript.71.cs:310).
+                internal static void FinishTask(object state) => ((PedState)state).UpdateBlend2();
 
                 // Same helper as Combat.PedScript.PedState.BlastEffectRoutine.NormalizeVector9 (Combat/PedScript.64.cs:134); called at Combat/PedScript.70.cs:88 and 2 more.
                 internal static Vector3 NormalizeVector12(Vector3 vector)
@@ -57,8 +57,8 @@ namespace Combat
                     return ((Entity)entity).Position;
                 }
 
-                // TODO(combat) placeholder; used at Combat/PedScript.70.cs:92
-                internal GTA.Math.Vector3 ProjectVector(object p0, double p1) { throw new System.NotImplementedException(); }
+                // The rotation that looks along a direction (as DashTracker's stage 2 turns its attacker).
+                internal static GTA.Math.Vector3 ProjectVector(GTA.Math.Vector3 direction, double roll) => Engine.NativeCalls.DirectionToRotation(direction, roll);
 
                 // Same helper as Combat.PedScript.PedState.TaskBase.Subtract (Combat/PedScript.52.cs:451); called at Combat/PedScript.70.cs:92 and 3 more.
                 internal static Vector3 Subtract3(Vector3 left, Vector3 right)
@@ -70,8 +70,8 @@ namespace Combat
                 internal static GTA.Math.Vector3 GetRotation(object entity
                 ) => ((Entity)entity).Rotation;
 
-                // TODO(combat) placeholder; used at Combat/PedScript.70.cs:141 and 8 more
-                internal void BindPedTask(object p0, object p1, object p2, double p3) { throw new System.NotImplementedException(); }
+                // Same as Combat.PedScript.PedState.DashTracker.ApplyEffect (Combat/PedScript.71.cs:319): the clip's play rate.
+                internal static void BindPedTask(object entity, object dictionary, object animation, double speed) => Engine.NativeCalls.SetAnimSpeed(entity, dictionary, animation, speed);
 
                 // Same helper as Combat.PedScript.PedState.AttachmentController.GetElapsed (Combat/PedScript.58.cs:413); called at Combat/PedScript.70.cs:160.
                 internal static double GetElapsed(object state)
@@ -79,8 +79,11 @@ namespace Combat
                     return ((PedState)state).GetScale();
                 }
 
-                // TODO(combat) placeholder; used at Combat/PedScript.70.cs:171 and 2 more
-                internal void CanContinue(object p0) { throw new System.NotImplementedException(); }
+                // Same as Combat.PedScript.PedState.DashTracker.TryCancel (Combat/PedScript.71.cs:355).
+                internal static bool CanContinue(object state) => ((PedState)state).TryStopEffect();
+
+                // Same as Combat.PedScript.PedState.DashTracker.IsBusy (Combat/PedScript.71.cs:325); called at Combat/PedScript.70.cs:156.
+                internal static bool CheckState(object state) => ((PedState)state).TryPlayAnim();
 
                 // Same helper as Combat.PedScript.PedState.FlightStateMachine.ToVector (Combat/FlightStateMachine.cs:352); called at Combat/PedScript.70.cs:178 and 1 more.
                 internal static Vector3 ToVector(double o)
@@ -94,11 +97,11 @@ namespace Combat
                     return ((Entity)entity).Heading;
                 }
 
-                // TODO(combat) placeholder; used at Combat/PedScript.70.cs:199 and 1 more
-                internal void AssignTarget(object p0, object p1, bool p2) { throw new System.NotImplementedException(); }
+                // Same as Combat.PedScript.PedState.DashTracker.SetTargetEntity (Combat/PedScript.71.cs:343).
+                internal static void AssignTarget(object state, object entity, bool flag) => ((PedState)state).ApplyHit((Entity)entity, flag);
 
-                // TODO(combat) placeholder; used at Combat/PedScript.70.cs:278 and 1 more
-                internal void SetNativeLink(object p0, object p1, object p2, double p3) { throw new System.NotImplementedException(); }
+                // Puts the clip at a phase (as stages 11 and 12 do with SetAnimTime).
+                internal static void SetNativeLink(object entity, object dictionary, object animation, double phase) => Engine.NativeCalls.SetAnimTime(entity, dictionary, animation, phase);
 
                 // Same helper as App.MediaPlayer.Actions.BodyParts.PartTask.EntityExists (App/MediaPlayer.10.cs:287); called at Combat/PedScript.70.cs:288 and 1 more.
                 internal static bool EntityExists(object entity)
@@ -106,8 +109,8 @@ namespace Combat
                     return Engine.NativeCalls.ecz(entity);
                 }
 
-                // TODO(combat) placeholder; used at Combat/PedScript.70.cs:392
-                internal void CheckNative(int p0, double p1, object p2) { throw new System.NotImplementedException(); }
+                // The impact shake of stage 4 (Engine.NativeCalls.ShakeCamera), for the slam.
+                internal static void CheckNative(int kind, double strength, GTA.Math.Vector3 position) => Engine.NativeCalls.ShakeCamera(kind, strength, position);
 
                 // Same helper as Combat.PedScript.PedState.AttackContext.ResetSession (Combat/PedScript.60.cs:308); called at Combat/PedScript.69.cs:314.
                 internal static void ResetSession()

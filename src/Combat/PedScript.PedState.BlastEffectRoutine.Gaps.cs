@@ -24,8 +24,13 @@ namespace Combat
         {
             partial class BlastEffectRoutine
             {
-                // TODO(combat) placeholder; used at Combat/PedScript.21.cs:127 and 1 more
-                internal BlastEffectRoutine(Combat.PedScript.PedState p0, int p1) : base(p0, p1) { throw new System.NotImplementedException(); }
+                // The ranges start where Reset puts them back: 0 to 1, alert radius 1.
+                internal BlastEffectRoutine(Combat.PedScript.PedState owner, int slot = -1) : base(owner, slot)
+                {
+                    MinimumRange = 0d;
+                    MaximumRange = 1d;
+                    AlertRadius = 1d;
+                }
             }
         }
     }

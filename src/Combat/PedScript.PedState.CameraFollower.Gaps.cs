@@ -30,17 +30,17 @@ namespace Combat
                     ScriptHost.Bootstrap.kjx();
                 }
 
-                // TODO(combat) placeholder; used at Combat/PedScript.46.cs:385
-                internal void ReleaseHost(object p0) { throw new System.NotImplementedException(); }
+                // Ends the host's glide, as the attack parts do before they hold their ped
+                // (e.g. Combat.PedScript.PedState.DashTracker.ResetPunch, Combat/PedScript.71.cs:310).
+                internal static void ReleaseHost(object state) => ((PedState)state).UpdateBlend2();
 
                 // Same helper as Combat.PedScript.PedState.TaskBase.RefreshHost (Combat/PedScript.53.cs:31); called at Combat/PedScript.46.cs:388.
                 internal static void RefreshHost(object state) => ((PedState)state).EnablePathing();
 
-                // TODO(combat) placeholder; used at Combat/PedScript.46.cs:397
-                internal GTA.Math.Vector3 Stabilize(GTA.Math.Vector3 p0) { throw new System.NotImplementedException(); }
+                // The ground under a point, so the follow anchor lies on the ground below the subject.
+                internal static GTA.Math.Vector3 Stabilize(GTA.Math.Vector3 position) => Engine.NativeCalls.edr(position);
 
-                // TODO(combat) placeholder; used at Combat/PedScript.46.cs:397
-                internal GTA.Math.Vector3 GetUpOffset() { throw new System.NotImplementedException(); }
+                internal static GTA.Math.Vector3 GetUpOffset() => GTA.Math.Vector3.WorldUp;
             }
         }
     }

@@ -24,8 +24,11 @@ namespace Combat
         {
             partial class ChaseState
             {
-                // TODO(combat) placeholder; used at Combat/n.p.u.5d.cs:326
-                internal void ClearPlayerFlags() { throw new System.NotImplementedException(); }
+                // Same start-up call as Combat.PedScript.PedState.PedChaseTask.ResetSharedState (Combat/n.p.u.5d.cs:220); called at Combat/n.p.u.5d.cs:326.
+                internal static void ClearPlayerFlags()
+                {
+                    ScriptHost.Bootstrap.kjx();
+                }
             }
         }
     }

@@ -24,8 +24,11 @@ namespace Combat
         {
             partial class DashTracker
             {
-                // TODO(combat) placeholder; used at Combat/PedScript.21.cs:123
-                internal DashTracker(Combat.PedScript.PedState p0, int p1) : base(p0, p1) { throw new System.NotImplementedException(); }
+                // The punch weight starts where Reset puts it back: 1.
+                internal DashTracker(Combat.PedScript.PedState owner, int slot = -1) : base(owner, slot)
+                {
+                    Weight = 1d;
+                }
 
                 // Undeclared before; set and read at Combat/PedScript.71.cs:27 and 20 more.
                 internal object owner;

@@ -24,8 +24,11 @@ namespace Combat
         {
             partial class FlightStateMachine
             {
-                // TODO(combat) placeholder; used at Combat/PedState.ApproachBehavior.cs:412
-                internal void EnsureBootstrapped() { throw new System.NotImplementedException(); }
+                // Same start-up call as Combat.PedScript.PedState.PedChaseTask.ResetSharedState (Combat/n.p.u.5d.cs:220); called at Combat/PedState.ApproachBehavior.cs:412.
+                internal static void EnsureBootstrapped()
+                {
+                    ScriptHost.Bootstrap.kjx();
+                }
             }
         }
     }

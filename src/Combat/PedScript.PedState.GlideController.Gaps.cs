@@ -24,8 +24,11 @@ namespace Combat
         {
             partial class GlideController
             {
-                // TODO(combat) placeholder; used at Combat/PedScript.68.cs:310
-                internal void ClearSharedState() { throw new System.NotImplementedException(); }
+                // Same start-up call as Combat.PedScript.PedState.PedChaseTask.ResetSharedState (Combat/n.p.u.5d.cs:220); called at Combat/PedScript.68.cs:310.
+                internal static void ClearSharedState()
+                {
+                    ScriptHost.Bootstrap.kjx();
+                }
             }
         }
     }

@@ -170,7 +170,7 @@ namespace Combat
                             Engine.NativeCalls.EffectRequest request = Engine.NativeCalls.ece(hit, impulse, checked((int)RoundDouble(strength * strengthScale * GetThresholdValue(entity))), Bone.SKEL_ROOT, "");
                             // fsu is set only when the impulse length exceeds ShieldLevel.
                             request.fsu = impulse.Length() > ((ActorData)Config).ShieldLevel;
-                            request.fta = ((ActorData)Config).dst;
+                            request.fta = ((ActorData)Config).PowerLevel;
                             request.ftb = ((ActorData)Config).ChargeLevel;
                         }
                     }
