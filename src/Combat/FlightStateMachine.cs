@@ -112,11 +112,11 @@ namespace Combat
 							{
 								// The queued variant blends in twice as fast and starts further
 								// into the clip.
-								Engine.NativeCalls.PlayAnim(approachTarget, GetNativeHash(9852), GetNativeHash(43400), 4.0 * ((PedState)Owner).AnimRate, flags, false, 1.0, 0.23302997648716, true);
+								Engine.NativeCalls.PlayAnim(approachTarget, GetNativeHash(9852), GetNativeHash(43400), 4.0 * ((PedState)Owner).BlendSpeed, flags, false, 1.0, 0.23302997648716, true);
 							}
 							else
 							{
-								Engine.NativeCalls.PlayAnim(approachTarget, GetNativeHash(9852), GetNativeHash(43400), 8.0 * ((PedState)Owner).AnimRate, flags, false, 1.0, 0.34802997648716, true);
+								Engine.NativeCalls.PlayAnim(approachTarget, GetNativeHash(9852), GetNativeHash(43400), 8.0 * ((PedState)Owner).BlendSpeed, flags, false, 1.0, 0.34802997648716, true);
 							}
 							return;
 						}

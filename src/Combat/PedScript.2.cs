@@ -114,10 +114,10 @@ namespace Combat
             CompleteTask(SelectedTarget);
             CompleteTask(cameraTarget);
             CompleteTask(cameraBlip);
-            // The attachment is reached only when a grab exists and it has one.
-            if (activeGrab != null && ((PedState)activeGrab).Attachment != null)
+            // The grab's settings sheet is closed only when a grab exists and it has one.
+            if (activeGrab != null && ((PedState)activeGrab).Menu != null)
             {
-                CompleteTask(ReadCurrentValue(((PedState)activeGrab).Attachment));
+                CompleteTask(ReadCurrentValue(((PedState)activeGrab).Menu));
             }
             if (activeController != null)
             {

@@ -59,13 +59,13 @@ namespace Combat {
 				IsQueued = true;
 				TimeScale = 1d;
 				Multiplier = 1d;
-				effectHandles = new List<int>();
+				HitHandles = new List<int>();
 				Body = LookupValue(43208);
 				Headline = LookupValue(8104);
-				// MinStep and MaxStep differ by exactly 0.04, so the window is 0.0411534279584885
-				// to 0.0811534279584885.
-				MinStep = 0.0411534279584885;
-				MaxStep = 0.0811534279584885;
+				// The launch clip (Headline/Body) starts at AnimPhase and is held at AnimTime, 0.04
+				// later.
+				AnimPhase = 0.0411534279584885;
+				AnimTime = 0.0811534279584885;
 				Direction2 = 1d;
 				TurnRate = 200d;
 				ClimbRate = 1d;
@@ -112,8 +112,8 @@ namespace Combat {
 				NearbyEntities = new List<Entity>();
 				MarkedEntities = new List<Entity>();
 				Carrier = new CarryBehaviour(this, -1);
-				EffectScale = 1d;
-				EffectAlpha = 1d;
+				AnimSpeed = 1d;
+				BlendSpeed = 1d;
 
 				// These parts receive this state before Owner and Target are assigned further
 				// down, so their constructors cannot rely on either.

@@ -36,7 +36,7 @@ namespace Combat
             {
                 // Any of these conditions forces full blend, but the early return below still
                 // applies afterwards.
-                var full = (qo && IsActive) || (qp && IsDisabled) || (qq && !IsDisabled);
+                var full = (globalFlag12 && IsActive) || (globalFlag13 && IsDisabled) || (globalFlag14 && !IsDisabled);
 
                 if (full)
                 {

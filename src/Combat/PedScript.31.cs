@@ -63,8 +63,8 @@ public partial class PedScript : Script
 			if (!force)
 			{
 				DateTime now = DateAndTime.Now;
-				TimeSpan elapsed = now.Subtract(LastToggleTime);
-				// Debounce: a non-forced toggle within 1000 ms of LastToggleTime is ignored.
+				TimeSpan elapsed = now.Subtract(LastTick2);
+				// Debounce: a non-forced toggle within 1000 ms of LastTick2 is ignored.
 				if (elapsed.TotalMilliseconds < 1000.0)
 				{
 					return;
@@ -249,7 +249,7 @@ public partial class PedScript : Script
 			}
 			if (FlightState == TForcedFlightState.fast)
 			{
-				UpdateFlight();
+				Update();
 				CanAdvance = true;
 			}
 			else if (FlightState == TForcedFlightState.hyper)
@@ -276,7 +276,7 @@ public partial class PedScript : Script
 			if (FlightState != TForcedFlightState.fast && FlightState != TForcedFlightState.hyper)
 			{
 				RunFlightStateMachine();
-				UpdateBehaviour();
+				UpdateBehaviour2();
 			}
 		}
 

@@ -227,29 +227,29 @@ namespace Combat
 					{
 						return;
 					}
-					// A gentle pickup is refused outright unless avd is set on the owner.
-					bool blocked = pGently && !this.owner.avd;
+					// A gentle pickup is refused outright unless CanAttack is set on the owner.
+					bool blocked = pGently && !this.owner.CanAttack;
 					if (blocked)
 					{
 						return;
 					}
 					// A gentle pickup of a target that IsTargetFree reports true skips the
-					// permission flags; every other case checks avc for free targets or ave for
-					// heavy ones. A target that is neither free nor heavy passes without a flag
+					// permission flags; every other case checks CanMove for free targets or CanGrab
+					// for heavy ones. A target that is neither free nor heavy passes without a flag
 					// check.
 					bool needsPermission = !pGently || !IsTargetFree(pTarget);
 					if (needsPermission)
 					{
 						if (IsTargetFree(pTarget))
 						{
-							if (!this.owner.avc)
+							if (!this.owner.CanMove)
 							{
 								return;
 							}
 						}
 						else if (IsTargetHeavy(pTarget))
 						{
-							if (!this.owner.ave)
+							if (!this.owner.CanGrab)
 							{
 								return;
 							}

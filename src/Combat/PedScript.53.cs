@@ -210,11 +210,11 @@ namespace Combat
                     }
                     else if (PainLevel == 2)
                     {
-                        // Once the animation has played to its end, it is reversed at RecoilSpeed
+                        // Once the animation has played to its end, it is reversed at AnimSpeed
                         // and the back-and-forth bite stage (state 3) begins.
                         if (Engine.NativeCalls.IsAnimTimeBelow(GetPed(), GetHash(9636), GetHash(70746), 1d))
                         {
-                            Engine.NativeCalls.SetAnimSpeed(GetPed(), GetHash(9636), Localization.HashLookup.GetString(70746), -1d * ((PedState)Owner).RecoilSpeed);
+                            Engine.NativeCalls.SetAnimSpeed(GetPed(), GetHash(9636), Localization.HashLookup.GetString(70746), -1d * ((PedState)Owner).AnimSpeed);
                             // A direction of -1 means the clip now runs backward toward the lower
                             // limit checked in state 3.
                             attackPhase = -1;
@@ -227,9 +227,9 @@ namespace Combat
                         else
                         {
                             Engine.NativeCalls.animFlags flags = Engine.NativeCalls.animFlags.unk2_air;
-                            // The clip plays forward at twice AttackSpeed, starting from the same
+                            // The clip blends in at twice BlendSpeed, starting from the same
                             // phase that state 3 uses as its upper bite limit.
-                            Engine.NativeCalls.PlayAnimation(GetPed(), GetHash(9636), GetHash(70746), 2d * ((PedState)Owner).AttackSpeed, flags, false, 1d, 0.272994263768196, true);
+                            Engine.NativeCalls.PlayAnimation(GetPed(), GetHash(9636), GetHash(70746), 2d * ((PedState)Owner).BlendSpeed, flags, false, 1d, 0.272994263768196, true);
                         }
                     }
                     else if (PainLevel == 3)

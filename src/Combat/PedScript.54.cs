@@ -72,7 +72,7 @@ namespace Combat
 					// is released.
 					if (!pendingHit)
 					{
-						((PedScript)((PedState)Owner).auq).UpdatePedBehavior(GetPed(), (GTA.Ped)Target, false);
+						((PedScript)((PedState)Owner).Owner).UpdatePedBehavior(GetPed(), (GTA.Ped)Target, false);
 					}
 					// The victim is detached if it is still attached or if no hit is pending.
 					if (IsEntityAttached(Target) || !pendingHit)

@@ -38,18 +38,18 @@ namespace Combat
 							{
 								flags = NativeCalls.animFlags.upperBodySecondary;
 							}
-							NativeCalls.PlayAnim(TargetPed, GetLabel(9852), GetLabel(71214), 4d * ((PedState)Owner).AnimRate, flags, false, 1d, 0.13, true);
+							NativeCalls.PlayAnim(TargetPed, GetLabel(9852), GetLabel(71214), 4d * ((PedState)Owner).BlendSpeed, flags, false, 1d, 0.13, true);
 						}
 						else
 						{
-							StartBlend(TargetPed, GetLabel(9852), HashLookup.Resolve(71214), 0.1 * ((PedState)Owner).BlendFactor);
+							StartBlend(TargetPed, GetLabel(9852), HashLookup.Resolve(71214), 0.1 * ((PedState)Owner).AnimSpeed);
 							// Advances immediately when the owner is disabled or flagged;
 							// otherwise it waits until more than 300 ms have passed since the last
 							// event.
 							if (!((PedState)Owner).IsEnabled || HasFlagD(Owner) || GetCurrentTime5().Subtract(LastEventTime).TotalMilliseconds > 300d)
 							{
 								PainLevel = 3;
-								StartBlend(TargetPed, GetLabel(9852), GetLabel(71214), 0.1 * ((PedState)Owner).BlendFactor);
+								StartBlend(TargetPed, GetLabel(9852), GetLabel(71214), 0.1 * ((PedState)Owner).AnimSpeed);
 								LastEventTime = Microsoft.VisualBasic.DateAndTime.Now;
 							}
 						}
@@ -61,7 +61,7 @@ namespace Combat
 						if (GetCurrentTime5().Subtract(LastEventTime).TotalMilliseconds > 125d * GetElapsed(Owner))
 						{
 							PainLevel = 4;
-							StartBlend(TargetPed, HashLookup.Resolve(9852), GetLabel(71214), 1d * ((PedState)Owner).BlendFactor);
+							StartBlend(TargetPed, HashLookup.Resolve(9852), GetLabel(71214), 1d * ((PedState)Owner).AnimSpeed);
 							// The held item is attached to the right hand and hidden with zero
 							// alpha, so it moves with the hand without being seen.
 							if (IsTargetValid(((EntityHandle)TargetHandle).Value))

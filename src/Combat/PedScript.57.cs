@@ -49,7 +49,7 @@ namespace Combat
                             {
                                 flags = Engine.NativeCalls.animFlags.upperBody_secondary;
                             }
-                            Engine.NativeCalls.PlayAnim(TargetPed, GetLabel(8462), GetLabel(47680), 4.0d * owner.PlaybackSpeed, flags, false, 1.0d, 0.228047511577606, true);
+                            Engine.NativeCalls.PlayAnim(TargetPed, GetLabel(8462), GetLabel(47680), 4.0d * owner.BlendSpeed, flags, false, 1.0d, 0.228047511577606, true);
                             return;
                         }
 

@@ -45,13 +45,13 @@ namespace Combat
                                 // instead of the default flag.
                                 flags = Engine.NativeCalls.animFlags.upperBodySecondary;
                             }
-                            Engine.NativeCalls.PlayAnimation(targetPed, ResolveKey(10104), ResolveKey(71618), 4d * owner.BlendSpeedScale, flags, false, 1d, 0.264384898543358, true);
+                            Engine.NativeCalls.PlayAnimation(targetPed, ResolveKey(10104), ResolveKey(71618), 4d * owner.BlendSpeed, flags, false, 1d, 0.264384898543358, true);
                             return;
                         }
 
-                        // Holds the animation at 0.1 × AnimSpeedScale, a slow start, e.g. 0.1 with
+                        // Holds the animation at 0.1 × AnimSpeed, a slow start, e.g. 0.1 with
                         // a scale of 1.
-                        ApplyEffect(targetPed, ResolveKey(10104), ResolveKey(71618), 0.1 * owner.AnimSpeedScale);
+                        ApplyEffect(targetPed, ResolveKey(10104), ResolveKey(71618), 0.1 * owner.AnimSpeed);
 
                         bool advance = true;
                         // With the owner enabled and its state not ready, stage 4 advances only
@@ -68,7 +68,7 @@ namespace Combat
                             // lastCheckTime is reset on entering stage 5, so the 400 ms wait there
                             // is measured from this point.
                             PainLevel = 5;
-                            ApplyEffect(targetPed, ResolveKey(10104), ResolveKey(71618), 0.1 * owner.AnimSpeedScale);
+                            ApplyEffect(targetPed, ResolveKey(10104), ResolveKey(71618), 0.1 * owner.AnimSpeed);
                             ResetEntityState(((App.Grabbing.AttachmentController)owner.Handle).Config);
                             lastCheckTime = DateAndTime.Now;
                         }
@@ -83,12 +83,12 @@ namespace Combat
                         }
 
                         // Stage 5 is a fixed delay: more than 400 ms after entering it, playback
-                        // is sped up to 1.3 × AnimSpeedScale and stage 6 begins.
+                        // is sped up to 1.3 × AnimSpeed and stage 6 begins.
                         TimeSpan elapsed = GetCurrentTime6().Subtract(lastCheckTime);
                         if (elapsed.TotalMilliseconds > 400d)
                         {
                             PainLevel = 6;
-                            Engine.NativeCalls.SetAnimSpeed(targetPed, ResolveKey(10104), ResolveKey(71618), 1.3 * owner.AnimSpeedScale);
+                            Engine.NativeCalls.SetAnimSpeed(targetPed, ResolveKey(10104), ResolveKey(71618), 1.3 * owner.AnimSpeed);
                         }
                         return;
                     }
@@ -109,7 +109,7 @@ namespace Combat
                         }
 
                         PainLevel = 7;
-                        Engine.NativeCalls.SetAnimSpeed(targetPed, ResolveKey(10104), ResolveKey(71618), 0.85 * owner.AnimSpeedScale);
+                        Engine.NativeCalls.SetAnimSpeed(targetPed, ResolveKey(10104), ResolveKey(71618), 0.85 * owner.AnimSpeed);
                         DetachEntity(Target);
                         // The target is detached before being ragdolled.
                         Engine.NativeCalls.SetPedToRagdoll((Ped)Target, 1000, 1000, Engine.NativeCalls.TRagdollType.Default, true, true, false);

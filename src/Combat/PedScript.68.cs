@@ -98,7 +98,7 @@ namespace Combat
                         // on the next update, once the animation is playing.
                         if (!NativeCalls.IsPlayingAnim(target, ResolveHash(8104), ResolveHash(72060), 1d))
                         {
-                            NativeCalls.PlayAnim(target, ResolveHash(8104), ResolveHash(72060), 2d * owner.AnimRate, NativeCalls.animFlags.unk2_air, false, 1d, 0.0605354329943657, true);
+                            NativeCalls.PlayAnim(target, ResolveHash(8104), ResolveHash(72060), 2d * owner.BlendSpeed, NativeCalls.animFlags.unk2_air, false, 1d, 0.0605354329943657, true);
                             return;
                         }
                         PainLevel = 3;

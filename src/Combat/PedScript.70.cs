@@ -123,7 +123,7 @@ namespace Combat
                             }
                             if (IsQueued)
                             {
-                                Engine.NativeCalls.PlayAnim(targetPed, GetNativeHash(9852), GetNativeHash(71214), 8.0 * state.AnimSpeed, flags, false, 1.0, 0.128944628089666, true);
+                                Engine.NativeCalls.PlayAnim(targetPed, GetNativeHash(9852), GetNativeHash(71214), 8.0 * state.BlendSpeed, flags, false, 1.0, 0.128944628089666, true);
                             }
                             else
                             {
@@ -134,17 +134,17 @@ namespace Combat
                                 {
                                     startPhase = 0.025;
                                 }
-                                Engine.NativeCalls.PlayAnim(targetPed, GetNativeHash(9852), GetNativeHash(71214), 4.0 * state.AnimSpeed, flags, false, 1.0, startPhase, true);
+                                Engine.NativeCalls.PlayAnim(targetPed, GetNativeHash(9852), GetNativeHash(71214), 4.0 * state.BlendSpeed, flags, false, 1.0, startPhase, true);
                             }
                             return;
                         }
-                        BindPedTask(targetPed, Localization.HashLookup.Lookup(9852), GetNativeHash(71214), 0.1 * state.AnimBlendRate);
+                        BindPedTask(targetPed, Localization.HashLookup.Lookup(9852), GetNativeHash(71214), 0.1 * state.AnimSpeed);
                         // A non-enabled owner advances right away. An enabled one waits for
                         // TryPlayAnim or 300 ms, whichever comes first.
                         if (!state.IsEnabled || state.TryPlayAnim() || GetNow().Subtract(stateStart).TotalMilliseconds > 300.0)
                         {
                             PainLevel = 3;
-                            BindPedTask(targetPed, Localization.HashLookup.Lookup(9852), GetNativeHash(71214), 0.1 * state.AnimBlendRate);
+                            BindPedTask(targetPed, Localization.HashLookup.Lookup(9852), GetNativeHash(71214), 0.1 * state.AnimSpeed);
                             stateStart = GetNow();
                         }
                         return;
@@ -160,7 +160,7 @@ namespace Combat
                         if (GetNow().Subtract(stateStart).TotalMilliseconds > 250.0 * GetElapsed(Owner) || IsQueued)
                         {
                             PainLevel = 4;
-                            BindPedTask(targetPed, Localization.HashLookup.Lookup(9852), GetNativeHash(71214), 1.5 * state.AnimBlendRate);
+                            BindPedTask(targetPed, Localization.HashLookup.Lookup(9852), GetNativeHash(71214), 1.5 * state.AnimSpeed);
                         }
                         return;
                     }
@@ -235,7 +235,7 @@ namespace Combat
                         // halve this rate again.
                         if (!Engine.NativeCalls.IsAnimPlaying(targetPed, GetNativeHash(9852), GetNativeHash(71214), 0.285944628089666))
                         {
-                            BindPedTask(targetPed, Localization.HashLookup.Lookup(9852), Localization.HashLookup.Lookup(71214), 0.25 * state.AnimBlendRate * blendFactor);
+                            BindPedTask(targetPed, Localization.HashLookup.Lookup(9852), Localization.HashLookup.Lookup(71214), 0.25 * state.AnimSpeed * blendFactor);
                         }
                         // Queued attacks hold 800 ms instead of 500 ms before release.
                         short delay = 500;

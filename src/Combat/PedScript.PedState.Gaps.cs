@@ -28,12 +28,6 @@ namespace Combat
             // Undeclared before; set and read at Combat/PedScript.9.cs:146 and 1 more.
             internal bool HasAimPoint;
 
-            // TODO(combat) never set; read at Combat/PedScript.9.cs:230
-            internal object TargetFilter;
-
-            // TODO(combat) never set; read at Combat/PedScript.2.cs:118 and 1 more
-            internal object Attachment;
-
             // Undeclared before; set and read at Combat/PedScript.2.cs:299.
             internal bool IsHostile;
 
@@ -43,10 +37,8 @@ namespace Combat
             // TODO(combat) never set; read at Combat/PedScript.5.cs:47 and 15 more
             internal App.MediaPlayer.OptionGroup Menu;
 
-            // TODO(combat) never set; read at Combat/Program.cs:28
-            internal GTA.Math.Vector3 StoredVelocity;
-
-            // TODO(combat) never set; read at Combat/Program.cs:80 and 3 more
+            // Undeclared before; set at Combat/PedScript.21.cs:62, read at Combat/Program.cs:80 and 3
+            // more.
             internal System.Collections.Generic.List<int> HitHandles;
 
             // Undeclared before; set and read at Combat/Program.cs:83 and 1 more.
@@ -61,25 +53,27 @@ namespace Combat
             // TODO(combat) never set; read at Combat/Program.cs:156
             internal bool IsStable;
 
-            // TODO(combat) never set; read at Combat/Program.cs:170 and 1 more
+            // Undeclared before; set at Combat/PedScript.21.cs:67, read at Combat/Program.cs:170 and 1
+            // more.
             internal double AnimPhase;
 
-            // TODO(combat) never set; read at Combat/Program.cs:278 and 2 more
+            // Undeclared before; set at Combat/PedScript.21.cs:68, read at Combat/Program.cs:278 and 2
+            // more.
             internal double AnimTime;
-
-            // TODO(combat) placeholder; used at Combat/Program.cs:467 and 1 more
-            internal void UpdateFlight() { throw new System.NotImplementedException(); }
 
             // TODO(combat) placeholder; used at Combat/Program.cs:634 and 1 more
             internal void Strike(GTA.Entity p0, GTA.Math.Vector3 p1, bool p2) { throw new System.NotImplementedException(); }
 
-            // Undeclared before; set and read at Combat/PedScript.21.cs:26.
+            // Undeclared before; set at Combat/PedScript.21.cs:26, read at Combat/PedScript.44.cs:245
+            // (a pickup of a free target is allowed).
             internal bool CanMove;
 
-            // Undeclared before; set and read at Combat/PedScript.21.cs:27.
+            // Undeclared before; set at Combat/PedScript.21.cs:27, read at Combat/PedScript.44.cs:231
+            // (a gentle pickup is allowed).
             internal bool CanAttack;
 
-            // Undeclared before; set and read at Combat/PedScript.21.cs:28.
+            // Undeclared before; set at Combat/PedScript.21.cs:28, read at Combat/PedScript.44.cs:252
+            // (a pickup of a heavy target is allowed).
             internal bool CanGrab;
 
             // Undeclared before; set and read at Combat/PedScript.21.cs:30.
@@ -100,26 +94,11 @@ namespace Combat
             // Undeclared before; set and read at Combat/PedScript.21.cs:60.
             internal double TimeScale;
 
-            // Undeclared before; set and read at Combat/PedScript.21.cs:62.
-            internal System.Collections.Generic.List<int> effectHandles;
-
-            // Undeclared before; set and read at Combat/PedScript.21.cs:67.
-            internal double MinStep;
-
-            // Undeclared before; set and read at Combat/PedScript.21.cs:68.
-            internal double MaxStep;
-
             // Undeclared before; set and read at Combat/PedScript.21.cs:110.
             internal System.Collections.Generic.List<Combat.PedScript.PedState.HazardSnapshot> hazards;
 
             // Undeclared before; set and read at Combat/PedScript.21.cs:111.
             internal Combat.PedScript.PedState.TVisionMode VisionMode;
-
-            // Undeclared before; set and read at Combat/PedScript.21.cs:115.
-            internal double EffectScale;
-
-            // Undeclared before; set and read at Combat/PedScript.21.cs:116.
-            internal double EffectAlpha;
 
             // Undeclared before; set and read at Combat/PedScript.21.cs:123.
             internal Combat.PedScript.PedState.DashTracker FourthPart;
@@ -127,23 +106,11 @@ namespace Combat
             // Undeclared before; set and read at Combat/PedScript.21.cs:141.
             internal System.Collections.Generic.List<Combat.PedScript.PedState.TaskBase> QueuedParts;
 
-            // Undeclared before; set and read at Combat/PedScript.21.cs:150.
+            // Undeclared before; set at Combat/PedScript.21.cs:150, read at Combat/PedScript.54.cs:75.
             internal Combat.PedScript Owner;
 
             // TODO(combat) placeholder; used at Combat/PedScript.75.cs:358
             internal void boa(bool p0) { throw new System.NotImplementedException(); }
-
-            // TODO(combat) never set; read at Combat/PedScript.24.cs:39
-            internal bool qo;
-
-            // TODO(combat) never set; read at Combat/PedScript.24.cs:39
-            internal bool qp;
-
-            // TODO(combat) never set; read at Combat/PedScript.24.cs:39
-            internal bool qq;
-
-            // TODO(combat) never set; read at Combat/PedScript.31.cs:66
-            internal System.DateTime LastToggleTime;
 
             // TODO(combat) placeholder; used at Combat/PedScript.31.cs:137
             internal void ApplyPedDefaults() { throw new System.NotImplementedException(); }
@@ -151,17 +118,12 @@ namespace Combat
             // TODO(combat) placeholder; used at Combat/PedScript.31.cs:152
             internal void UpdateShake() { throw new System.NotImplementedException(); }
 
-            // TODO(combat) placeholder; used at Combat/PedScript.31.cs:279
-            internal void UpdateBehaviour() { throw new System.NotImplementedException(); }
-
             // Undeclared before; set and read at Combat/PedScript.26.cs:159 and 1 more.
             internal System.DateTime bar;
 
-            // TODO(combat) never set; read at Combat/PedScript.70.cs:126 and 17 more
+            // Undeclared before; the play-rate factor of the attack clips, set at
+            // Combat/PedScript.21.cs:115, read at Combat/PedScript.70.cs:141 and 32 more.
             internal double AnimSpeed;
-
-            // TODO(combat) never set; read at Combat/PedScript.70.cs:141 and 3 more
-            internal double AnimBlendRate;
 
             // TODO(combat) never set; read at Combat/PedScript.23.cs:17
             internal bool ImpactEnabled;
@@ -178,7 +140,8 @@ namespace Combat
             // Undeclared before; set and read at Combat/PedScript.23.cs:241 and 2 more.
             internal GTA.Math.Vector3 pinPosition;
 
-            // TODO(combat) never set; read at Combat/PedScript.71.cs:106
+            // Undeclared before; the blend-in factor of the attack clips, set at
+            // Combat/PedScript.21.cs:116, read at Combat/PedScript.70.cs:126 and 10 more.
             internal double BlendSpeed;
 
             // TODO(combat) placeholder; used at Combat/PedScript.71.cs:172 and 4 more
@@ -190,47 +153,8 @@ namespace Combat
             // TODO(combat) placeholder; used at Combat/PedScript.42.cs:21
             internal bool IsWithinWindow() { throw new System.NotImplementedException(); }
 
-            // TODO(combat) never set; read at Combat/n.p.u.5d.cs:96
-            internal double bga;
-
-            // TODO(combat) never set; read at Combat/n.p.u.5d.cs:101 and 4 more
-            internal double bfz;
-
-            // TODO(combat) never set; read at Combat/PedScript.57.cs:52
-            internal double PlaybackSpeed;
-
-            // TODO(combat) never set; read at Combat/PedScript.68.cs:101 and 3 more
-            internal double AnimRate;
-
-            // TODO(combat) never set; read at Combat/PedScript.56.cs:45 and 2 more
-            internal double BlendFactor;
-
-            // TODO(combat) never set; read at Combat/PedScript.54.cs:75
-            internal Combat.PedScript auq;
-
-            // TODO(combat) never set; read at Combat/PedScript.53.cs:217
-            internal double RecoilSpeed;
-
-            // TODO(combat) never set; read at Combat/PedScript.53.cs:232
-            internal double AttackSpeed;
-
-            // TODO(combat) never set; read at Combat/PedScript.60.cs:48
-            internal double BlendSpeedScale;
-
-            // TODO(combat) never set; read at Combat/PedScript.60.cs:54 and 3 more
-            internal double AnimSpeedScale;
-
             // Undeclared before; set and read at Combat/PedScript.59.cs:313.
             internal bool axw;
-
-            // TODO(combat) never set; read at Combat/PedScript.44.cs:231
-            internal bool avd;
-
-            // TODO(combat) never set; read at Combat/PedScript.44.cs:245
-            internal bool avc;
-
-            // TODO(combat) never set; read at Combat/PedScript.44.cs:252
-            internal bool ave;
 
             // Same helper as Combat.PedScript.PedState.BlastEffectRoutine.SetVelocity (Combat/PedScript.64.cs:159); called at Combat/PedScript.46.cs:391.
             internal static void SetVelocity(object entity, Vector3 velocity)

@@ -20,12 +20,12 @@ namespace Combat
                     ReleaseThrusters();
                 }
 
-                // While Level is 1 or 2 and the flight is enabled, the stored velocity is written
-                // back each tick so the character keeps its launch motion during the wind-up
-                // animation.
+                // While Level is 1 or 2 and the flight is enabled, the launch velocity (ImpactVector)
+                // is written back each tick so the character keeps its launch motion during the
+                // wind-up animation.
                 if (IsEnabled && Level > 0 && Level < 3)
                 {
-                    SetEntityVelocity(Target, StoredVelocity);
+                    SetEntityVelocity(Target, ImpactVector);
                 }
 
                 if (!HasTarget2)
@@ -464,7 +464,7 @@ namespace Combat
                 }
                 else if (Level == 4)
                 {
-                    UpdateFlight();
+                    Update();
                 }
                 else if (Level == 5)
                 {

@@ -90,25 +90,25 @@ namespace Combat
                             break;
                         case 2:
                             // Stage 2 keeps asking to start the clip until the check at 1.0
-                            // passes. The clip is then set to run at twice bga's rate.
+                            // passes. The clip is started with a blend-in of twice BlendSpeed.
                             if (!Engine.NativeCalls.efc(cachedTarget, GetHash(8310), GetHash(71820), 1.0))
                             {
-                                Engine.NativeCalls.eeo(cachedTarget, GetHash(8310), GetHash(71820), 2.0 * ((PedState)Owner).bga, Engine.NativeCalls.animFlags.unk2_air, false, 1.0, 0.134725568294525, true);
+                                Engine.NativeCalls.eeo(cachedTarget, GetHash(8310), GetHash(71820), 2.0 * ((PedState)Owner).BlendSpeed, Engine.NativeCalls.animFlags.unk2_air, false, 1.0, 0.134725568294525, true);
                             }
                             else
                             {
                                 PainLevel = 3;
-                                ApplyImpulse(cachedTarget, GetHash(8310), GetHash(71820), 1.0 * ((PedState)Owner).bfz);
+                                ApplyImpulse(cachedTarget, GetHash(8310), GetHash(71820), 1.0 * ((PedState)Owner).AnimSpeed);
                                 lastSampleTime = Microsoft.VisualBasic.DateAndTime.Now;
                             }
                             break;
                         case 3:
                             // Stage 3 waits until the check at phase 0.2647 no longer holds, then
-                            // nearly freezes the clip at 0.01 times bfz.
+                            // nearly freezes the clip at 0.01 times AnimSpeed.
                             if (!Engine.NativeCalls.efc(cachedTarget, GetHash(8310), GetHash(71820), 0.264725568294525))
                             {
                                 PainLevel = 4;
-                                ApplyImpulse(cachedTarget, GetHash(8310), GetHash(71820), 0.01 * ((PedState)Owner).bfz);
+                                ApplyImpulse(cachedTarget, GetHash(8310), GetHash(71820), 0.01 * ((PedState)Owner).AnimSpeed);
                                 lastSampleTime = CurrentTime();
                             }
                             break;
@@ -127,11 +127,11 @@ namespace Combat
                             SetVelocity(cachedTarget, ScaleVector9(ScaleVector9(SubtractVectors(ComputeOffset(true, 1.0), GetPosition5(cachedTarget)), 20f), (float)GetSpeedMultiplier(Owner)));
                             ((PedState)Owner).ApplyPushForce(((GTA.Entity)cachedTarget).Velocity.Length() * 1.1, false);
                             // Contact within 4 units starts stage 6 and speeds the clip to 1.75
-                            // times bfz.
+                            // times AnimSpeed.
                             if (((PedState)Owner).IsWithinRange((GTA.Entity)Target, 4.0))
                             {
                                 PainLevel = 6;
-                                ApplyImpulse(cachedTarget, GetHash(8310), GetHash(71820), 1.75 * ((PedState)Owner).bfz);
+                                ApplyImpulse(cachedTarget, GetHash(8310), GetHash(71820), 1.75 * ((PedState)Owner).AnimSpeed);
                                 lastSampleTime = CurrentTime();
                             }
                             break;
@@ -154,7 +154,7 @@ namespace Combat
                                 // 15 percent. It is captured before the strike while the victim is
                                 // still held.
                                 BasePosition = ScaleVector9(GetOffsetFromWorld(Target, GetPosition5(cachedTarget)), 1.15f);
-                                ApplyImpulse(cachedTarget, GetHash(8310), GetHash(71820), 1.5 * ((PedState)Owner).bfz);
+                                ApplyImpulse(cachedTarget, GetHash(8310), GetHash(71820), 1.5 * ((PedState)Owner).AnimSpeed);
                                 GTA.Math.Vector3 direction = GTA.Math.Vector3.Normalize(SubtractVectors(ComputeOffset(false, 1.0), GetPosition5(cachedTarget)));
                                 // The blast direction is tilted up by 0.1 in Z after normalising,
                                 // so it is no longer unit length.
@@ -179,7 +179,7 @@ namespace Combat
                             if (!Engine.NativeCalls.efc(cachedTarget, GetHash(8310), GetHash(71820), 0.434725568294525))
                             {
                                 PainLevel = 8;
-                                ApplyImpulse(cachedTarget, GetHash(8310), GetHash(71820), 0.1 * ((PedState)Owner).bfz);
+                                ApplyImpulse(cachedTarget, GetHash(8310), GetHash(71820), 0.1 * ((PedState)Owner).AnimSpeed);
                                 lastSampleTime = CurrentTime();
                             }
                             break;
