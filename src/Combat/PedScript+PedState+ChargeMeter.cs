@@ -181,7 +181,7 @@ namespace Combat {
                     BasePosition = default(Vector3);
                     // Both handles are created before the pair is added to blipRecords, so the
                     // recorded ActionItem always holds two non-null handles.
-                    SourceHandle = new Engine.NativeCalls.EntityHandle((string)PedScript.ki, (Engine.NativeCalls.EntityHandle.TEntType)1, default(Vector3), default(Vector3), false, 50, null, G.VehicleSeat.Driver);
+                    SourceHandle = new Engine.NativeCalls.EntityHandle((string)PedScript.messageText, (Engine.NativeCalls.EntityHandle.TEntType)1, default(Vector3), default(Vector3), false, 50, null, G.VehicleSeat.Driver);
                     TargetHandle = new Engine.NativeCalls.EntityHandle((string)GetLabel(70846), (Engine.NativeCalls.EntityHandle.TEntType)1, default(Vector3), default(Vector3), false, 50, null, G.VehicleSeat.Driver);
                     PedScript.blipRecords.Add(new ActionItem((Engine.NativeCalls.EntityHandle)SourceHandle, (Engine.NativeCalls.EntityHandle)TargetHandle));
                     Engine.NativeCalls.ebv(Target, TargetPed, 3d, 2000);

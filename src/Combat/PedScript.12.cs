@@ -183,10 +183,10 @@ namespace Combat
 
                 public void UpdateSighting()
                 {
-                    // Dead entries are pruned from nearbyEntities only when mz is a multiple of
-                    // 200. Between prunes the list may hold dead peds, and those still count as
-                    // claimed for other spawns.
-                    if (PedScript.mz % 200 == 0)
+                    // Dead entries are pruned from nearbyEntities only when globalCounter is a
+                    // multiple of 200. Between prunes the list may hold dead peds, and those still
+                    // count as claimed for other spawns.
+                    if (PedScript.globalCounter % 200 == 0)
                     {
                         for (int index = nearbyEntities.Count - 1; index >= 0; index--)
                         {

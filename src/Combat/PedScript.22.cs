@@ -162,7 +162,7 @@ namespace Combat
                     }
                 }
 
-                ((NativeCalls.ActionBinding)Context).gza = PedScript.mb;
+                ((NativeCalls.ActionBinding)Context).gza = PedScript.sharedObject;
                 AttachHandler(Context, null);
                 // The handler is attached with null first and then detached against the spawn
                 // entry's context, in that order, before the sequencer starts.
@@ -293,11 +293,11 @@ namespace Combat
 
                 if (IsArmed)
                 {
-                    o = 5d * PedScript.kz * PedScript.kw;
+                    o = 5d * PedScript.scaleFactor4 * PedScript.scaleFactor1;
                 }
                 else
                 {
-                    o = 1d * PedScript.lf * PedScript.lc;
+                    o = 1d * PedScript.multiplier4 * PedScript.multiplier1;
                 }
 
                 return o;
@@ -308,11 +308,11 @@ namespace Combat
                 double o;
                 if (IsArmed)
                 {
-                    o = 3d * PedScript.la * PedScript.kw;
+                    o = 3d * PedScript.scaleFactor5 * PedScript.scaleFactor1;
                 }
                 else
                 {
-                    o = 1d * PedScript.lg * PedScript.lc;
+                    o = 1d * PedScript.multiplier5 * PedScript.multiplier1;
                 }
 
                 return o;
@@ -323,11 +323,11 @@ namespace Combat
                 double o;
                 if (IsArmed)
                 {
-                    o = 5d * PedScript.ky * PedScript.kw;
+                    o = 5d * PedScript.scaleFactor3 * PedScript.scaleFactor1;
                 }
                 else
                 {
-                    o = 1d * PedScript.le * PedScript.lc;
+                    o = 1d * PedScript.multiplier3 * PedScript.multiplier1;
                 }
 
                 return o;
@@ -338,11 +338,11 @@ namespace Combat
                 double o;
                 if (IsArmed)
                 {
-                    o = 5d * PedScript.kx * PedScript.kw;
+                    o = 5d * PedScript.scaleFactor2 * PedScript.scaleFactor1;
                 }
                 else
                 {
-                    o = 1d * PedScript.ld * PedScript.lc;
+                    o = 1d * PedScript.multiplier2 * PedScript.multiplier1;
                 }
 
                 return o;

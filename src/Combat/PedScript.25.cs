@@ -218,8 +218,9 @@ namespace Combat
                     Engine.NativeCalls.eof(Target, Label, 1d);
                 }
 
-                // Checked only when mz is a multiple of 500, e.g. 0, 500, 1000, not on every pass.
-                if (PedScript.mz % 500 == 0 && !Engine.NativeCalls.eqb(Target, ((Player)GetPlayer()).Character))
+                // Checked only when globalCounter is a multiple of 500, e.g. 0, 500, 1000, not on
+                // every pass.
+                if (PedScript.globalCounter % 500 == 0 && !Engine.NativeCalls.eqb(Target, ((Player)GetPlayer()).Character))
                     ReleaseHandle(Target);
             }
 

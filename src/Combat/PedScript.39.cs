@@ -23,14 +23,14 @@ namespace Combat
                 }
 
                 // Vision effects are reapplied only every 100 frames, not on every frame.
-                if (PedScript.FrameCounter % 100 == 0 && IsActive3)
+                if (PedScript.globalCounter % 100 == 0 && IsActive3)
                 {
                     ApplyVisionEffects();
                 }
 
                 // The nearby list is rebuilt every 200 frames, and also at once whenever it is
                 // empty, so a cleared list is refilled on the next frame.
-                if (PedScript.FrameCounter % 200 == 0 || GetListCount(NearbyEntities) == 0)
+                if (PedScript.globalCounter % 200 == 0 || GetListCount(NearbyEntities) == 0)
                 {
                     CollectNearbyEntities();
                 }
@@ -74,7 +74,7 @@ namespace Combat
 
                         // Alpha is written when an entity is first marked and then only every 100
                         // frames, which keeps per-frame native calls down.
-                        bool refreshAlpha = isNewlyMarked || PedScript.FrameCounter % 100 == 0;
+                        bool refreshAlpha = isNewlyMarked || PedScript.globalCounter % 100 == 0;
 
                         // Untracked entities are only faded, to 150 or 175 depending on their
                         // state, and get no lights. Tracked ones are set to 200 and lit below.

@@ -293,7 +293,7 @@ namespace Combat
                 return;
             }
 
-            if (tickCounter % 100 == 0 && keepRunning && CountItems(activeEntries) > 0)
+            if (globalCounter % 100 == 0 && keepRunning && CountItems(activeEntries) > 0)
             {
                 ShowHelpText();
             }
@@ -347,10 +347,10 @@ namespace Combat
             Engine.NativeCalls.UpdateBlips(scriptBlips);
             RunEffectHost(ragdollService);
 
-            tickCounter = checked((short)(tickCounter + slotIndex));
-            if (tickCounter > 1000)
+            globalCounter = checked((short)(globalCounter + slotIndex));
+            if (globalCounter > 1000)
             {
-                tickCounter = 0;
+                globalCounter = 0;
             }
         }
     }

@@ -41,9 +41,6 @@ namespace Combat
         // Undeclared before; set and read at Combat/PedScript.5.cs:252 and 2 more.
         internal bool wasPressed;
 
-        // Undeclared before; set and read at Combat/PedScript.5.cs:296 and 4 more.
-        internal short tickCounter;
-
         // TODO(combat) placeholder; used at Combat/PedScript.5.cs:315
         internal void DrawStatusBars() { throw new System.NotImplementedException(); }
 
@@ -62,9 +59,6 @@ namespace Combat
         // TODO(combat) never set; read at Combat/Program.cs:250
         internal static bool suppressNotices;
 
-        // TODO(combat) never set; read at Combat/Program.cs:286 and 1 more
-        internal static int frameCount;
-
         // TODO(combat) never set; read at Combat/Program.cs:322 and 1 more
         internal static bool isMuted;
 
@@ -77,47 +71,11 @@ namespace Combat
         // TODO(combat) never set; read at Combat/PedScript.28.cs:225
         internal static bool AreaEffectsDisabled;
 
-        // TODO(combat) never set; read at Combat/PedScript.22.cs:165
-        internal static object mb;
-
-        // TODO(combat) never set; read at Combat/PedScript.22.cs:296
-        internal static double kz;
-
-        // TODO(combat) never set; read at Combat/PedScript.22.cs:296 and 3 more
-        internal static double kw;
-
-        // TODO(combat) never set; read at Combat/PedScript.22.cs:300
-        internal static double lf;
-
-        // TODO(combat) never set; read at Combat/PedScript.22.cs:300 and 3 more
-        internal static double lc;
-
-        // TODO(combat) never set; read at Combat/PedScript.22.cs:311
-        internal static double la;
-
-        // TODO(combat) never set; read at Combat/PedScript.22.cs:315
-        internal static double lg;
-
-        // TODO(combat) never set; read at Combat/PedScript.22.cs:326
-        internal static double ky;
-
-        // TODO(combat) never set; read at Combat/PedScript.22.cs:330
-        internal static double le;
-
-        // TODO(combat) never set; read at Combat/PedScript.22.cs:341
-        internal static double kx;
-
-        // TODO(combat) never set; read at Combat/PedScript.22.cs:345
-        internal static double ld;
-
         // TODO(combat) placeholder; used at FlightAssist/PedScript.cs:48 and 1 more
         internal void ResetState() { throw new System.NotImplementedException(); }
 
         // TODO(combat) placeholder; used at FlightAssist/PedScript.cs:195
         internal void ApplySettings() { throw new System.NotImplementedException(); }
-
-        // TODO(combat) never set; read at Combat/PedScript.12.cs:189 and 1 more
-        internal static int mz;
 
         // TODO(combat) never set; read at Combat/PedScript.26.cs:212
         internal static bool HasHeightLimit;
@@ -131,23 +89,44 @@ namespace Combat
         // TODO(combat) never set; read at Combat/PedScript.23.cs:77
         internal static bool DetectVehicles;
 
-        // TODO(combat) never set; read at Combat/PedScript+PedState+ChargeMeter.cs:184
-        internal static string ki;
+        // Starts a screen effect by name for a time (as AimTracker.ProcessBlast does).
+        internal static void ApplyNativeFlag(object effectName, int duration, bool looped)
+        {
+            Function.Call(Hash._START_SCREEN_EFFECT, (string)effectName, duration, looped);
+        }
 
-        // TODO(combat) never set; read at Combat/PedScript.39.cs:26 and 2 more
-        internal static int FrameCounter;
+        internal static void ClearNativeState(object effectName)
+        {
+            Function.Call(Hash._STOP_SCREEN_EFFECT, (string)effectName);
+        }
 
-        // TODO(combat) placeholder; used at Combat/PedScript.43.cs:800
-        internal static void ApplyNativeFlag(object p0, int p1, bool p2) { throw new System.NotImplementedException(); }
+        // Whether the entity is a spawned character that is not the player's ally (hostile or
+        // stationary, kept in trackedEntitiesBackup); the vision marks these red.
+        internal static bool HasMatchingEntity(object entity)
+        {
+            foreach (PedState state in trackedEntitiesBackup)
+            {
+                if (Engine.NativeCalls.EntitiesEqual(state.Target, entity))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
 
-        // TODO(combat) placeholder; used at Combat/PedScript.43.cs:815
-        internal static void ClearNativeState(object p0) { throw new System.NotImplementedException(); }
-
-        // TODO(combat) placeholder; used at Combat/PedScript.44.cs:37
-        internal static bool HasMatchingEntity(object p0) { throw new System.NotImplementedException(); }
-
-        // TODO(combat) placeholder; used at Combat/PedScript.44.cs:42
-        internal static bool ContainsEntity(object p0) { throw new System.NotImplementedException(); }
+        // Whether the entity is one of the player's allies (footPeds); the vision marks these blue
+        // and AimTracker's blast spares them.
+        internal static bool ContainsEntity(object entity)
+        {
+            foreach (PedState state in footPeds)
+            {
+                if (Engine.NativeCalls.EntitiesEqual(state.Target, entity))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
 
         // TODO(combat) never set; read at Combat/PedScript.30.cs:39
         internal static bool IsLocked;

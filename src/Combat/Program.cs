@@ -283,7 +283,7 @@ namespace Combat
                         }
 
                         // Footprints under both feet
-                        if (PedScript.frameCount % 100 == 0)
+                        if (PedScript.globalCounter % 100 == 0)
                         {
                             List<Vector3> footPoints = new List<Vector3>();
                             footPoints.Add(ComputeDirection(AddVectors(GetPedBonePosition(Target, Bone.SKEL_L_Foot), GetWorldUp())));
@@ -401,7 +401,7 @@ namespace Combat
                         SpeedFactor = MinDouble(1d, elapsed.TotalMilliseconds / 1000d);
 
                         // Scorch mark under the body
-                        if (PedScript.frameCount % 300 == 0)
+                        if (PedScript.globalCounter % 300 == 0)
                         {
                             Vector3 origin = GetEntityPosition(Target);
                             Vector3 spot = ComputeDirection(AddVectors(origin.Around(0.3f), ScaleVector(Vector3.WorldUp, 2f)));
