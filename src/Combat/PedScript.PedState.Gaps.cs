@@ -109,9 +109,6 @@ namespace Combat
             // Undeclared before; set at Combat/PedScript.21.cs:150, read at Combat/PedScript.54.cs:75.
             internal Combat.PedScript Owner;
 
-            // TODO(combat) placeholder; used at Combat/PedScript.75.cs:358
-            internal void boa(bool p0) { throw new System.NotImplementedException(); }
-
             // TODO(combat) placeholder; used at Combat/PedScript.31.cs:137
             internal void ApplyPedDefaults() { throw new System.NotImplementedException(); }
 
