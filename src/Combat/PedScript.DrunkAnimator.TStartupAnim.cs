@@ -6,7 +6,6 @@ namespace Combat
     {
         private partial class DrunkAnimator
         {
-            // TODO(part3)
             private enum TStartupAnim
             {
                 Drunk,

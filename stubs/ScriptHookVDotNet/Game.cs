@@ -94,6 +94,14 @@ namespace GTA
     {
         static int nextNotification = 1;
 
+        /// <summary>The screen the UI coordinates refer to (pixels).</summary>
+        public const int WIDTH = 1280;
+        public const int HEIGHT = 720;
+
+        /// <summary>Stand-in: an image file drawn this frame, recorded in Frame.Shapes.</summary>
+        public static void DrawTexture(string filename, int index, int level, int time, System.Drawing.Point pos, System.Drawing.PointF center, System.Drawing.Size size, float rotation, System.Drawing.Color color, float aspectRatio) =>
+            Frame.Shapes.Add($"texture '{filename}' at ({pos.X}, {pos.Y}) size {size.Width}x{size.Height} {Frame.Rgb(color)}");
+
         public static int Notify(string message) => Notify(message, false);
         public static int Notify(string message, bool blinking)
         {

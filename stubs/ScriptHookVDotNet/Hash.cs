@@ -196,6 +196,24 @@ namespace GTA.Native
         // Natives for part 2 (src/App)
 
         // Natives for part 3 (first half of src/Combat)
+        APPLY_DAMAGE_TO_PED,
+        APPLY_PED_DAMAGE_PACK,
+        CLEAR_AREA,
+        CLEAR_PED_BLOOD_DAMAGE,
+        GET_IS_LOADING_SCREEN_ACTIVE,
+        GET_RELATIONSHIP_BETWEEN_PEDS,
+        GET_SCREEN_COORD_FROM_WORLD_COORD,
+        IS_PAUSE_MENU_ACTIVE,
+        REMOVE_NAMED_PTFX_ASSET,
+        REQUEST_CLIP_SET,
+        RESET_PED_MOVEMENT_CLIPSET,
+        SET_ENTITY_COLLISION,
+        SET_PARTICLE_FX_LOOPED_COLOUR,
+        SET_PARTICLE_FX_LOOPED_OFFSETS,
+        SET_PARTICLE_FX_LOOPED_SCALE,
+        SET_PED_MOVEMENT_CLIPSET,
+        SHOOT_SINGLE_BULLET_BETWEEN_COORDS,
+        _IS_INPUT_DISABLED,
 
         // Natives for part 4 (rest of src/Combat)
 
