@@ -187,14 +187,14 @@ namespace Engine
 
         internal static bool IsKeyDown(Keys p0) { return Game.IsKeyPressed(p0); }
 
-        internal static bool IsControlPressed(object p0) { return Game.IsControlPressed(0, Convert.ToInt32(p0)); }
+        internal static bool IsControlPressed(object p0) { return Function.Call<bool>(Hash.IS_CONTROL_PRESSED, 0, Convert.ToInt32(p0)); }
         internal static bool eqn(int p0) { return IsControlPressed(p0); }
 
         // p1: also counts the control while the game has it disabled.
         internal static bool IsControlJustPressed(object p0, bool p1)
         {
             int control = Convert.ToInt32(p0);
-            return Game.IsControlJustPressed(0, control) || (p1 && Function.Call<bool>(Hash.IS_DISABLED_CONTROL_JUST_PRESSED, 0, control));
+            return Function.Call<bool>(Hash.IS_CONTROL_JUST_PRESSED, 0, control) || (p1 && Function.Call<bool>(Hash.IS_DISABLED_CONTROL_JUST_PRESSED, 0, control));
         }
 
         internal static bool IsControlJustPressed(object p0) { return IsControlJustPressed(p0, false); }
@@ -203,8 +203,8 @@ namespace Engine
         internal static bool IsInputActive() { return !Function.Call<bool>(Hash._IS_INPUT_DISABLED, 2); }
 
         // The pad's cancel button closes the menus, its accept button stands for Enter.
-        internal static bool IsConfirmPressed() { return Game.IsControlJustPressed(2, 202); }
-        internal static bool IsSessionReady() { return Game.IsControlJustPressed(2, 201); }
+        internal static bool IsConfirmPressed() { return Function.Call<bool>(Hash.IS_CONTROL_JUST_PRESSED, 2, 202); }
+        internal static bool IsSessionReady() { return Function.Call<bool>(Hash.IS_CONTROL_JUST_PRESSED, 2, 201); }
 
         // ---- entities ----
 
@@ -459,14 +459,9 @@ namespace Engine
         // A ped the mod leaves to the game again.
         internal static void ResetEgo(object p0) { ((Entity)p0).MarkAsNoLongerNeeded(); }
 
-        // The powered player's settings each frame: accuracy p4, ragdoll p3 (the rest: the same at
-        // every call, not used).
-        internal static void ApplyPedSettings(object p0, double p1, bool p2, bool p3, int p4, double p5, bool p6)
-        {
-            Ped ped = (Ped)p0;
-            ped.Accuracy = p4;
-            ped.CanRagdoll = p3;
-        }
+        // The powered player's settings each frame: accuracy p4 (the rest: the same at every
+        // call, not used).
+        internal static void ApplyPedSettings(object p0, double p1, bool p2, bool p3, int p4, double p5, bool p6) { ((Ped)p0).Accuracy = p4; }
 
         // The walk of a ped: movement clip set p1, blended in over p2.
         internal static void InvokeFloatNative(Ped p0, object p1, double p2)
@@ -628,8 +623,8 @@ namespace Engine
         // The most recently started looped effect, -1 for none this frame.
         internal static int GetLastEffect() { return lastEffect; }
 
-        // A looped effect p2 of asset p1 on the entity p0 (bone p1b when not -1) or at a world
-        // point, at p3 turned by p4, of scale p5 growing to p6 over p8 ms (-1: until stopped),
+        // A looped effect p2 of asset p1 on the entity p0 (on the ped's bone of that id when it is
+        // not -1) or at a world point, at p3 turned by p4, of scale p5 growing to p6 over p8 ms (-1: until stopped),
         // after which it stops, as it does once p9 is gone. Returns its handle, -1 if it did not
         // start. p7, p10 to p12: the same at every call.
         static int StartLoopedEffect(object p0, int bone, object p1, object p2, Vector3 p3, Vector3 p4, double p5, double p6, int p8, Entity p9)
@@ -638,7 +633,7 @@ namespace Engine
             int handle;
             if (p0 is Ped ped && bone != -1)
             {
-                handle = Function.Call<int>(Hash.START_PARTICLE_FX_LOOPED_ON_PED_BONE, (string)p2, ped, p3.X, p3.Y, p3.Z, p4.X, p4.Y, p4.Z, bone, (float)p5, false, false, false);
+                handle = Function.Call<int>(Hash.START_PARTICLE_FX_LOOPED_ON_PED_BONE, (string)p2, ped, p3.X, p3.Y, p3.Z, p4.X, p4.Y, p4.Z, ped.GetBoneIndex((Bone)bone), (float)p5, false, false, false);
             }
             else if (p0 is Entity e)
             {
