@@ -299,7 +299,7 @@ namespace Combat
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static float ToFloat(object value) { return Conversions.ToSingle(value); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MenuScreen.menuResult MenuChoiceFor(object menu, Keys key) { return ((MenuScreen)menu).MenuChoiceFor(key); }
+        internal static MenuScreen.menuResult MenuChoiceFor(object menu, Keys key) { return ((MenuScreen)menu).ise(key); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetHandler(object overlay, object iniFile, object binding) { ((Engine.NativeCalls.OverlayHandler)overlay).SetHandler((IniFile)iniFile, (Engine.NativeCalls.ActionBinding)binding); }
         [MethodImpl(MethodImplOptions.NoInlining)]

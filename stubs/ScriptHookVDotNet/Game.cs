@@ -107,6 +107,11 @@ namespace GTA
             Frame.Subtitle = message;
             Frame.SubtitleUntil = Game.GameTime + duration;
         }
+
+        /// <summary>An image file drawn this frame (screen units 1280x720), recorded in Frame.Shapes.</summary>
+        public static void DrawTexture(string filename, int index, int level, int time, System.Drawing.Point pos, System.Drawing.PointF center,
+            System.Drawing.Size size, float rotation, System.Drawing.Color color, float aspectRatio) =>
+            Frame.Shapes.Add($"texture '{filename}' at {pos.X},{pos.Y} size {size.Width}x{size.Height}");
     }
 
     public abstract class Script

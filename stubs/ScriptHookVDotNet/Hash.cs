@@ -192,6 +192,8 @@ namespace GTA.Native
         SET_TEXT_JUSTIFICATION,
 
         // Natives for the helper layer's part 1 (menus, settings, nested types)
+        _GET_LAST_INPUT_METHOD,
+        DISPLAY_RADAR,
 
         // Natives for part 2 (src/App)
 

@@ -120,6 +120,10 @@ namespace GTA.StandIn
 
         public static IEnumerable<Keys> Held => held.ToArray();
 
+        /// <summary>The game's last input came from a gamepad (_GET_LAST_INPUT_METHOD answers from it);
+        /// the held keys then also stand for the pad's buttons through the controls.</summary>
+        public static bool UsingGamepad;
+
         public static void Hold(Keys key) { if (held.Add(key)) wentDown.Add(key); }
         public static void Release(Keys key) { if (held.Remove(key)) wentUp.Add(key); }
         public static void ReleaseAll() { foreach (var k in held.ToArray()) Release(k); }

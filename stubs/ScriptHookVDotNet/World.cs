@@ -56,6 +56,7 @@ namespace GTA
             DestroyAllCameras();
             Keyboard.ReleaseAll();
             Keyboard.EndFrame();
+            Keyboard.UsingGamepad = false;
             UserInput.Answers.Clear();
             Frame.Clear();
             Frame.Notifications.Clear();
