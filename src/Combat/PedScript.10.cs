@@ -362,7 +362,7 @@ namespace Combat
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool HandleKeyDown(object overlay, object args) { return ((Engine.NativeCalls.OverlayHandler)overlay).HandleKeyDown((KeyEventArgs)args); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void BindHandler(object binding, object iniFile) { ((Engine.NativeCalls.ActionBinding)binding).BindHandler((IniFile)iniFile); }
+        internal static void BindHandler(object binding, object iniFile) { ((Engine.NativeCalls.ActionBinding)binding).Load((IniFile)iniFile); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static Keys KeyCodeOf(object args) { return ((KeyEventArgs)args).KeyCode; }
         [MethodImpl(MethodImplOptions.NoInlining)]

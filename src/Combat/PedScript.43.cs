@@ -117,12 +117,12 @@ namespace Combat
 
 			internal static void AttachHandler(object binding, object file)
 			{
-				((Engine.NativeCalls.ActionBinding)binding).Attach((IniFiles.IniFile)file);
+				((Engine.NativeCalls.ActionBinding)binding).Load((IniFiles.IniFile)file);
 			}
 
 			internal static void DetachHandler(object binding, object file)
 			{
-				((Engine.NativeCalls.ActionBinding)binding).Detach((IniFiles.IniFile)file);
+				((Engine.NativeCalls.ActionBinding)binding).Load((IniFiles.IniFile)file);
 			}
 
 			internal static void StartSequencer(object binding)
@@ -627,7 +627,7 @@ namespace Combat
 
 			internal static object GetSequencerValue(object binding, int index)
 			{
-				return ((Engine.NativeCalls.ActionBinding)binding).GetValue(index);
+				return ((Engine.NativeCalls.ActionBinding)binding).GetBinding(index);
 			}
 
 			/// <summary>

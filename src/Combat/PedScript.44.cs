@@ -72,7 +72,7 @@ namespace Combat
 
 			internal static bool IsHandlerAttached(object task) => ((TaskBase)task).IsInputHeld();
 
-			internal static object GetSlotItem(object binding, int slot) => ((Engine.NativeCalls.ActionBinding)binding).hcc(slot);
+			internal static object GetSlotItem(object binding, int slot) => ((Engine.NativeCalls.ActionBinding)binding).GetBinding(slot);
 
 			internal static object GetExceptionMessage(object exception) => ((Exception)exception).Message;
 

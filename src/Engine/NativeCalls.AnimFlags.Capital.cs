@@ -1,12 +1,12 @@
-// Declarations only: signatures inferred from the call sites in src (see shared notes gaps.md, part A).
-// Every body is a placeholder; the TODO tag names the part that owns the member.
 namespace Engine
 {
     internal static partial class NativeCalls
     {
+        // The animation flags under the name one caller spells with a capital A; Normal is
+        // animFlags.normal (no flag).
         internal enum AnimFlags
         {
-            Normal,
+            Normal = 0,
         }
     }
 }

@@ -1,12 +1,11 @@
-// Declarations only: signatures inferred from the call sites in src (see shared notes gaps.md, part A).
-// Every body is a placeholder; the TODO tag names the part that owns the member.
 namespace Engine
 {
     internal static partial class NativeCalls
     {
+        // The kind of road node the game looks for (GET_CLOSEST_VEHICLE_NODE): 1 is any dry path.
         internal enum StreetType
         {
-            Any,
+            Any = 1,
         }
     }
 }

@@ -1,14 +1,13 @@
-// Declarations only: signatures inferred from the call sites in src (see shared notes gaps.md, part A).
-// Every body is a placeholder; the TODO tag names the part that owns the member.
 namespace Engine
 {
     internal static partial class NativeCalls
     {
+        // The game's explosion types (ADD_EXPLOSION).
         internal enum TExplosionType
         {
-            Bike,
-            Bullet,
-            Tanker,
+            Bike = 10,
+            Bullet = 18,
+            Tanker = 31,
         }
     }
 }

@@ -1,9 +1,9 @@
-// Declarations only: signatures inferred from the call sites in src (see shared notes gaps.md, part A).
-// Every body is a placeholder; the TODO tag names the part that owns the member.
 namespace Engine
 {
     internal static partial class NativeCalls
     {
+        // Kinds of ragdoll the ragdoll helpers take; no use fixes their values. normal is Normal
+        // under its other spelling.
         internal enum TRagdollType
         {
             Default,
@@ -13,10 +13,10 @@ namespace Engine
             Random,
             Unknown,
             arms_windMill,
-            normal,
             notSet,
             try_toStand,
             none,
+            normal = Normal,
         }
     }
 }

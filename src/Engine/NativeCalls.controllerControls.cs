@@ -1,9 +1,8 @@
-// Declarations only: signatures inferred from the call sites in src (see shared notes gaps.md, part A).
-// Every body is a placeholder; the TODO tag names the part that owns the member.
 namespace Engine
 {
     internal static partial class NativeCalls
     {
+        // Game control indices for the gamepad, like controls; None (-1) is no control.
         internal enum controllerControls
         {
             None = -1,

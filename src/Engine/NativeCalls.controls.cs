@@ -1,9 +1,8 @@
-// Declarations only: signatures inferred from the call sites in src (see shared notes gaps.md, part A).
-// Every body is a placeholder; the TODO tag names the part that owns the member.
 namespace Engine
 {
     internal static partial class NativeCalls
     {
+        // The game's control indices (IS_CONTROL_PRESSED and the like, pad 0).
         internal enum controls
         {
             INPUT_CHARACTER_WHEEL = 19,

@@ -1,12 +1,12 @@
-// Declarations only: signatures inferred from the call sites in src (see shared notes gaps.md, part A).
-// Every body is a placeholder; the TODO tag names the part that owns the member.
 namespace Engine
 {
     internal static partial class NativeCalls
     {
+        // The game's ped component slots (SET_PED_COMPONENT_VARIATION); the settings use -1 for
+        // none.
         internal enum pedDrawableID
         {
-            Torso,
+            Torso = 3,
         }
     }
 }

@@ -1,12 +1,11 @@
-// Declarations only: signatures inferred from the call sites in src (see shared notes gaps.md, part A).
-// Every body is a placeholder; the TODO tag names the part that owns the member.
 namespace Engine
 {
     internal static partial class NativeCalls
     {
+        // The game's temporary driving actions (TASK_VEHICLE_TEMP_ACTION).
         internal enum vehTempAction
         {
-            accelerate_very_strong,
+            accelerate_very_strong = 32,
         }
     }
 }
