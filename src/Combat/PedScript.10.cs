@@ -455,7 +455,7 @@ namespace Combat
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetBwValue(object entry) { return ((Engine.NativeCalls.KeyMap.KeyMapEntry)entry).GetValue(); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool HasPendingOverlay(object overlay) { return ((Engine.NativeCalls.OverlayHandler)overlay).HasPendingOverlay(); }
+        internal static bool HasPendingOverlay(object overlay) { return ((Engine.NativeCalls.OverlayHandler)overlay).IsOpen(); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void FinishItem(object state) { ((PedState)state).ResetTasks(); }
         [MethodImpl(MethodImplOptions.NoInlining)]

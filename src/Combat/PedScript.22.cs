@@ -164,8 +164,8 @@ namespace Combat
 
                 ((NativeCalls.ActionBinding)Context).gza = PedScript.mb;
                 AttachHandler(Context, null);
-                // The handler is attached with null first and then detached against the spawn
-                // entry's context, in that order, before the sequencer starts.
+                // The binding is loaded with no file first (which reads nothing) and then from the
+                // spawn entry's settings, in that order, before the sequencer starts.
                 DetachHandler(Context, ((SpawnMod.ScriptMain.SpawnEntry)Source).Context);
                 StartSequencer(Context);
                 // SpecialAttack is read from the binding only after StartSequencer has run.

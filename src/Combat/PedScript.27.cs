@@ -147,11 +147,11 @@ namespace Combat {
       private void ReleaseThrusters() {
         // Each handle is cleared after release so a second call releases nothing twice.
         if (LeftThruster != null) {
-          ((Engine.NativeCalls.VehicleHandle)LeftThruster).Release(true, 250);
+          ((Engine.NativeCalls.Thruster)LeftThruster).Stop(true, 250);
           LeftThruster = null;
         }
         if (RightThruster != null) {
-          ((Engine.NativeCalls.VehicleHandle)RightThruster).Release(true, 250);
+          ((Engine.NativeCalls.Thruster)RightThruster).Stop(true, 250);
           RightThruster = null;
         }
       }

@@ -94,11 +94,11 @@ namespace Combat
                         return;
                     }
 
-                    // hpr is cleared here so the marker draw below happens once per raised flag,
-                    // and only while hpp is false.
-                    if (lastOwner != null && !((ForceEntry)lastOwner).hpp && ((ForceEntry)lastOwner).hpr)
+                    // HasImpact is cleared here so the marker draw below happens once per raised
+                    // flag, and only while IsFinished is false.
+                    if (lastOwner != null && !((ForceEntry)lastOwner).IsFinished && ((ForceEntry)lastOwner).HasImpact)
                     {
-                        ((ForceEntry)lastOwner).hpr = false;
+                        ((ForceEntry)lastOwner).HasImpact = false;
 
                         if (Owner2 != null && IsHandleValid(((BodyPartController)Owner2).ActiveTarget))
                         {
@@ -288,11 +288,11 @@ namespace Combat
                             ((GrabbingController)((PedState)Owner).Handle).ApplyPlacement(aimPoint, 3d * ((ActorData)((PedState)Owner).Config).CooldownTimer, NextRandomDouble(PedScript.randomSource) < 0.5, true);
 
                         lastOwner = new ForceEntry((Entity)((BodyPartController)Owner2).ActiveTarget, (Ped)targetPed);
-                        ((ForceEntry)lastOwner).hpd = 25d;
-                        ((ForceEntry)lastOwner).hpm = 1d;
-                        ((ForceEntry)lastOwner).hpn = 0.25;
-                        // Registered globally so the hpr/hpp flags checked above are driven for
-                        // this entry.
+                        ((ForceEntry)lastOwner).Range = 25d;
+                        ((ForceEntry)lastOwner).Strength = 1d;
+                        ((ForceEntry)lastOwner).Decay = 0.25;
+                        // Registered globally so the HasImpact/IsFinished flags checked above are
+                        // driven for this entry.
                         PedScript.scriptBlips.Add((ForceEntry)lastOwner);
 
                         lastCheckTime = GetCurrentTime6();

@@ -138,7 +138,7 @@ namespace Combat
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool TryAssignPed(object assigner, object ped)
         {
-          return ((Engine.NativeCalls.PedAssigner) assigner).fzq((Ped) ped);
+          return ((Engine.NativeCalls.PedAssigner) assigner).fzp((Ped) ped);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -173,7 +173,7 @@ namespace Combat
                                 direction.Z += 0.25f;
                                 if (s > 1.5d && GetEntityModel(entity).IsTrain)
                                 {
-                                    ((NativeCalls.EffectHost)PedScript.ragdollService).hja(entity, (Ped)target, false, false);
+                                    ((NativeCalls.EffectHost)PedScript.ragdollService).Apply(entity, (Ped)target, false, false);
                                 }
                             }
 

@@ -1,33 +1,31 @@
-// Declarations only: signatures inferred from the call sites in src (see shared notes gaps.md, part A).
-// Every body is a placeholder; the TODO tag names the part that owns the member.
+using GTA;
+
 namespace Engine
 {
     internal static partial class NativeCalls
     {
+        // An entity sent flying by a ped, for the frame update of the flying entities
+        // (UpdateBlips): the force reaches up to Range, starts at Strength and falls by Decay;
+        // HasImpact is raised when the entity hits something and IsFinished once its flight is
+        // over. The starting values are the ones every caller that sets them chooses.
         internal partial class ForceEntry
         {
-            // TODO(part1)
+            internal ForceEntry(Entity entity, Ped thrower)
+            {
+                Entity = entity;
+                Thrower = thrower;
+                Range = 25d;
+                Strength = 1d;
+                Decay = 0.25;
+            }
+
+            internal Entity Entity { get; }
+            internal Ped Thrower { get; }
             internal bool HasImpact { get; set; }
-            // TODO(part1)
             internal bool IsFinished { get; set; }
-            // TODO(part1)
-            internal bool hpp { get; set; }
-            // TODO(part1)
-            internal bool hpr { get; set; }
-            // TODO(part1)
             internal double Decay { get; set; }
-            // TODO(part1)
             internal double Range { get; set; }
-            // TODO(part1)
             internal double Strength { get; set; }
-            // TODO(part1)
-            internal double hpd { get; set; }
-            // TODO(part1)
-            internal double hpm { get; set; }
-            // TODO(part1)
-            internal double hpn { get; set; }
-            // TODO(part1)
-            internal ForceEntry(GTA.Entity p0, GTA.Ped p1) { throw new System.NotImplementedException(); }
         }
     }
 }

@@ -1,19 +1,40 @@
-// Declarations only: signatures inferred from the call sites in src (see shared notes gaps.md, part A).
-// Every body is a placeholder; the TODO tag names the part that owns the member.
+using System.Collections.Generic;
+using System.Drawing;
+
 namespace Engine
 {
     internal static partial class NativeCalls
     {
+        // A block of text lines under a name, each with its font, scale and colour, LineHeight
+        // apart.
         internal partial class NameRegistry
         {
-            // TODO(part1)
-            internal NameRegistry() { throw new System.NotImplementedException(); }
-            // TODO(part1)
-            internal void AddLine(object p0, GTA.Font p1, double p2, System.Drawing.Color p3) { throw new System.NotImplementedException(); }
-            // TODO(part1)
-            internal void ApplyName(string p0) { throw new System.NotImplementedException(); }
-            // TODO(part1)
+            internal readonly List<Line> Lines = new List<Line>();
+
+            internal NameRegistry()
+            {
+            }
+
             internal int LineHeight { get; set; }
+            internal string Name { get; private set; }
+
+            internal void AddLine(object text, GTA.Font font, double scale, Color color)
+            {
+                Lines.Add(new Line { Text = (string)text, Font = font, Scale = scale, Color = color });
+            }
+
+            internal void ApplyName(string name)
+            {
+                Name = name;
+            }
+
+            internal class Line
+            {
+                internal string Text;
+                internal GTA.Font Font;
+                internal double Scale;
+                internal Color Color;
+            }
         }
     }
 }

@@ -19,11 +19,11 @@ namespace App.Grabbing
             [MethodImpl(MethodImplOptions.NoInlining)]
             public void UpdateGrabPosition(double _multiplier = 1.0)
             {
-                // The push is 1.5 scaled by the multiplier; with the default of 1.0 it is 1.5, and
-                // with 2.0 it is 3.0.
+                // The blend-out is 1.5 scaled by the multiplier; with the default of 1.0 it is 1.5,
+                // and with 2.0 it is 3.0.
                 if (liftAnim != null)
                 {
-                    ((NativeCalls.PedAssigner)liftAnim).fzs(GetPlayerPed(), 1.5 * _multiplier);
+                    ((NativeCalls.PedAssigner)liftAnim).Stop(GetPlayerPed(), 1.5 * _multiplier);
                 }
                 // The field is cleared even when it was already null, so after this method neither
                 // helper slot holds a character.
@@ -31,7 +31,7 @@ namespace App.Grabbing
 
                 if (backupGrabber != null)
                 {
-                    ((NativeCalls.PedAssigner)backupGrabber).fzs(GetPlayerPed(), 1.5 * _multiplier);
+                    ((NativeCalls.PedAssigner)backupGrabber).Stop(GetPlayerPed(), 1.5 * _multiplier);
                 }
                 backupGrabber = null;
             }
@@ -51,24 +51,24 @@ namespace App.Grabbing
                 grabCount = 0;
                 canGrab = false;
 
-                // The inv character is pushed relative to the target ped, while liftAnim and
-                // backupGrabber are pushed relative to the player. All three use a fixed 2.0 here
-                // rather than the multiplier.
+                // The inv animation is stopped on the target ped, while liftAnim and backupGrabber
+                // are stopped on the player. All three use a fixed 2.0 here rather than the
+                // multiplier.
                 if (inv != null)
                 {
-                    ((NativeCalls.PedAssigner)inv).fzs(GetTargetPed(), 2.0);
+                    ((NativeCalls.PedAssigner)inv).Stop(GetTargetPed(), 2.0);
                 }
                 inv = null;
 
                 if (liftAnim != null)
                 {
-                    ((NativeCalls.PedAssigner)liftAnim).fzs(GetPlayerPed(), 2.0);
+                    ((NativeCalls.PedAssigner)liftAnim).Stop(GetPlayerPed(), 2.0);
                 }
                 liftAnim = null;
 
                 if (backupGrabber != null)
                 {
-                    ((NativeCalls.PedAssigner)backupGrabber).fzs(GetPlayerPed(), 2.0);
+                    ((NativeCalls.PedAssigner)backupGrabber).Stop(GetPlayerPed(), 2.0);
                 }
                 backupGrabber = null;
 

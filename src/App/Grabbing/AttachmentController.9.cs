@@ -252,7 +252,7 @@ namespace App.Grabbing
 				bool flag = this.activeAssigner != null;
 				if (flag)
 				{
-					((NativeCalls.PedAssigner)this.activeAssigner).fzs(this.GetTargetPed(), 1.0);
+					((NativeCalls.PedAssigner)this.activeAssigner).Stop(this.GetTargetPed(), 1.0);
 					this.activeAssigner = null;
 				}
 			}
