@@ -6,7 +6,8 @@ namespace Engine
     {
         internal partial class CameraRig
         {
-            // TODO(part1)
+            // TODO(part1) still a placeholder: only PedScript.RunCameraRig names this type, and
+            // nothing calls that helper or makes a rig, so no use says what a rig holds or does.
             internal void Update() { throw new System.NotImplementedException(); }
         }
     }
