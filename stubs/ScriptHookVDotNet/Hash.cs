@@ -194,7 +194,6 @@ namespace GTA.Native
         // Natives for the helper layer's part 1 (menus, settings, nested types)
         _GET_LAST_INPUT_METHOD,
         DISPLAY_RADAR,
-        SET_ENTITY_ANIM_SPEED,
 
         // Natives for part 2 (src/App)
 

@@ -11,8 +11,5 @@ namespace GTA.Native
 
         // Showing or hiding the minimap has no effect here.
         [Native(Hash.DISPLAY_RADAR)] static object DisplayRadar(InputArgument[] a) => null;
-
-        // Animations run in real time here; their speed is not changed.
-        [Native(Hash.SET_ENTITY_ANIM_SPEED)] static object SetAnimSpeed(InputArgument[] a) => null;
     }
 }
