@@ -299,7 +299,7 @@ namespace Combat
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static float ToFloat(object value) { return Conversions.ToSingle(value); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static MenuScreen.menuResult MenuChoiceFor(object menu, Keys key) { return ((MenuScreen)menu).MenuChoiceFor(key); }
+        internal static MenuScreen.menuResult MenuChoiceFor(object menu, Keys key) { return ((MenuScreen)menu).ise(key); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetHandler(object overlay, object iniFile, object binding) { ((Engine.NativeCalls.OverlayHandler)overlay).SetHandler((IniFile)iniFile, (Engine.NativeCalls.ActionBinding)binding); }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -362,7 +362,7 @@ namespace Combat
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool HandleKeyDown(object overlay, object args) { return ((Engine.NativeCalls.OverlayHandler)overlay).HandleKeyDown((KeyEventArgs)args); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void BindHandler(object binding, object iniFile) { ((Engine.NativeCalls.ActionBinding)binding).BindHandler((IniFile)iniFile); }
+        internal static void BindHandler(object binding, object iniFile) { ((Engine.NativeCalls.ActionBinding)binding).Load((IniFile)iniFile); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static Keys KeyCodeOf(object args) { return ((KeyEventArgs)args).KeyCode; }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -455,7 +455,7 @@ namespace Combat
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetBwValue(object entry) { return ((Engine.NativeCalls.KeyMap.KeyMapEntry)entry).GetValue(); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool HasPendingOverlay(object overlay) { return ((Engine.NativeCalls.OverlayHandler)overlay).HasPendingOverlay(); }
+        internal static bool HasPendingOverlay(object overlay) { return ((Engine.NativeCalls.OverlayHandler)overlay).IsOpen(); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void FinishItem(object state) { ((PedState)state).ResetTasks(); }
         [MethodImpl(MethodImplOptions.NoInlining)]

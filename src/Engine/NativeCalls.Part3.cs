@@ -39,9 +39,6 @@ namespace Engine
 
         internal static object GetGameState() { return GetState(); }
 
-        // Sound files lie in the folder of the mod's assembly.
-        internal static object GetTextPrefix() { return eas(); }
-
         // ---- settings the helper layer keeps (read and written by the start-up) ----
 
         static double gauge = 1d;
@@ -185,22 +182,15 @@ namespace Engine
 
         // ---- input ----
 
-        internal static bool IsKeyDown(Keys p0) { return Game.IsKeyPressed(p0); }
+        internal static bool IsKeyDown(Keys p0) { return ebe(p0); }
 
-        internal static bool IsControlPressed(object p0) { return Function.Call<bool>(Hash.IS_CONTROL_PRESSED, 0, Convert.ToInt32(p0)); }
-        internal static bool eqn(int p0) { return IsControlPressed(p0); }
+        internal static bool IsControlPressed(object p0) { return egp((controls)Convert.ToInt32(p0)); }
+        internal static bool eqn(int p0) { return egp((controls)p0); }
 
-        // p1: also counts the control while the game has it disabled.
-        internal static bool IsControlJustPressed(object p0, bool p1)
-        {
-            int control = Convert.ToInt32(p0);
-            return Function.Call<bool>(Hash.IS_CONTROL_JUST_PRESSED, 0, control) || (p1 && Function.Call<bool>(Hash.IS_DISABLED_CONTROL_JUST_PRESSED, 0, control));
-        }
-
+        internal static bool IsControlJustPressed(object p0, bool p1) { return egu((controls)Convert.ToInt32(p0), p1); }
         internal static bool IsControlJustPressed(object p0) { return IsControlJustPressed(p0, false); }
 
-        // A pad is in use (keyboard and mouse input is not the last one).
-        internal static bool IsInputActive() { return !Function.Call<bool>(Hash._IS_INPUT_DISABLED, 2); }
+        internal static bool IsInputActive() { return egw(); }
 
         // The pad's cancel button closes the menus, its accept button stands for Enter.
         internal static bool IsConfirmPressed() { return Function.Call<bool>(Hash.IS_CONTROL_JUST_PRESSED, 2, 202); }
@@ -223,11 +213,7 @@ namespace Engine
         internal static bool IsPedValid(Ped p0) { return IsThere(p0); }
         internal static bool IsEntityActive(Entity p0) { return IsThere(p0) && p0.IsAlive; }
 
-        internal static bool AreEqual(object p0, object p1)
-        {
-            if (p0 is Entity a && p1 is Entity b) return a.Handle == b.Handle;
-            return Equals(p0, p1);
-        }
+        internal static bool AreEqual(object p0, object p1) { return IsSameEntity(p0, p1); }
 
         internal static bool AreSameEntity(object p0, object p1) { return AreEqual(p0, p1); }
         internal static bool EntitiesEqual(object p0, object p1) { return AreEqual(p0, p1); }
@@ -361,12 +347,7 @@ namespace Engine
         // The direction from the player's centre to p0.
         internal static Vector3 GetProbeVector(Vector3 p0) { return Vector3.Normalize(p0 - GetBoundsCenter()); }
 
-        // The ground below a point.
-        internal static Vector3 edr(object p0)
-        {
-            Vector3 v = (Vector3)p0;
-            return new Vector3(v.X, v.Y, World.GetGroundHeight(v));
-        }
+        internal static Vector3 edr(object p0) { return ProjectToGround((Vector3)p0); }
 
         internal static Vector3 GetRoadPosition(Vector3 p0, object p1, double p2, double p3) { return World.GetNextPositionOnStreet(p0); }
 
@@ -387,12 +368,7 @@ namespace Engine
 
         // ---- ground and obstacle checks ----
 
-        // Anything (p2) within p1 below the entity, found with a ray of radius p3.
-        internal static bool IsNearGround(object p0, double p1, object p2, double p3)
-        {
-            Entity e = (Entity)p0;
-            return World.RaycastCapsule(e.Position, e.Position + Vector3.WorldDown * (float)p1, (float)p3, (IntersectOptions)p2, e).DitHitAnything;
-        }
+        internal static bool IsNearGround(object p0, double p1, object p2, double p3) { return ProbeGround((Entity)p0, p1, p2, p3); }
 
         // Anything (p2) within p1 ahead of the entity: along its motion, or its front at rest.
         internal static bool IsObstructed(object p0, double p1, object p2, double p3)
@@ -425,7 +401,7 @@ namespace Engine
 
         internal static void SetCollision(object p0, bool p1, bool p2) { Function.Call(Hash.SET_ENTITY_COLLISION, (Entity)p0, p1, p2); }
 
-        internal static void Ragdoll(Ped p0, int p1, int p2, object p3, bool p4, bool p5, bool p6) { SetPedToRagdoll(p0, p1, p2, p3, p4, p5, p6); }
+        internal static void Ragdoll(Ped p0, int p1, int p2, object p3, bool p4, bool p5, bool p6) { SetRagdoll(p0, p1, p2, (TRagdollType)p3, p4, p5, p6); }
 
         // p2 (who dealt it) is not known to the native.
         internal static void ApplyDamage(Ped p0, int p1, object p2, bool p3) { Function.Call(Hash.APPLY_DAMAGE_TO_PED, p0, p1, p3); }
@@ -513,7 +489,7 @@ namespace Engine
                 ped.Task.WarpOutOfVehicle(p0);
                 if (p3)
                 {
-                    SetPedToRagdoll(ped, 1000, 1000, TRagdollType.Normal, true, true, false);
+                    SetRagdoll(ped, 1000, 1000, TRagdollType.Normal, true, true, false);
                 }
                 riders.Add(ped);
             }
@@ -543,26 +519,14 @@ namespace Engine
 
         internal static void elb(object p0, object p1, double p2, double p3, bool p4, bool p5, Entity p6) { AddExplosion(p0, p1, p2, p3, p4, p5, p6); }
 
-        // A decal p1 of p2 by p3 on the ground at p0, for p4 seconds, alpha p5, colour p6..p8.
-        internal static void eir(Vector3 p0, object p1, double p2, double p3, double p4, double p5, double p6, double p7, double p8)
-        {
-            Function.Call(Hash.ADD_DECAL, Convert.ToInt32(p1), p0.X, p0.Y, p0.Z, 0f, 0f, -1f, 0f, 1f, 0f, (float)p2, (float)p3, (float)p6, (float)p7, (float)p8, (float)p5, (float)p4, false, false, false);
-        }
+        internal static void eir(Vector3 p0, object p1, double p2, double p3, double p4, double p5, double p6, double p7, double p8) { AddDecal(p0, (TDecalTypes)p1, p2, p3, p4, p5, p6, p7, p8); }
 
         // ---- camera ----
 
-        internal static void ShakeCamera(int p0, double p1) { GameplayCamera.Shake((CameraShake)p0, (float)p1); }
+        internal static void ShakeCamera(int p0, double p1) { ApplyScaledSetting(p0, p1); }
 
-        // A shake from a point: weaker with distance from the camera, none from 100 on.
-        internal static void ShakeCamera(int p0, double p1, Vector3 p2) { epn(p0, p1, p2); }
-
-        internal static bool epn(int p0, double p1, Vector3 p2)
-        {
-            double strength = 1d - GameplayCamera.Position.DistanceTo(p2) / 100d;
-            if (strength <= 0d) return false;
-            ShakeCamera(p0, p1 * strength);
-            return true;
-        }
+        internal static void ShakeCamera(int p0, double p1, Vector3 p2) { TriggerImpact(p0, p1, p2); }
+        internal static bool epn(int p0, double p1, Vector3 p2) { return TriggerImpact(p0, p1, p2); }
 
         internal static void epo(int p0, double p1) { ShakeCamera(p0, p1); }
 
@@ -585,24 +549,26 @@ namespace Engine
         internal static object ToGroundPosition(Vector3 p0) { return EffectPosition(EffectAsset, p0); }
         internal static Vector3 NormalizeCoords(Vector3 p0) { return EffectPosition(PlayerPed, p0); }
 
+        // p1 names the effect and p2 its asset in the calls below (the asset is the argument
+        // that many effects share).
         static void UseAsset(object asset)
         {
             Function.Call(Hash.REQUEST_NAMED_PTFX_ASSET, (string)asset);
             Function.Call(Hash._USE_PARTICLE_FX_ASSET_NEXT_CALL, (string)asset);
         }
 
-        // A one-off effect p2 of asset p1 at p3 (on the entity p0 if there is one), turned by p4,
+        // A one-off effect p1 of asset p2 at p3 (on the entity p0 if there is one), turned by p4,
         // of scale p5 (p6: the same at every call).
         internal static void StartParticle(object p0, object p1, object p2, Vector3 p3, Vector3 p4, double p5, double p6)
         {
-            UseAsset(p1);
+            UseAsset(p2);
             if (p0 is Entity e)
             {
-                Function.Call(Hash._START_PARTICLE_FX_NON_LOOPED_ON_ENTITY, (string)p2, e, p3.X, p3.Y, p3.Z, p4.X, p4.Y, p4.Z, (float)p5, false, false, false);
+                Function.Call(Hash._START_PARTICLE_FX_NON_LOOPED_ON_ENTITY, (string)p1, e, p3.X, p3.Y, p3.Z, p4.X, p4.Y, p4.Z, (float)p5, false, false, false);
             }
             else
             {
-                Function.Call(Hash.START_PARTICLE_FX_NON_LOOPED_AT_COORD, (string)p2, p3.X, p3.Y, p3.Z, p4.X, p4.Y, p4.Z, (float)p5, false, false, false);
+                Function.Call(Hash.START_PARTICLE_FX_NON_LOOPED_AT_COORD, (string)p1, p3.X, p3.Y, p3.Z, p4.X, p4.Y, p4.Z, (float)p5, false, false, false);
             }
         }
 
@@ -623,25 +589,25 @@ namespace Engine
         // The most recently started looped effect, -1 for none this frame.
         internal static int GetLastEffect() { return lastEffect; }
 
-        // A looped effect p2 of asset p1 on the entity p0 (on the ped's bone of that id when it is
+        // A looped effect p1 of asset p2 on the entity p0 (on the ped's bone of that id when it is
         // not -1) or at a world point, at p3 turned by p4, of scale p5 growing to p6 over p8 ms (-1: until stopped),
         // after which it stops, as it does once p9 is gone. Returns its handle, -1 if it did not
         // start. p7, p10 to p12: the same at every call.
         static int StartLoopedEffect(object p0, int bone, object p1, object p2, Vector3 p3, Vector3 p4, double p5, double p6, int p8, Entity p9)
         {
-            UseAsset(p1);
+            UseAsset(p2);
             int handle;
             if (p0 is Ped ped && bone != -1)
             {
-                handle = Function.Call<int>(Hash.START_PARTICLE_FX_LOOPED_ON_PED_BONE, (string)p2, ped, p3.X, p3.Y, p3.Z, p4.X, p4.Y, p4.Z, ped.GetBoneIndex((Bone)bone), (float)p5, false, false, false);
+                handle = Function.Call<int>(Hash.START_PARTICLE_FX_LOOPED_ON_PED_BONE, (string)p1, ped, p3.X, p3.Y, p3.Z, p4.X, p4.Y, p4.Z, ped.GetBoneIndex((Bone)bone), (float)p5, false, false, false);
             }
             else if (p0 is Entity e)
             {
-                handle = Function.Call<int>(Hash.START_PARTICLE_FX_LOOPED_ON_ENTITY, (string)p2, e, p3.X, p3.Y, p3.Z, p4.X, p4.Y, p4.Z, (float)p5, false, false, false);
+                handle = Function.Call<int>(Hash.START_PARTICLE_FX_LOOPED_ON_ENTITY, (string)p1, e, p3.X, p3.Y, p3.Z, p4.X, p4.Y, p4.Z, (float)p5, false, false, false);
             }
             else
             {
-                handle = Function.Call<int>(Hash.START_PARTICLE_FX_LOOPED_AT_COORD, (string)p2, p3.X, p3.Y, p3.Z, p4.X, p4.Y, p4.Z, (float)p5, false, false, false, false);
+                handle = Function.Call<int>(Hash.START_PARTICLE_FX_LOOPED_AT_COORD, (string)p1, p3.X, p3.Y, p3.Z, p4.X, p4.Y, p4.Z, (float)p5, false, false, false, false);
             }
             if (handle == 0)
             {
@@ -757,12 +723,12 @@ namespace Engine
             Function.Call(Hash.SET_PARTICLE_FX_LOOPED_COLOUR, p0, (float)(p1 / 255d), (float)(p2 / 255d), (float)(p3 / 255d), false);
         }
 
-        // ---- sounds (through the media player, see PlaySound) ----
+        // ---- sounds: the mod's sound files, on an entity or at a position ----
 
-        internal static void PlaySoundOnEntity(object p0, object p1, bool p2, double p3, double p4, bool p5, bool p6, double p7) { PlaySound(p0, p1, p2, p3, p4, p5, p6, p7); }
-        internal static void PlaySoundAtPosition(object p0, Vector3 p1, bool p2, double p3, double p4, bool p5, bool p6, double p7) { PlaySound(p0, p1, p2, p3, p4, p5, p6, p7); }
-        internal static void ShowPedMessage(object p0, object p1, bool p2, double p3, double p4, bool p5, bool p6, double p7) { PlaySound(p0, p1, p2, p3, p4, p5, p6, p7); }
-        internal static void ShowFloatingText(object p0, object p1, bool p2, double p3, double p4, bool p5, bool p6, double p7) { PlaySound(p0, p1, p2, p3, p4, p5, p6, p7); }
+        internal static void PlaySoundOnEntity(object p0, object p1, bool p2, double p3, double p4, bool p5, bool p6, double p7) { ekw(p0, p1, p2, p3, p4, p5, p6, p7); }
+        internal static void PlaySoundAtPosition(object p0, Vector3 p1, bool p2, double p3, double p4, bool p5, bool p6, double p7) { ekw(p0, p1, p2, p3, p4, p5, p6, p7); }
+        internal static void ShowPedMessage(object p0, object p1, bool p2, double p3, double p4, bool p5, bool p6, double p7) { ekw(p0, p1, p2, p3, p4, p5, p6, p7); }
+        internal static void ShowFloatingText(object p0, object p1, bool p2, double p3, double p4, bool p5, bool p6, double p7) { ekw(p0, p1, p2, p3, p4, p5, p6, p7); }
 
         // The media player's volume; in the pause menu it pauses.
         internal static void SetVolume(object p0, double p1) { ((App.MediaPlayer)p0).SetVolume(p1); }
@@ -803,12 +769,9 @@ namespace Engine
             Function.Call(Hash._DRAW_TEXT, x.GetResult<float>() + p2.X, y.GetResult<float>() + p2.Y);
         }
 
-        // The image file p0 at p1 (screen 0..1) of size p2, turned by p3, tinted p4; p5 draw
-        // level, p6 index, p7 time, p8 aspect ratio, p9 centre (as the host's texture drawing).
         internal static void DrawSprite(string p0, Vector2 p1, object p2, double p3, Color p4, int p5, int p6, int p7, double p8, Vector2 p9)
         {
-            Vector2 size = (Vector2)p2;
-            UI.DrawTexture(p0, p6, p5, p7, new Point((int)(p1.X * UI.WIDTH), (int)(p1.Y * UI.HEIGHT)), new PointF(p9.X, p9.Y), new Size((int)(size.X * UI.WIDTH), (int)(size.Y * UI.HEIGHT)), (float)p3, p4, (float)p8);
+            ejc(p0, p1, (Vector2)p2, p3, p4, (short)p5, (short)p6, (short)p7, p8, p9);
         }
 
         // Moves the colour p1 the fraction p2 of the way to p0, alpha included.
@@ -848,13 +811,6 @@ namespace Engine
 
         internal static int GetCount(object p0) { return ((System.Collections.ICollection)p0).Count; }
 
-        // What a force entry's constructor keeps: the entity thrown and the ped that threw it.
-        internal partial class ForceEntry
-        {
-            internal Entity Thrown;
-            internal Ped Thrower;
-        }
-
         // The force entries (entities thrown) each tick: one that touches another entity reports
         // an impact and pushes it with its strength, which then drops by its decay; an entry ends
         // once its entity is gone or farther than its range from its thrower.
@@ -863,7 +819,7 @@ namespace Engine
             for (int i = p0.Count - 1; i >= 0; i--)
             {
                 ForceEntry entry = p0[i];
-                Entity thrown = entry.Thrown;
+                Entity thrown = entry.Entity;
                 if (!IsThere(thrown) || (IsThere(entry.Thrower) && thrown.Position.DistanceTo(entry.Thrower.Position) > entry.Range))
                 {
                     entry.IsFinished = true;

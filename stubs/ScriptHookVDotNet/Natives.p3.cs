@@ -1,5 +1,5 @@
 // Stand-in for the game's script API (not the real one): native handlers the helper layer's
-// part 3 needs (damage, relationships, screen projection, collision, input device).
+// part 3 needs (relationships, screen projection).
 using System;
 using GTA.Math;
 using GTA.StandIn;
@@ -8,18 +8,6 @@ namespace GTA.Native
 {
     internal static partial class StandInNatives
     {
-        /// <summary>(ped, damage, armourFirst): armour takes the damage first when asked.</summary>
-        [Native(Hash.APPLY_DAMAGE_TO_PED)]
-        static object ApplyDamageToPed(InputArgument[] a)
-        {
-            var p = P(a, 0);
-            if (p == null) return null;
-            int damage = I(a, 1);
-            if (B(a, 2)) { int absorbed = System.Math.Min(p.Armor, damage); p.Armor -= absorbed; damage -= absorbed; }
-            p.Health -= damage;
-            return null;
-        }
-
         /// <summary>0 = companion (same non-zero relationship group), 5 = hate (a fights b), else
         /// 255 (pedestrians).</summary>
         [Native(Hash.GET_RELATIONSHIP_BETWEEN_PEDS)]
@@ -50,10 +38,5 @@ namespace GTA.Native
             (At(a, 4) as OutputArgument)?.SetResult(y);
             return x >= 0f && x <= 1f && y >= 0f && y <= 1f;
         }
-
-        [Native(Hash.SET_ENTITY_COLLISION)] static object SetCollision(InputArgument[] a) { var e = E(a, 0); if (e != null) e.HasCollision = B(a, 1); return null; }
-
-        /// <summary>(padIndex): keyboard and mouse are the input here.</summary>
-        [Native(Hash._IS_INPUT_DISABLED)] static object IsInputDisabled(InputArgument[] a) => true;
     }
 }

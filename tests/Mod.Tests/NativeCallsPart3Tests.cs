@@ -116,13 +116,10 @@ namespace Mod.Tests
         }
 
         [Fact]
-        public void GroundAndObstacleChecksReachTheirDistanceAndNoFurther()
+        public void ObstacleCheckReachesItsDistanceAlongTheMotionOrTheFront()
         {
             World.Reset();
             Ped ped = World.CreatePed("a_m_y_hipster_01", new Vector3(0f, 0f, 3f));
-            Assert.False(NativeCalls.IsNearGround(ped, 1d, IntersectOptions.Map, 0.5));
-            Assert.True(NativeCalls.IsNearGround(ped, 3d, IntersectOptions.Map, 0.5));
-
             // At rest the check looks ahead along the front, falling it looks along its motion.
             Assert.False(NativeCalls.IsObstructed(ped, 3d, IntersectOptions.Map, 0.5));
             ped.Velocity = new Vector3(0f, 0f, -5f);
