@@ -59,7 +59,8 @@ namespace SpawnMod
                 Context = new IniFile(FilePath);
                 Source = Context.ReadOrWriteString(Section, "Name", Prefix, false);
                 model = Context.ReadOrWriteString(Section, "Model", "", false).Trim();
-                Key = Context.ReadOrWriteKeys(Section, "Key", Keys.None, false);
+                Keys key;
+                Key = Enum.TryParse(Context.ReadValue(Section, "Key", ""), out key) ? key : Keys.None;
             }
 
             readonly string model;
