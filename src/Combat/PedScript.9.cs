@@ -227,7 +227,7 @@ namespace Combat
 			}
 
 			Vector3 direction = NormalizeVector3(SubtractVector3(aimDirection, GetBoundsCenter()));
-			Entity target = Engine.NativeCalls.FindClosestTarget(null, range, true, true, state.Filter, ignoredHandles, true, GetBoundsCenter(), direction, false, true, true, 200.0, false, Bone.SKEL_ROOT, true);
+			Entity target = Engine.NativeCalls.FindClosestTarget(null, range, true, true, state.TargetFilter, ignoredHandles, true, GetBoundsCenter(), direction, false, true, true, 200.0, false, Bone.SKEL_ROOT, true);
 			// An explicitly set anchor overrides the search result.
 			if (CheckState(state.Anchor))
 			{

@@ -28,6 +28,10 @@ namespace Combat
             // Undeclared before; set and read at Combat/PedScript.9.cs:146 and 1 more.
             internal bool HasAimPoint;
 
+            // TODO(combat) never set; read at Combat/PedScript.9.cs:230 (whether the aim search takes
+            // props as well, the place where SpawnAnchor passes true)
+            internal bool TargetFilter;
+
             // Undeclared before; set and read at Combat/PedScript.2.cs:299.
             internal bool IsHostile;
 
