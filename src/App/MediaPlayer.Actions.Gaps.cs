@@ -1,7 +1,10 @@
 // Members that src uses on App.MediaPlayer.Actions but that no file of it declared (notes: gaps.md, part B).
-// A "TODO(app)" member has a placeholder body or is a plain field nothing sets yet; an
-// "Undeclared before" field is one the code sets and reads; a "Same helper as" member is the
-// small helper a sibling class already defines, with the same body.
+// A "Same helper as" member is the small helper a sibling class already defines, with the same
+// body. The activation check's transport (LoadEntry and ParseEntry, with the copies other call
+// sites name) goes through the WebClient wrappers of MediaPlayer.9.cs to the server's address,
+// a hidden text; several texts are the unused readers of MediaPlayer.8.cs, and the first commit
+// names no number for GetStatusText, jjv, GetStatusMessage and GetHeaderText2 (69410..69470 are
+// this build's, hidden like the rest).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -22,20 +25,36 @@ namespace App
     {
         partial class Actions
         {
-            // TODO(app) placeholder; used at Combat/PedScript.10.cs:248
-            internal bool HasSession() { throw new System.NotImplementedException(); }
+            // Starts locked, with no identity and no answer. The first ProcessEntries runs its
+            // check (IsActive), and until an answer gives the interval a round of the panel is due
+            // every minute of play (Level).
+            public Actions()
+            {
+                ScriptHost.Bootstrap.kjx();
+                Identity = "";
+                ConfigSource = "";
+                Path = "";
+                mediaSource = "";
+                Caption = "";
+                Details = "";
+                Replacement = "";
+                InputState = "";
+                Items = new List<Trainer.MenuScreen>();
+                IsActive = true;
+                IsLocked = true;
+                Level = 1;
+            }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.6.cs:25 and 2 more
-            internal object GetStatusText() { throw new System.NotImplementedException(); }
+            // A locked module shows its panel when a gated action asks for it.
+            internal bool HasSession() { return IsLocked; }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.6.cs:25 and 6 more
-            internal void ShowSubtitleFor(object p0, int p1) { throw new System.NotImplementedException(); }
+            internal object GetStatusText() { return GetLocalizedString(69410); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.6.cs:26 and 10 more
-            internal void WaitMilliseconds(int p0) { throw new System.NotImplementedException(); }
+            internal void ShowSubtitleFor(object p0, int p1) { UI.ShowSubtitle((string)p0, p1); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.6.cs:29 and 1 more
-            internal void ApplyOptions(bool p0, bool p1) { throw new System.NotImplementedException(); }
+            internal void WaitMilliseconds(int p0) { Script.Wait(p0); }
+
+            internal void ApplyOptions(bool p0, bool p1) { ResetState(p0, p1); }
 
             // Same helper as Combat.PedScript.PedState.ActivityState.GetLocalizedString (Combat/PedScript.46.cs:117); called at App/MediaPlayer.6.cs:34 and 237 more.
             internal object GetLocalizedString(int key)
@@ -46,8 +65,8 @@ namespace App
             // Same helper as Combat.PedScript.TrimText (Combat/PedScript.10.cs:91); called at App/MediaPlayer.6.cs:35 and 4 more.
             internal object TrimText(object text) { return ((string)text).Trim(); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.6.cs:84 and 1 more
-            internal void ResetEntries() { throw new System.NotImplementedException(); }
+            // The entries depend on IsEnabled (which server answers): a changed IsEnabled forgets the last answer.
+            internal void ResetEntries() { ResetState(false, false); }
 
             // Same helper as Trainer.MenuScreen.ShowSubtitle (Trainer/MenuScreen.cs:1797); called at App/MediaPlayer.6.cs:91 and 1 more.
             internal void ShowSubtitle(object text)
@@ -55,26 +74,29 @@ namespace App
                 UI.ShowSubtitle((string)text);
             }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.6.cs:102
-            internal string BuildFullMessage() { throw new System.NotImplementedException(); }
+            internal string BuildFullMessage() { return BuildLabel2(); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.6.cs:103 and 8 more
-            internal string ShuffleCharacters(string p0) { throw new System.NotImplementedException(); }
+            // The identity as it goes into an address.
+            internal string ShuffleCharacters(string p0) { return Uri.EscapeDataString(p0 ?? ""); }
 
             // Same helper as Combat.PedScript.IntToText (Combat/PedScript.10.cs:166); called at App/MediaPlayer.6.cs:105 and 9 more.
             internal object IntToText(int value) { return Conversions.ToString(value); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.6.cs:100
-            internal void WriteLog(string p0, object p1, bool p2) { throw new System.NotImplementedException(); }
+            internal void WriteLog(string p0, object p1, bool p2) { LoadEntry(p0, p1, p2); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.6.cs:113
-            internal void SaveState() { throw new System.NotImplementedException(); }
+            internal void SaveState() { ParseEntry(); }
 
             // Same helper as Combat.PedScript.ConcatTwo (Combat/PedScript.10.cs:46); called at App/MediaPlayer.6.cs:119 and 17 more.
             internal object ConcatTwo(object first, object second) { return (string)first + (string)second; }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.6.cs:119 and 6 more
-            internal object ResolveName(object p0) { throw new System.NotImplementedException(); }
+            // The digest of a name that an answer of the server is compared with (hexadecimal MD5 of its UTF-8 bytes).
+            internal object ResolveName(object p0)
+            {
+                using (System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create())
+                {
+                    return BitConverter.ToString(md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(Conversions.ToString(p0)))).Replace("-", "");
+                }
+            }
 
             // Same helper as Trainer.MenuScreen.ToLowerText (Trainer/MenuScreen.cs:1767); called at App/MediaPlayer.6.cs:119 and 5 more.
             internal object ToLowerText(object text) => ((string)text).ToLower();
@@ -123,11 +145,10 @@ namespace App
                 return Color.FromArgb(alpha, red, green, blue);
             }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.6.cs:251 and 4 more
-            internal void DrawBox(double p0, double p1, double p2, double p3, System.Drawing.Color p4) { throw new System.NotImplementedException(); }
+            // A rectangle centred on (p0, p1), p2 wide and p3 high, in screen units.
+            internal void DrawBox(double p0, double p1, double p2, double p3, System.Drawing.Color p4) { Function.Call(Hash.DRAW_RECT, p0, p1, p2, p3, (int)p4.R, (int)p4.G, (int)p4.B, (int)p4.A); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.6.cs:256
-            internal object GetSectionName() { throw new System.NotImplementedException(); }
+            internal object GetSectionName() { return ReadPathSafe(); }
 
             // Same helper as App.MediaPlayer.OptionGroup.ToText (App/MediaPlayer.14.cs:257); called at App/MediaPlayer.6.cs:256 and 10 more.
             internal object ToText(object value)
@@ -141,8 +162,8 @@ namespace App
                 return Color.White;
             }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.6.cs:285 and 14 more
-            internal string GetHeaderText() { throw new System.NotImplementedException(); }
+            // The address of the activation server that IsEnabled selects; the request's path follows it.
+            internal string GetHeaderText() { return GetTitleText(); }
 
             // Same helper as Combat.PedScript.PedState.TaskBase.IsKeyPressed (Combat/PedScript.52.cs:475); called at App/MediaPlayer.3.cs:52 and 15 more.
             internal bool IsKeyPressed(Keys key)
@@ -150,16 +171,14 @@ namespace App
                 return global::Engine.NativeCalls.IsKeyPressed(key);
             }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.3.cs:56 and 2 more
-            internal bool Evaluate(string p0) { throw new System.NotImplementedException(); }
+            internal bool Evaluate(string p0) { return jih(p0); }
 
             // Same helper as Combat.PedScript.AvoidanceState.ToBool (Combat/PedScript.75.cs:313); called at App/MediaPlayer.3.cs:71 and 3 more.
             internal static bool ToBool(object value) {
                 return Microsoft.VisualBasic.CompilerServices.Conversions.ToBoolean(value);
             }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.3.cs:101 and 3 more
-            internal object CurrentProcess() { throw new System.NotImplementedException(); }
+            internal object CurrentProcess() { return System.Diagnostics.Process.GetCurrentProcess(); }
 
             // Same helper as Combat.PedScript.PedState.BlastEffectRoutine.DetachEntity (Combat/PedScript.64.cs:219); called at App/MediaPlayer.3.cs:137.
             internal static void DetachEntity(object entity)
@@ -202,23 +221,43 @@ namespace App
                 return (GTA.Native.InputArgument)(string)value;
             }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.3.cs:150 and 1 more
-            internal void InvokeWithArgs(int p0, object p1, object p2, object p3) { throw new System.NotImplementedException(); }
+            // A sound from the entity p2 (p0: sound id, p3: its bank).
+            internal void InvokeWithArgs(int p0, object p1, object p2, object p3) { Engine.NativeCalls.PlaySoundFromEntity(p0, p1, p2, (string)p3); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.3.cs:201
-            internal void HandleShortcut() { throw new System.NotImplementedException(); }
+            internal void HandleShortcut() { ProcessCommand(); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.3.cs:223 and 7 more
-            internal object ConcatArray(string[] p0) { throw new System.NotImplementedException(); }
+            internal object ConcatArray(string[] p0) { return string.Concat(p0); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.3.cs:281 and 1 more
-            internal void DownloadUpdate() { throw new System.NotImplementedException(); }
+            // Opens the module's page (GetTitle) in the player's browser.
+            internal void DownloadUpdate()
+            {
+                try
+                {
+                    System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo(GetTitle());
+                    SetUseShellExecute(startInfo, true);
+                    SetCreateNoWindow(startInfo, true);
+                    StartProcess2(startInfo);
+                }
+                catch (Exception ex)
+                {
+                    RecordError(ex);
+                    ClearError();
+                }
+            }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.3.cs:308 and 1 more
-            internal bool TryRunEntries() { throw new System.NotImplementedException(); }
+            internal bool TryRunEntries() { return TryExecute(); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.8.cs:16 and 2 more
-            internal void ResetState(bool p0, bool p1) { throw new System.NotImplementedException(); }
+            // Forgets the last answer; with p1 the identity is read again from the settings file (p0 is false at every call).
+            internal void ResetState(bool p0, bool p1)
+            {
+                reply = "";
+                ConfigSource = "";
+                if (p1)
+                {
+                    IniFile settings = new IniFile(ReadCachedName(), "");
+                    Identity = settings.ReadOrWriteString(ReadKeySafe(), GetTextSafe(), (string)Identity, true);
+                }
+            }
 
             // Same helper as App.MediaPlayer.Squad.Combatant.IsAvailable (App/PedHooks.dll_C.cs:122); called at App/MediaPlayer.8.cs:36 and 1 more.
             internal bool IsAvailable(object o)
@@ -229,59 +268,90 @@ namespace App
             // Same helper as Trainer.MenuScreen.ContainsText (Trainer/MenuScreen.cs:1770); called at App/MediaPlayer.8.cs:84 and 1 more.
             internal static bool ContainsText(object text, object part) => ((string)text).Contains((string)part);
 
-            // TODO(app) placeholder; used at App/MediaPlayer.8.cs:372 and 2 more
-            internal void LoadEntry(string p0, object p1, bool p2) { throw new System.NotImplementedException(); }
+            // The transport: starts fetching the address p0 through the WebClient wrappers (p1: the proxy, null for none; p2: wait for the answer here). ParseEntry puts the answer in ConfigSource; a failed or refused request answers nothing.
+            internal void LoadEntry(string p0, object p1, bool p2)
+            {
+                reply = null;
+                try
+                {
+                    System.Net.WebClient client = new System.Net.WebClient();
+                    SetProxy(client, p1);
+                    SetHeaders(client, new System.Net.WebHeaderCollection());
+                    AddDownloadStringCompleted(client, new System.Net.DownloadStringCompletedEventHandler(OnReply));
+                    StartDownloadString(client, new Uri(p0));
+                }
+                catch (Exception ex)
+                {
+                    RecordError(ex);
+                    reply = "";
+                    ClearError();
+                }
+                if (p2)
+                {
+                    WaitForReply();
+                }
+            }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.8.cs:381 and 1 more
-            internal void ParseEntry() { throw new System.NotImplementedException(); }
+            // The answer of the last request: null while it is under way.
+            private volatile string reply = "";
 
-            // TODO(app) placeholder; used at App/MediaPlayer.2.cs:160
-            internal void SetDisplayState(bool p0, bool p1) { throw new System.NotImplementedException(); }
+            private void OnReply(object sender, System.Net.DownloadStringCompletedEventArgs e)
+            {
+                reply = IsCancelled(e) || GetError(e) != null ? "" : (string)GetDownloadResult(e);
+            }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.2.cs:165 and 1 more
-            internal void ShowNotification(string p0, object p1, bool p2) { throw new System.NotImplementedException(); }
+            // Waits up to ten seconds; a request still under way then counts as unanswered.
+            private void WaitForReply()
+            {
+                DateTime end = GetNow().AddSeconds(10d);
+                while (reply == null && GetNow() < end)
+                {
+                    WaitMilliseconds(10);
+                }
+                if (reply == null)
+                {
+                    reply = "";
+                }
+            }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.2.cs:171
-            internal void RefreshDisplay() { throw new System.NotImplementedException(); }
+            internal void ParseEntry()
+            {
+                WaitForReply();
+                ConfigSource = reply.Trim();
+            }
+
+            internal void SetDisplayState(bool p0, bool p1) { ResetState(p0, p1); }
+
+            internal void ShowNotification(string p0, object p1, bool p2) { LoadEntry(p0, p1, p2); }
+
+            internal void RefreshDisplay() { ParseEntry(); }
 
             // Same helper as Combat.PedScript.StartsWithText (Combat/PedScript.10.cs:269); called at App/MediaPlayer.2.cs:175 and 7 more.
             internal static bool StartsWithText(object text, object prefix) { return ((string)text).StartsWith((string)prefix); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.2.cs:265
-            internal object FormatNumber(double p0) { throw new System.NotImplementedException(); }
+            internal object FormatNumber(double p0) { return Strings.FormatNumber(p0, 2); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.7.cs:38 and 1 more
-            internal void SendMessage(string p0, object p1, bool p2) { throw new System.NotImplementedException(); }
+            internal void SendMessage(string p0, object p1, bool p2) { LoadEntry(p0, p1, p2); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.7.cs:41 and 1 more
-            internal void RefreshState() { throw new System.NotImplementedException(); }
+            internal void RefreshState() { ParseEntry(); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.7.cs:378
-            internal string GetMatchText() { throw new System.NotImplementedException(); }
+            internal string GetMatchText() { return ReadCodeSafe(); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.5.cs:70
-            internal object jju() { throw new System.NotImplementedException(); }
+            internal object jju() { return ReadLabelSafe(); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.5.cs:73
-            internal object jjv() { throw new System.NotImplementedException(); }
+            internal object jjv() { return GetLocalizedString(69430); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.5.cs:90 and 1 more
-            internal object LoadValue() { throw new System.NotImplementedException(); }
+            internal object LoadValue() { return ReadValueSafe(); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.5.cs:154 and 3 more
-            internal void jjo(string p0, object p1, bool p2) { throw new System.NotImplementedException(); }
+            internal void jjo(string p0, object p1, bool p2) { LoadEntry(p0, p1, p2); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.5.cs:155 and 2 more
-            internal void jjs() { throw new System.NotImplementedException(); }
+            internal void jjs() { ParseEntry(); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.5.cs:157 and 1 more
-            internal object GetDisplayName() { throw new System.NotImplementedException(); }
+            internal object GetDisplayName() { return ReadNameSafe(); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.5.cs:176 and 5 more
-            internal object ConcatObjects(object p0, object p1) { throw new System.NotImplementedException(); }
+            internal object ConcatObjects(object p0, object p1) { return Operators.ConcatenateObject(p0, p1); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.5.cs:176 and 1 more
-            internal object GetTitle2() { throw new System.NotImplementedException(); }
+            internal object GetTitle2() { return ReadTitleSafe(); }
 
             // Same helper as App.MediaPlayer.Actions.BodyParts.GetErrorMessage (App/MediaPlayer+Actions+BodyParts.cs:313); called at App/MediaPlayer.5.cs:211.
             internal static object GetErrorMessage(object exception)
@@ -289,41 +359,35 @@ namespace App
                 return ((Exception)exception).Message;
             }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.5.cs:218
-            internal void jjb(bool p0, bool p1) { throw new System.NotImplementedException(); }
+            internal void jjb(bool p0, bool p1) { ResetState(p0, p1); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.5.cs:225
-            internal object LoadFallbackValue() { throw new System.NotImplementedException(); }
+            internal object LoadFallbackValue() { return LoadValueOrEmpty(); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.5.cs:230
-            internal object GetFooterText() { throw new System.NotImplementedException(); }
+            internal object GetFooterText() { return ReadFooterSafe(); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.5.cs:231
-            internal object GetStatusMessage() { throw new System.NotImplementedException(); }
+            internal object GetStatusMessage() { return GetLocalizedString(69450); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.5.cs:241 and 3 more
-            internal bool jih(string p0) { throw new System.NotImplementedException(); }
+            // Sends p0 and waits: true when an answer came.
+            internal bool jih(string p0)
+            {
+                LoadEntry(p0, null, true);
+                ParseEntry();
+                return ((string)ConfigSource).Length > 0;
+            }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.5.cs:241
-            internal object GetDescription() { throw new System.NotImplementedException(); }
+            internal object GetDescription() { return GetHeaderText(); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.5.cs:241
-            internal object GetHeaderText2() { throw new System.NotImplementedException(); }
+            internal object GetHeaderText2() { return GetLocalizedString(69470); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.4.cs:63 and 1 more
-            internal object jhz() { throw new System.NotImplementedException(); }
+            internal object jhz() { return GetStatusText(); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.4.cs:95 and 1 more
-            internal System.TimeSpan GetProcessorTime(object p0) { throw new System.NotImplementedException(); }
+            internal System.TimeSpan GetProcessorTime(object p0) { return ((System.Diagnostics.Process)p0).TotalProcessorTime; }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.4.cs:145
-            internal void StopCameraShake() { throw new System.NotImplementedException(); }
+            internal void StopCameraShake() { GameplayCamera.StopShaking(); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.4.cs:168
-            internal object RoundNumber(double p0) { throw new System.NotImplementedException(); }
+            internal double RoundNumber(double p0) { return Math.Round(p0); }
 
-            // TODO(app) placeholder; used at App/MediaPlayer.4.cs:205
-            internal void jjj() { throw new System.NotImplementedException(); }
+            internal void jjj() { ProcessCommand(); }
         }
     }
 }

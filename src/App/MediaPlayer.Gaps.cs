@@ -1,7 +1,4 @@
 // Members that src uses on App.MediaPlayer but that no file of it declared (notes: gaps.md, part B).
-// A "TODO(app)" member has a placeholder body or is a plain field nothing sets yet; an
-// "Undeclared before" field is one the code sets and reads; a "Same helper as" member is the
-// small helper a sibling class already defines, with the same body.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -20,7 +17,31 @@ namespace App
 {
     partial class MediaPlayer
     {
-        // TODO(app) never set; read at App/MediaPlayer.2.cs:365 and 1 more
+        // The player the sound helpers of Engine.NativeCalls share; made by the first sound.
         internal static App.MediaPlayer instance;
+
+        // Builds the filter graph for the file and keeps its interfaces. A file that does not
+        // render leaves no graph, so Play and the others do nothing until the next Load.
+        internal void Load(string fileName)
+        {
+            Release();
+            FileName = string.Empty;
+            try
+            {
+                graphBuilder = new DirectShowLib.FilterGraph();
+                ThrowOnHResult(RenderMediaFile(graphBuilder, fileName, null));
+                mediaControl = graphBuilder;
+                MediaControl = graphBuilder;
+                MediaPosition = graphBuilder;
+                basicAudio = graphBuilder;
+                FileName = fileName;
+            }
+            catch (Exception ex)
+            {
+                RecordError(ex);
+                Release();
+                ClearError();
+            }
+        }
     }
 }
