@@ -1,7 +1,4 @@
 // Members that src uses on App.MediaPlayer.Actions.BodyParts.PartTask but that no file of it declared (notes: gaps.md, part B).
-// A "TODO(app)" member has a placeholder body or is a plain field nothing sets yet; an
-// "Undeclared before" field is one the code sets and reads; a "Same helper as" member is the
-// small helper a sibling class already defines, with the same body.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -24,10 +21,30 @@ namespace App
         {
             partial class BodyParts
             {
+                // Nothing tracked yet. Marks are drawn (flashing) unless the settings file says
+                // otherwise; ToggleFlashing writes it back there.
+                public BodyParts()
+                {
+                    ScriptHost.Bootstrap.kjx();
+                    entries = new List<PartTask>();
+                    activePeds = new List<AttachmentController>();
+                    heldPeds = new List<Ped>();
+                    handles = new List<int>();
+                    overlayHandle = new IniFile("", "");
+                    flashing = ((IniFile)overlayHandle).ReadOrWriteBool(Localization.HashLookup.kgy(11704), Localization.HashLookup.kgy(4922), true, true);
+                }
+
                 partial class PartTask
                 {
-                    // TODO(app) placeholder; used at App/MediaPlayer.10.cs:124 and 4 more
-                    internal PartTask(GTA.Ped p0, App.MediaPlayer.Actions.BodyParts p1) { throw new System.NotImplementedException(); }
+                    // The whole body of the ped p0, tracked by p1.
+                    internal PartTask(GTA.Ped p0, App.MediaPlayer.Actions.BodyParts p1)
+                    {
+                        Source = p0;
+                        owner = p1;
+                        BodyPart = BodyParts.TBodyPart.fullBody;
+                        companion = null;
+                        disabled = false;
+                    }
                 }
             }
         }

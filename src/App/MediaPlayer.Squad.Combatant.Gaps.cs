@@ -1,7 +1,5 @@
 // Members that src uses on App.MediaPlayer.Squad.Combatant but that no file of it declared (notes: gaps.md, part B).
-// A "TODO(app)" member has a placeholder body or is a plain field nothing sets yet; an
-// "Undeclared before" field is one the code sets and reads; a "Same helper as" member is the
-// small helper a sibling class already defines, with the same body.
+// An "Undeclared before" field is one the code sets and reads.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -22,21 +20,66 @@ namespace App
     {
         partial class Squad
         {
+            // The squad's handle files live in a folder named after the mod inside directory (the
+            // mod's folder when blank, as IniFile does). Those of an earlier session name handles
+            // that no longer exist, so the first Refresh deletes them (debugMode), and for the
+            // first 3 s nothing is read or saved (isPaused).
+            public Squad(string directory = "")
+            {
+                ScriptHost.Bootstrap.kjx();
+                folderPath = (directory.Trim() != "" ? directory : Engine.NativeCalls.eas()) + (string)GetDefaultSource() + System.IO.Path.DirectorySeparatorChar;
+                EnsureDirectory(folderPath);
+                entries = new List<Combatant>();
+                teamHandles = new List<int>();
+                entityHandles = new List<int>();
+                pedHandles = new List<int>();
+                pedKeys = new List<int>();
+                vehicleKeys = new List<int>();
+                objectHandles = new List<int>();
+                blacklistIds = new List<int>();
+                blockedIds = new List<int>();
+                excludedIds = new List<int>();
+                debugMode = true;
+                isPaused = true;
+                startTime = GetNow();
+            }
+
             partial class Combatant
             {
-                // TODO(app) placeholder; used at App/MediaPlayer.15.cs:90 and 2 more
-                internal Combatant(App.MediaPlayer.Squad p0, GTA.Ped p1) { throw new System.NotImplementedException(); }
+                // A member of the squad p0 for the ped p1, with no target yet. The ped is its own
+                // anchor until UpdateTarget gives a handled member the player's character, and the
+                // distance limits start unscaled.
+                internal Combatant(App.MediaPlayer.Squad p0, GTA.Ped p1)
+                {
+                    InitializeCombatant();
+                    owner = p0;
+                    kbp = p0;
+                    Key = p1;
+                    anchor = p1;
+                    Value = null;
+                    previousCandidate = null;
+                    nearbyEntities = new List<Entity>();
+                    nearbyEntities2 = new List<Entity>();
+                    nearbyPeds = new List<Ped>();
+                    kcb = new List<Entity>();
+                    spawnRadius = 1d;
+                    minDistance = 1d;
+                    baseRange = 1d;
+                    rangeScale = 1d;
+                }
 
                 // Undeclared before; set and read at App/PedHooks.dll_C.cs:24 and 1 more.
                 internal System.DateTime kca;
 
-                // TODO(app) never set; read at App/PedHooks.dll_C.cs:32 and 3 more
+                // The candidates of FindTarget's last scan.
                 internal System.Collections.Generic.List<GTA.Entity> kcb;
 
-                // TODO(app) never set; read at App/PedHooks.dll_C.cs:82
+                // The squad FindTarget looks a candidate's member up in: the owner.
                 internal object kbp;
 
-                // TODO(app) never set; read at App/PedHooks.dll_C.cs:111 and 1 more
+                // Like the other static instance slots of these classes (Squad.activeInstance,
+                // BodyParts.instance, ...), nothing sets it: IsCombatantNull and GetCombatant, which
+                // read it, have no caller.
                 internal static App.MediaPlayer.Squad.Combatant kcm;
             }
         }

@@ -243,12 +243,12 @@ namespace Engine
             return p0;
         }
 
-        // ---- animations: (ped, dictionary, name, ...) ----
+        // ---- animations: (ped, dictionary, name, ...); a name not set yet does nothing ----
 
         // Playing, and with p3 below 1 also not yet past that phase.
         internal static bool IsPlayingAnim(object p0, object p1, object p2, double p3)
         {
-            if (!edb(p0) || !Function.Call<bool>(Hash.IS_ENTITY_PLAYING_ANIM, (Ped)p0, (string)p1, (string)p2, 3))
+            if (!edb(p0) || p1 == null || p2 == null || !Function.Call<bool>(Hash.IS_ENTITY_PLAYING_ANIM, (Ped)p0, (string)p1, (string)p2, 3))
             {
                 return false;
             }
@@ -275,7 +275,7 @@ namespace Engine
         // phase, load the dictionary first).
         internal static void PlayAnim(object p0, object p1, object p2, object p3, object p4, bool p5, double p6, double p7, bool p8)
         {
-            if (!edb(p0))
+            if (!edb(p0) || p1 == null || p2 == null)
             {
                 return;
             }
@@ -302,7 +302,7 @@ namespace Engine
         // p3 is the blend-out speed.
         internal static void StopAnim(object p0, object p1, object p2, double p3)
         {
-            if (edb(p0))
+            if (edb(p0) && p1 != null && p2 != null)
             {
                 Function.Call(Hash.STOP_ANIM_TASK, (Ped)p0, (string)p1, (string)p2, (float)p3);
             }
@@ -316,7 +316,7 @@ namespace Engine
 
         internal static void SetAnimSpeed(object p0, object p1, object p2, object p3)
         {
-            if (edb(p0))
+            if (edb(p0) && p1 != null && p2 != null)
             {
                 Function.Call(Hash.SET_ENTITY_ANIM_SPEED, (Ped)p0, (string)p1, (string)p2, Conversions.ToSingle(p3));
             }
@@ -327,7 +327,7 @@ namespace Engine
         // Moves a playing animation to the phase p3 (0..1).
         private static void SetAnimPhase(object p0, object p1, object p2, double p3)
         {
-            if (edb(p0))
+            if (edb(p0) && p1 != null && p2 != null)
             {
                 Function.Call(Hash.SET_ENTITY_ANIM_CURRENT_TIME, (Ped)p0, (string)p1, (string)p2, (float)p3);
             }

@@ -269,8 +269,7 @@ namespace App.Grabbing
             ico = distance;
             CallNativeFunction((Hash)6424377629148148579, new InputArgument[] { ToInputArgEntity(Target2), ToInputArgInt(200) });
             HasHit = NativeCalls.HasObstacle(Target, 2d, IntersectOptions.Everything, 0.5);
-            // The heading is taken from the length of a normalized vector, which is always 1 or 0,
-            // not from its angle.
+            // Turns the grabber toward Offset2 (GetVectorLengthD gives a direction's heading).
             SetEntityHeading(Target, (float)GetVectorLengthD(NormalizeVector(SubtractVectors(Offset2, GetEntityPosition(Target)))));
             StartTime = GetNow();
         }

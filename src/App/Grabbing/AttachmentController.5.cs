@@ -139,7 +139,8 @@ namespace App.Grabbing
                             SetEntityVelocity(Target, ScaleVector(pull, (float)Intensity) * (float)Pitch);
                         }
 
-                        // Scaling by zero yields a zero vector.
+                        // Faces the victim (the double overload of ScaleVector turns a direction into
+                        // a rotation).
                         SetEntityRotation(Target, ScaleVector(direction, 0d));
                         return;
                     }

@@ -1,7 +1,5 @@
 // Members that src uses on App.Grabbing.AttachmentController.AttachmentHandler but that no file of it declared (notes: gaps.md, part B).
-// A "TODO(app)" member has a placeholder body or is a plain field nothing sets yet; an
-// "Undeclared before" field is one the code sets and reads; a "Same helper as" member is the
-// small helper a sibling class already defines, with the same body.
+// An "Undeclared before" field is one the code sets and reads.
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,7 +1,5 @@
 // Members that src uses on App.Grabbing.AttachmentController but that no file of it declared (notes: gaps.md, part B).
-// A "TODO(app)" member has a placeholder body or is a plain field nothing sets yet; an
-// "Undeclared before" field is one the code sets and reads; a "Same helper as" member is the
-// small helper a sibling class already defines, with the same body.
+// An "Undeclared before" field is one the code sets and reads.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -20,10 +18,43 @@ namespace App.Grabbing
 {
     partial class AttachmentController
     {
-        // TODO(app) placeholder; used at Combat/PedScript.21.cs:182
-        internal AttachmentController(object p0) { throw new System.NotImplementedException(); }
+        // The grabs of the ped p0, idle. The held entity rides an invisible prop of the model
+        // Handle names, in p0's right hand; a held ped hangs from it by the neck. The numbers are
+        // the starting tuning: approach for up to 3 s (Rank), reach 1 m (Strength), a pull that
+        // ramps by 1 a tick (Fade) up to 10 m/s (Duration), 5 m/s while the grab plays (Delay),
+        // unit factors for speeds and throws, and full opacity (Level). IsReversed lets a grab go
+        // on while the held entity comes loose (the player's grab; PedState clears it for
+        // others).
+        internal AttachmentController(object p0)
+        {
+            ResetSubsystem();
+            Target = p0;
+            Config = new GrabController(this);
+            Controller = new AttachmentHandler(this);
+            Props = new List<Prop>();
+            ProcessedHandles = new List<int>();
+            AffectedHandles = new List<int>();
+            primaryModel = new Model((string)Handle);
+            AttachBone = Bone.SKEL_R_Hand;
+            DefaultBone = Bone.SKEL_Neck_1;
+            CurrentBone = DefaultBone;
+            Rank = 3000;
+            Strength = 1d;
+            Fade = 1d;
+            Duration = 10d;
+            Delay = 5d;
+            Pitch = 1d;
+            Weight = 1d;
+            BlendRatio = 1d;
+            Alpha = 1d;
+            LowFactor = 1d;
+            ImpulseScale = 1d;
+            ForceMultiplier = 1d;
+            Level = 255;
+            IsReversed = true;
+        }
 
-        // TODO(app) never set; read at App/Grabbing/AttachmentController.2.cs:141
+        // Nothing sets it, so small vehicles take the general profile in ApplyVehicleProfile.
         internal bool ids;
 
         // Undeclared before; set and read at App/Grabbing/AttachmentController.2.cs:178 and 15 more.
@@ -32,7 +63,6 @@ namespace App.Grabbing
         // Undeclared before; set and read at App/Grabbing/AttachmentController.2.cs:269 and 1 more.
         internal double ico;
 
-        // TODO(app) placeholder; used at App/Grabbing/AttachmentController.5.cs:499 and 1 more
-        internal bool CanGrabMore(bool p0) { throw new System.NotImplementedException(); }
+        internal bool CanGrabMore(bool p0) { return ((GrabController)Config).CanGrabMore(p0); }
     }
 }
