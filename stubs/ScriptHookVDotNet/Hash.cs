@@ -192,6 +192,8 @@ namespace GTA.Native
         SET_TEXT_JUSTIFICATION,
 
         // Natives for the helper layer's part 1 (menus, settings, nested types)
+        _GET_LAST_INPUT_METHOD,
+        DISPLAY_RADAR,
 
         // Natives for part 2 (src/App)
         ATTACH_ENTITY_TO_ENTITY_PHYSICALLY,
@@ -211,8 +213,38 @@ namespace GTA.Native
         GET_RELATIONSHIP_BETWEEN_PEDS,
 
         // Natives for part 3 (first half of src/Combat)
+        APPLY_PED_DAMAGE_PACK,
+        CLEAR_AREA,
+        CLEAR_PED_BLOOD_DAMAGE,
+        GET_IS_LOADING_SCREEN_ACTIVE,
+        GET_RELATIONSHIP_BETWEEN_PEDS,
+        GET_SCREEN_COORD_FROM_WORLD_COORD,
+        IS_PAUSE_MENU_ACTIVE,
+        REMOVE_NAMED_PTFX_ASSET,
+        REQUEST_CLIP_SET,
+        RESET_PED_MOVEMENT_CLIPSET,
+        SET_PARTICLE_FX_LOOPED_OFFSETS,
+        SET_PARTICLE_FX_LOOPED_SCALE,
+        SET_PED_MOVEMENT_CLIPSET,
+        SHOOT_SINGLE_BULLET_BETWEEN_COORDS,
 
         // Natives for part 4 (rest of src/Combat)
+        SET_ENTITY_ANIM_SPEED,
+        ATTACH_ENTITY_TO_ENTITY_PHYSICALLY,
+        APPLY_DAMAGE_TO_PED,
+        SET_ENTITY_COLLISION,
+        SET_ENTITY_NO_COLLISION_ENTITY,
+        SET_PARTICLE_FX_LOOPED_ALPHA,
+        SET_PARTICLE_FX_LOOPED_COLOUR,
+        GET_SOUND_ID,
+        STOP_SOUND,
+        PLAY_PAIN,
+        CLEAR_PED_SECONDARY_TASK,
+        SET_PED_COMPONENT_VARIATION,
+        SET_PED_MOVE_RATE_OVERRIDE,
+        RESET_PED_RAGDOLL_TIMER,
+        TASK_VEHICLE_TEMP_ACTION,
+        SET_DRAW_ORIGIN,
 
         // Natives for the jobs
     }
