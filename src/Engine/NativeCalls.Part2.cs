@@ -34,30 +34,14 @@ namespace Engine
             return Game.Player.Character.Position + direction + Vector3.WorldUp * (float)p1;
         }
 
-        internal static Vector3 HeadingToDirection(double p0)
-        {
-            double radians = p0 * Math.PI / 180d;
-            return new Vector3((float)-Math.Sin(radians), (float)Math.Cos(radians), 0f);
-        }
+        internal static Vector3 HeadingToDirection(double p0) { return DirectionFromHeading(p0); }
 
-        // Rotation (pitch, roll, yaw) to the unit direction it faces.
-        internal static Vector3 eck(Vector3 p0)
-        {
-            double pitch = p0.X * Math.PI / 180d;
-            double yaw = p0.Z * Math.PI / 180d;
-            double flat = Math.Abs(Math.Cos(pitch));
-            return new Vector3((float)(-Math.Sin(yaw) * flat), (float)(Math.Cos(yaw) * flat), (float)Math.Sin(pitch));
-        }
+        internal static Vector3 ecm(double p0) { return DirectionFromHeading(p0); }
 
-        internal static Vector3 ecm(double p0) { return HeadingToDirection(p0); }
+        // Rotation to the direction it faces, and back (p1: the roll).
+        internal static Vector3 eck(Vector3 p0) { return RotationToDirection(p0); }
 
-        // Direction to the rotation (pitch, p1 as roll, yaw) that faces it; the reverse of eck.
-        internal static Vector3 ecn(object p0, double p1)
-        {
-            Vector3 direction = Vector3.Normalize((Vector3)p0);
-            double pitch = Math.Atan2(direction.Z, Math.Sqrt(direction.X * direction.X + direction.Y * direction.Y)) * 180d / Math.PI;
-            return new Vector3((float)pitch, (float)p1, (float)ecl(direction));
-        }
+        internal static Vector3 ecn(object p0, double p1) { return DirectionToRotation((Vector3)p0, p1); }
 
         internal static Vector3 eic(double p0, double p1, bool p2) { return GetPositionAroundPlayer(p0, p1, p2); }
 
@@ -69,11 +53,8 @@ namespace Engine
 
         internal static Vector3 epj() { return GameplayCamera.Position; }
 
-        // Heading of a direction: the reverse of HeadingToDirection.
-        internal static double ecl(Vector3 p0)
-        {
-            return Math.Atan2(-p0.X, p0.Y) * 180d / Math.PI;
-        }
+        // Heading of a direction.
+        internal static double ecl(Vector3 p0) { return MeasureVector(p0); }
 
         // ---- the world's entities ----
 
@@ -287,7 +268,7 @@ namespace Engine
             Function.Call(Hash.TASK_PLAY_ANIM, (Ped)p0, (string)p1, (string)p2, speed, -speed, -1, Conversions.ToInteger(p4), 0f, p5, p5, p5);
             if (p7 > 0d)
             {
-                SetAnimPhase(p0, p1, p2, p7);
+                SetAnimTime(p0, p1, p2, p7);
             }
             if (p6 != 1d)
             {
@@ -324,18 +305,10 @@ namespace Engine
 
         internal static void efj(object p0, object p1, object p2, object p3) { SetAnimSpeed(p0, p1, p2, p3); }
 
-        // Moves a playing animation to the phase p3 (0..1).
-        private static void SetAnimPhase(object p0, object p1, object p2, double p3)
-        {
-            if (edb(p0) && p1 != null && p2 != null)
-            {
-                Function.Call(Hash.SET_ENTITY_ANIM_CURRENT_TIME, (Ped)p0, (string)p1, (string)p2, (float)p3);
-            }
-        }
+        // The animation's phase (0..1).
+        internal static void efh(object p0, object p1, object p2, double p3) { SetAnimTime(p0, p1, p2, p3); }
 
-        internal static void efh(object p0, object p1, object p2, double p3) { SetAnimPhase(p0, p1, p2, p3); }
-
-        internal static void efk(object p0, object p1, object p2, double p3) { SetAnimPhase(p0, p1, p2, p3); }
+        internal static void efk(object p0, object p1, object p2, double p3) { SetAnimTime(p0, p1, p2, p3); }
 
         // ---- attachment and collision ----
 
@@ -358,11 +331,11 @@ namespace Engine
         // fixed rotation p7, break force p8).
         internal static void ehn(object p0, object p1, int p2, int p3, Vector3 p4, Vector3 p5, Vector3 p6, bool p7, double p8, bool p9, bool p10, bool p11, int p12)
         {
-            Function.Call(Hash.ATTACH_ENTITY_TO_ENTITY_PHYSICALLY, (Entity)p0, (Entity)p1, p2, p3, p4.X, p4.Y, p4.Z, p5.X, p5.Y, p5.Z, p6.X, p6.Y, p6.Z, (float)p8, p7, p9, p10, p11, p12);
+            AttachEntityPhysically((Entity)p0, p1, p2, p3, p4, p5, p6, p7, p8, p9, p10, p11, p12);
         }
 
         // Turns the entity's collision on or off (p2: keep its physics meanwhile).
-        internal static void ehd(object p0, bool p1, bool p2) { Function.Call(Hash.SET_ENTITY_COLLISION, (Entity)p0, p1, p2); }
+        internal static void ehd(object p0, bool p1, bool p2) { SetCollision(p0, p1, p2); }
 
         internal static void SetPedFlags(object p0, bool p1, bool p2) { ehd(p0, p1, p2); }
 
@@ -573,24 +546,10 @@ namespace Engine
             return handle;
         }
 
-        private static readonly List<KeyValuePair<DateTime, int>> pendingEffects = new List<KeyValuePair<DateTime, int>>();
+        // The looped effect p0 stops p2 ms from now, or once the entity p1 is gone.
+        internal static void eqg(object p0, object p1, int p2) { RemoveAfter(p0, p1, p2, -1d, -1d, true); }
 
-        // The looped effect p0 stops p2 ms from now (p1: the entity it belongs to). Stops that are
-        // due run on each call.
-        internal static void eqg(object p0, object p1, int p2)
-        {
-            for (int index = pendingEffects.Count - 1; index >= 0; index--)
-            {
-                if (pendingEffects[index].Key <= DateTime.Now)
-                {
-                    Function.Call(Hash.STOP_PARTICLE_FX_LOOPED, pendingEffects[index].Value, false);
-                    pendingEffects.RemoveAt(index);
-                }
-            }
-            pendingEffects.Add(new KeyValuePair<DateTime, int>(DateTime.Now.AddMilliseconds(p2), Conversions.ToInteger(p0)));
-        }
-
-        internal static void eqg(object p0, object p1, int p2, double p3, double p4, bool p5) { eqg(p0, p1, p2); }
+        internal static void eqg(object p0, object p1, int p2, double p3, double p4, bool p5) { RemoveAfter(p0, p1, p2, p3, p4, p5); }
 
         // Force p1 on the entity p0 for p2 ms through the bone p3 (an EffectRequest does it).
         internal static EffectRequest ece(object p0, object p1, int p2, Bone p3, string p4)
@@ -611,10 +570,10 @@ namespace Engine
         internal static void PlayAmbientSpeech(int p0, object p1, object p2, string p3) { PlaySoundFromEntity(p0, p1, p2, p3); }
 
         // A sound file of the mod (a path, relative to the mod's folder when not rooted) through
-        // the shared media player, at volume p1 (0..1) and playback rate p2.
-        private static void PlaySoundFile(object file, double volume, double rate)
+        // the media player the sound helpers share, at the rate p1.
+        internal static void PlaySound(object p0, double p1)
         {
-            string path = Conversions.ToString(file);
+            string path = Conversions.ToString(p0);
             if (!System.IO.Path.IsPathRooted(path))
             {
                 path = eas() + path;
@@ -625,26 +584,14 @@ namespace Engine
             }
             App.MediaPlayer player = App.MediaPlayer.GetInstance();
             player.Load(path);
-            player.FadeTo(volume);
-            player.SetPlaybackRate(rate);
+            player.SetPlaybackRate(p1);
             player.Play(true);
         }
 
-        // The file p0 at the rate p1.
-        internal static void PlaySound(object p0, double p1) { PlaySoundFile(p0, 1d, p1); }
+        // A sound file from an entity, fading with the distance (ekw plays it).
+        internal static void PlaySound(object p0, object p1, bool p2, double p3, double p4, bool p5, bool p6, double p7) { ekw(p0, p1, p2, p3, p4, p5, p6, p7); }
 
-        // The file p0 from the entity p1: volume p3, fading out to nothing p4 units away from the
-        // camera.
-        internal static void PlaySound(object p0, object p1, bool p2, double p3, double p4, bool p5, bool p6, double p7)
-        {
-            double distance = Exists(p1) ? GameplayCamera.Position.DistanceTo(((Entity)p1).Position) : 0d;
-            if (distance < p4)
-            {
-                PlaySoundFile(p0, p3 * (1d - distance / p4), 1d);
-            }
-        }
-
-        internal static void PlaySoundFromEntity(string p0, object p1, bool p2, double p3, double p4, bool p5, bool p6, double p7) { PlaySound(p0, p1, p2, p3, p4, p5, p6, p7); }
+        internal static void PlaySoundFromEntity(string p0, object p1, bool p2, double p3, double p4, bool p5, bool p6, double p7) { ekw(p0, p1, p2, p3, p4, p5, p6, p7); }
 
         // ---- messages ----
 

@@ -196,21 +196,12 @@ namespace GTA.Native
         DISPLAY_RADAR,
 
         // Natives for part 2 (src/App)
-        ATTACH_ENTITY_TO_ENTITY_PHYSICALLY,
         GET_PED_BONE_INDEX,
-        SET_ENTITY_COLLISION,
-        SET_ENTITY_NO_COLLISION_ENTITY,
-        SET_ENTITY_ANIM_SPEED,
         SET_ENTITY_MAX_SPEED,
         SET_ENTITY_LOD_DIST,
-        APPLY_DAMAGE_TO_PED,
-        APPLY_PED_DAMAGE_PACK,
-        SET_PED_COMPONENT_VARIATION,
-        PLAY_PAIN,
         TASK_LOOK_AT_ENTITY,
         GET_PED_TYPE,
         HAS_ENTITY_CLEAR_LOS_TO_ENTITY,
-        GET_RELATIONSHIP_BETWEEN_PEDS,
 
         // Natives for part 3 (first half of src/Combat)
         APPLY_PED_DAMAGE_PACK,

@@ -48,8 +48,8 @@ namespace Mod.Tests
             squad.TrackPed(ally);
             squad.TrackVehicle(enemy);
             squad.TrackObject(guard);
-            File.WriteAllText(Folder + HashLookup.kgy(70200), "7; 8;x;;9");
-            File.WriteAllText(Folder + HashLookup.kgy(70216), "11;");
+            File.WriteAllText(Folder + HashLookup.kgy(70200), "9007; 9008;x;;9009");
+            File.WriteAllText(Folder + HashLookup.kgy(70216), "9011;");
 
             Thread.Sleep(3100);
             squad.Refresh();
@@ -58,8 +58,8 @@ namespace Mod.Tests
             Assert.Equal(ally.Handle + separator, File.ReadAllText(Folder + HashLookup.kgy(70152)));
             Assert.Equal(enemy.Handle + separator, File.ReadAllText(Folder + HashLookup.kgy(70166)));
             Assert.Equal(guard.Handle + separator, File.ReadAllText(Folder + HashLookup.kgy(70182)));
-            Assert.Equal(new[] { ally.Handle, 7, 8, 9 }, squad.blacklistIds);
-            Assert.Equal(new[] { enemy.Handle, 11 }, squad.blockedIds);
+            Assert.Equal(new[] { ally.Handle, 9007, 9008, 9009 }, squad.blacklistIds);
+            Assert.Equal(new[] { enemy.Handle, 9011 }, squad.blockedIds);
         }
 
         [Fact]
