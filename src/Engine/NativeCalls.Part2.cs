@@ -174,13 +174,9 @@ namespace Engine
             return Function.Call<int>(Hash.GET_RELATIONSHIP_BETWEEN_PEDS, (Ped)p0, (Ped)p1) >= 4;
         }
 
-        // Nothing lies below the entity within p1 units (p3: the probe's radius), i.e. it is in
-        // the air; p2 says what the probe hits.
-        internal static bool eli(object p0, double p1, object p2, double p3)
-        {
-            Entity entity = (Entity)p0;
-            return !World.RaycastCapsule(entity.Position, entity.Position + Vector3.WorldDown * (float)p1, (float)p3, (IntersectOptions)p2, entity).DitHitAnything;
-        }
+        // Something of the kinds p2 lies within p1 units below the entity (p3: the probe's
+        // radius): it stands on the ground or is about to land.
+        internal static bool eli(object p0, double p1, object p2, double p3) { return ProbeGround((Entity)p0, p1, p2, p3); }
 
         internal static bool HasObstacle(object p0, double p1, object p2, double p3) { return eli(p0, p1, p2, p3); }
 
@@ -215,7 +211,6 @@ namespace Engine
                 {
                     if (key != Keys.None && (key & Keys.Modifiers) == 0 && IsKeyPressed(key))
                     {
-                        UI.ShowSubtitle(p2, 1);
                         return key;
                     }
                 }
@@ -293,6 +288,7 @@ namespace Engine
 
         internal static void eef(object p0, object p1, object p2, double p3) { StopAnim(p0, p1, p2, p3); }
 
+        // Its only call site passes a ped and an animation.
         internal static void ShowNotification(object p0, object p1, object p2, double p3) { StopAnim(p0, p1, p2, p3); }
 
         internal static void SetAnimSpeed(object p0, object p1, object p2, object p3)

@@ -192,7 +192,12 @@ namespace Mod.Tests
             Ped holder = Game.Player.Character;
             Ped victim = NewPed(0f, 0.8f);
             var grab = new App.Grabbing.AttachmentController(holder);
-            grab.UpdateTarget(victim);
+            // A ped on its feet is not taken; one knocked down is, as PedState's pickup hands it on.
+            grab.UpdateTarget(victim, false, false, false, false);
+            Assert.Null(grab.Target2);
+            Engine.NativeCalls.ecy(victim, -1, -1, Engine.NativeCalls.TRagdollType.Normal, true, true, false);
+            grab.IsEnabled = true;
+            grab.UpdateTarget(victim, false, false, false, false);
 
             DateTime end = DateTime.Now.AddSeconds(5);
             while (DateTime.Now < end && !IsHeldBy(victim, holder))
