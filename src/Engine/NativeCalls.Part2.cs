@@ -219,24 +219,18 @@ namespace Engine
             return p0;
         }
 
-        // ---- animations: (ped, dictionary, name, ...); a name not set yet does nothing ----
+        // ---- animations: (ped, dictionary, name, ...), as part 4 plays and checks them ----
 
         // Playing, and with p3 below 1 also not yet past that phase.
-        internal static bool IsPlayingAnim(object p0, object p1, object p2, double p3)
-        {
-            if (!edb(p0) || p1 == null || p2 == null || !Function.Call<bool>(Hash.IS_ENTITY_PLAYING_ANIM, (Ped)p0, (string)p1, (string)p2, 3))
-            {
-                return false;
-            }
-            return p3 >= 1d || Function.Call<float>(Hash.GET_ENTITY_ANIM_CURRENT_TIME, (Ped)p0, (string)p1, (string)p2) < p3;
-        }
+        internal static bool IsPlayingAnim(object p0, object p1, object p2, double p3) { return IsAnimPlaying(p0, p1, p2, p3); }
 
-        internal static bool IsPlayingAnimation(object p0, object p1, object p2, double p3) { return IsPlayingAnim(p0, p1, p2, p3); }
+        internal static bool IsPlayingAnimation(object p0, object p1, object p2, double p3) { return IsAnimPlaying(p0, p1, p2, p3); }
 
-        internal static bool HasAnimReached(object p0, object p1, object p2, double p3) { return IsPlayingAnim(p0, p1, p2, p3); }
+        internal static bool HasAnimReached(object p0, object p1, object p2, double p3) { return IsAnimPlaying(p0, p1, p2, p3); }
 
-        internal static bool efc(object p0, object p1, object p2, double p3) { return IsPlayingAnim(p0, p1, p2, p3); }
+        internal static bool efc(object p0, object p1, object p2, double p3) { return IsAnimPlaying(p0, p1, p2, p3); }
 
+        // Asks for the dictionary; with p1 waits up to a second for it.
         internal static void RequestAnimationDictionary(object p0, bool p1, bool p2)
         {
             Function.Call(Hash.REQUEST_ANIM_DICT, (string)p0);
@@ -247,59 +241,29 @@ namespace Engine
             }
         }
 
-        // (ped, dictionary, name, blend-in speed, flags, lock position, playback rate, start
-        // phase, load the dictionary first).
+        // (ped, dictionary, name, blend-in speed, flags, keep position, rate, start phase, -).
         internal static void PlayAnim(object p0, object p1, object p2, object p3, object p4, bool p5, double p6, double p7, bool p8)
         {
-            if (!edb(p0) || p1 == null || p2 == null)
-            {
-                return;
-            }
-            if (p8)
-            {
-                RequestAnimationDictionary(p1, true, false);
-            }
-            float speed = Conversions.ToSingle(p3);
-            Function.Call(Hash.TASK_PLAY_ANIM, (Ped)p0, (string)p1, (string)p2, speed, -speed, -1, Conversions.ToInteger(p4), 0f, p5, p5, p5);
-            if (p7 > 0d)
-            {
-                SetAnimTime(p0, p1, p2, p7);
-            }
-            if (p6 != 1d)
-            {
-                SetAnimSpeed(p0, p1, p2, p6);
-            }
+            PlayEntityAnim(p0, p1, p2, Conversions.ToDouble(p3), p4, p5, p6, p7, p8);
         }
 
         internal static void PlayAnimation(object p0, object p1, object p2, object p3, object p4, bool p5, double p6, double p7, bool p8) { PlayAnim(p0, p1, p2, p3, p4, p5, p6, p7, p8); }
 
-        internal static void eeo(object p0, object p1, object p2, double p3, object p4, bool p5, double p6, double p7, bool p8) { PlayAnim(p0, p1, p2, p3, p4, p5, p6, p7, p8); }
+        internal static void eeo(object p0, object p1, object p2, double p3, object p4, bool p5, double p6, double p7, bool p8) { PlayEntityAnim(p0, p1, p2, p3, p4, p5, p6, p7, p8); }
 
         // p3 is the blend-out speed.
-        internal static void StopAnim(object p0, object p1, object p2, double p3)
-        {
-            if (edb(p0) && p1 != null && p2 != null)
-            {
-                Function.Call(Hash.STOP_ANIM_TASK, (Ped)p0, (string)p1, (string)p2, (float)p3);
-            }
-        }
+        internal static void StopAnim(object p0, object p1, object p2, double p3) { StopEntityAnim(p0, p1, p2, p3); }
 
-        internal static void StopAnimation(object p0, object p1, object p2, double p3) { StopAnim(p0, p1, p2, p3); }
+        internal static void StopAnimation(object p0, object p1, object p2, double p3) { StopEntityAnim(p0, p1, p2, p3); }
 
-        internal static void eef(object p0, object p1, object p2, double p3) { StopAnim(p0, p1, p2, p3); }
+        internal static void eef(object p0, object p1, object p2, double p3) { StopEntityAnim(p0, p1, p2, p3); }
 
         // Its only call site passes a ped and an animation.
-        internal static void ShowNotification(object p0, object p1, object p2, double p3) { StopAnim(p0, p1, p2, p3); }
+        internal static void ShowNotification(object p0, object p1, object p2, double p3) { StopEntityAnim(p0, p1, p2, p3); }
 
-        internal static void SetAnimSpeed(object p0, object p1, object p2, object p3)
-        {
-            if (edb(p0) && p1 != null && p2 != null)
-            {
-                Function.Call(Hash.SET_ENTITY_ANIM_SPEED, (Ped)p0, (string)p1, (string)p2, Conversions.ToSingle(p3));
-            }
-        }
+        internal static void SetAnimSpeed(object p0, object p1, object p2, object p3) { SetAnimationSpeed(p0, p1, p2, Conversions.ToDouble(p3)); }
 
-        internal static void efj(object p0, object p1, object p2, object p3) { SetAnimSpeed(p0, p1, p2, p3); }
+        internal static void efj(object p0, object p1, object p2, object p3) { SetAnimationSpeed(p0, p1, p2, Conversions.ToDouble(p3)); }
 
         // The animation's phase (0..1).
         internal static void efh(object p0, object p1, object p2, double p3) { SetAnimTime(p0, p1, p2, p3); }

@@ -173,6 +173,16 @@ namespace Mod.Tests
         }
 
         [Fact]
+        public void AStalledClipCountsAsEndedOnlyAtTheTenthStalledCheck()
+        {
+            var player = new MediaPlayer();
+            player.Load(NewClip());
+            player.SetPosition(4e7);
+            Assert.All(Enumerable.Range(0, 10).Select(_ => player.HasReachedTarget(0d)).ToList(), Assert.False);
+            Assert.True(player.HasReachedTarget(0d));
+        }
+
+        [Fact]
         public void AFileThatDoesNotRenderLeavesNothingToPlay()
         {
             var player = new MediaPlayer();
