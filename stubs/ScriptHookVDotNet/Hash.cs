@@ -196,6 +196,12 @@ namespace GTA.Native
         DISPLAY_RADAR,
 
         // Natives for part 2 (src/App)
+        GET_PED_BONE_INDEX,
+        SET_ENTITY_MAX_SPEED,
+        SET_ENTITY_LOD_DIST,
+        TASK_LOOK_AT_ENTITY,
+        GET_PED_TYPE,
+        HAS_ENTITY_CLEAR_LOS_TO_ENTITY,
 
         // Natives for part 3 (first half of src/Combat)
         APPLY_PED_DAMAGE_PACK,
