@@ -53,7 +53,9 @@ namespace Combat
         // TODO(combat) never set; read at Combat/PedScript.5.cs:338
         internal bool pruneOnRespawn;
 
-        // TODO(combat) placeholder; used at Combat/PedScript.7.cs:230
+        // TODO(combat) placeholder; used at Combat/PedScript.7.cs:230: runs each tick from
+        // ProcessFrame; nothing tells what it does (ProcessPunch, the one uncalled per-tick step,
+        // needs a powered player)
         internal void UpdateTargets() { throw new System.NotImplementedException(); }
 
         // TODO(combat) never set; read at Combat/Program.cs:250
