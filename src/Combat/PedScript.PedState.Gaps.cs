@@ -66,7 +66,8 @@ namespace Combat
             internal double AnimTime;
 
             // TODO(combat) placeholder; used at Combat/Program.cs:634 and 1 more: on each entity the
-            // flying character or its blast hits; neither the callers nor an uncalled member say what it does
+            // flying character or its blast hits; neither the callers nor an uncalled member say what
+            // it does
             internal void Strike(GTA.Entity p0, GTA.Math.Vector3 p1, bool p2) { throw new System.NotImplementedException(); }
 
             // Undeclared before; set at Combat/PedScript.21.cs:26, read at Combat/PedScript.44.cs:245
@@ -157,7 +158,8 @@ namespace Combat
             internal void ApplyHit(GTA.Entity p0, bool p1) { throw new System.NotImplementedException(); }
 
             // TODO(combat) placeholder; used at Combat/PedScript.42.cs:21: a guard of
-            // UpdateBehaviour2 (in or entering a vehicle, or an effect charged, would fit; neither is sure)
+            // UpdateBehaviour2 (in or entering a vehicle, or an effect charged, would fit; neither is
+            // sure)
             internal bool IsWithinWindow() { throw new System.NotImplementedException(); }
 
             // Undeclared before; set and read at Combat/PedScript.59.cs:313.
