@@ -53,10 +53,15 @@ namespace Combat
         // TODO(combat) never set; read at Combat/PedScript.5.cs:338
         internal bool pruneOnRespawn;
 
-        // TODO(combat) placeholder; used at Combat/PedScript.7.cs:230: runs each tick from
-        // ProcessFrame; nothing tells what it does (ProcessPunch, the one uncalled per-tick step,
-        // needs a powered player)
-        internal void UpdateTargets() { throw new System.NotImplementedException(); }
+        // Each tick (ProcessFrame), while the player is powered: the aim point and reticle of
+        // ProcessPunch, whose aimDirection the attack-target search (ProcessAttackTargets) reads.
+        internal void UpdateTargets()
+        {
+            if (activeGrab != null)
+            {
+                ProcessPunch();
+            }
+        }
 
         // TODO(combat) never set; read at Combat/Program.cs:250
         internal static bool suppressNotices;
