@@ -132,9 +132,9 @@ public partial class PedScript : Script
 				ApplyIntSetting(Slot);
 			}
 			Vector3 velocity = GetEntityVelocity(Target);
-			// Captured before ApplyPedDefaults, which may change the grounded state.
 			bool wasGrounded = IsGrounded;
-			ApplyPedDefaults();
+			// The powered look goes on and off with flight: ShowStatus flips it on each call.
+			ShowStatus();
 			IsPrepared = false;
 			LastUpdate2 = DateAndTime.Now;
 			if (!IsEnabled)
@@ -149,7 +149,8 @@ public partial class PedScript : Script
 			bool shake = !IsFlightReady() && !wasGrounded;
 			if (shake)
 			{
-				UpdateShake();
+				// A flight started in the air first ends the poses of an earlier flight tick.
+				FinishTransition();
 				Distance3 = 0.0;
 				BlendAmount = 0.0;
 				Height = 0.0;

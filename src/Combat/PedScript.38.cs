@@ -18,10 +18,9 @@ namespace Combat
 
         {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            private bool ShouldApplyVision()
+            private bool IsInOrEnteringVehicle()
             {
-                // A target already in a vehicle or just getting into one counts, so the vision
-                // also applies while the target is entering.
+                // A target already in a vehicle or just getting into one counts.
                 if (IsValidEntity(GetPedVehicle(Target)))
                 {
                     return true;

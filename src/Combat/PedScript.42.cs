@@ -18,7 +18,7 @@ namespace Combat
                 // early returns here leave Priority unchanged; only the two guards below reset it.
                 if (IsGrounded)
                     return;
-                if (IsWithinWindow())
+                if (IsInOrEnteringVehicle())
                     return;
                 if (Priority == 0)
                     return;

@@ -65,10 +65,14 @@ namespace Combat
             // more.
             internal double AnimTime;
 
-            // TODO(combat) placeholder; used at Combat/Program.cs:634 and 1 more: on each entity the
-            // flying character or its blast hits; neither the callers nor an uncalled member say what
-            // it does
-            internal void Strike(GTA.Entity p0, GTA.Math.Vector3 p1, bool p2) { throw new System.NotImplementedException(); }
+            // Each entity the flying character or its blast hits (RunCrashSequence, ApplyBlastDamage):
+            // kept among the entities just struck, which the collision pass (HandleVehicleImpact)
+            // leaves alone for a second, with the hit sound at the point, strong for a blast.
+            internal void Strike(GTA.Entity entity, GTA.Math.Vector3 position, bool blast)
+            {
+                TrackEntity2(entity);
+                PlayHitSound(position, blast ? TPunchHitSound.strong : TPunchHitSound.medium);
+            }
 
             // Undeclared before; set at Combat/PedScript.21.cs:26, read at Combat/PedScript.44.cs:245
             // (a pickup of a free target is allowed).
@@ -115,14 +119,6 @@ namespace Combat
             // Undeclared before; set at Combat/PedScript.21.cs:150, read at Combat/PedScript.54.cs:75.
             internal Combat.PedScript Owner;
 
-            // TODO(combat) placeholder; used at Combat/PedScript.31.cs:137: at each flight toggle; no
-            // caller or uncalled member tells which of the per-ped steps it is
-            internal void ApplyPedDefaults() { throw new System.NotImplementedException(); }
-
-            // TODO(combat) placeholder; used at Combat/PedScript.31.cs:152: when flight starts in the
-            // air; no caller or uncalled member tells what it does
-            internal void UpdateShake() { throw new System.NotImplementedException(); }
-
             // Undeclared before; set and read at Combat/PedScript.26.cs:159 and 1 more.
             internal System.DateTime bar;
 
@@ -149,18 +145,26 @@ namespace Combat
             // Combat/PedScript.21.cs:116, read at Combat/PedScript.70.cs:126 and 10 more.
             internal double BlendSpeed;
 
-            // TODO(combat) placeholder; used at Combat/PedScript.71.cs:172 and 4 more: the punch-hit
-            // sound of that strength; the code names no sound for it
-            internal void PlayHitSound(Combat.PedScript.PedState.TPunchHitSound p0) { throw new System.NotImplementedException(); }
+            // The punch-hit sound of that strength, from the character itself.
+            internal void PlayHitSound(Combat.PedScript.PedState.TPunchHitSound sound)
+            {
+                PlayHitSound(Target, sound);
+            }
 
-            // TODO(combat) placeholder; used at Combat/PedScript.71.cs:343 and 5 more: the hit of a
-            // queued (strong, flag true) attack in place of its hit sound; the code says no more
-            internal void ApplyHit(GTA.Entity p0, bool p1) { throw new System.NotImplementedException(); }
+            // The hit of an attack on the entity: its sound there, strong or medium.
+            internal void ApplyHit(GTA.Entity entity, bool strong)
+            {
+                PlayHitSound(entity, strong ? TPunchHitSound.strong : TPunchHitSound.medium);
+            }
 
-            // TODO(combat) placeholder; used at Combat/PedScript.42.cs:21: a guard of
-            // UpdateBehaviour2 (in or entering a vehicle, or an effect charged, would fit; neither is
-            // sure)
-            internal bool IsWithinWindow() { throw new System.NotImplementedException(); }
+            // The hit sounds are the mod's numbered set (1 to 3, the values of TPunchHitSound) that
+            // ActionHelper plays on a struck ped, played from an entity or a point; each hit is the
+            // last event IsRecentlyHit counts from.
+            private void PlayHitSound(object at, TPunchHitSound sound)
+            {
+                LastEvent = GetNow();
+                Engine.NativeCalls.ShowFloatingText(string.Concat((string)GetSessionValue(), (string)LookupValue(46076), (string)IntToString((int)sound), (string)LookupValue(38884)), at, false, 1d, 55d, false, false, 0d);
+            }
 
             // Undeclared before; set and read at Combat/PedScript.59.cs:313.
             internal bool axw;

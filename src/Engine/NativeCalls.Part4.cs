@@ -71,13 +71,16 @@ namespace Engine
         }
         internal static Vector3 ClampToWorld(Vector3 p0) { return ProjectToGround(p0); }
         internal static Vector3 ComputeDirection(Vector3 p0) { return ProjectToGround(p0); }
-        internal static Vector3 ComputeOffset(Vector3 p0) { return ProjectToGround(p0); }
         internal static Vector3 GetGroundPosition(Vector3 p0) { return ProjectToGround(p0); }
-        internal static Vector3 Project(Vector3 p0) { return ProjectToGround(p0); }
         internal static Vector3 ProjectVector(Vector3 p0) { return ProjectToGround(p0); }
         internal static Vector3 ProjectToSurface(Vector3 p0) { return ProjectToGround(p0); }
         internal static object AdjustPosition(Vector3 p0) { return ProjectToGround(p0); }
         internal static object ToGround(Vector3 p0) { return ProjectToGround(p0); }
+
+        // The position an effect takes for a world point (part 3's eqv): every caller passes it
+        // to an effect, next to eqv with the same effects and points.
+        internal static Vector3 ComputeOffset(Vector3 p0) { return eqv(p0); }
+        internal static Vector3 Project(Vector3 p0) { return eqv(p0); }
 
         // Whether anything of the given kinds lies within a distance below the entity: a capsule of
         // the given radius cast straight down from its position, the entity itself left out.
