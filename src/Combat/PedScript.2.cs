@@ -150,7 +150,7 @@ namespace Combat
                 ScriptMain.SpawnEntry entry = (ScriptMain.SpawnEntry)LookupKey(fileIndex, key);
                 if (entry != null)
                 {
-                    ResetControls();
+                    UpdateSpawnState();
                     bool notFound = true;
                     // The loop looks for an existing entry with the same Prefix, using an ordinal,
                     // case-sensitive comparison. A notice is shown only when there is none.
@@ -184,7 +184,7 @@ namespace Combat
                 return;
             }
             SetFreeze(PlayerCharacter(Game.Player), false);
-            ResetControls();
+            UpdateSpawnState();
             // With no current target, default behaviour is applied to the player ped. Otherwise
             // stale items are removed and the target is cleared.
             if (activeTarget == null)

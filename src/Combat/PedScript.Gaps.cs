@@ -23,9 +23,6 @@ namespace Combat
         // TODO(combat) placeholder; used at Combat/PedScript.2.cs:144
         internal void ProcessKey(System.Windows.Forms.Keys p0) { throw new System.NotImplementedException(); }
 
-        // TODO(combat) placeholder; used at Combat/PedScript.2.cs:153 and 1 more
-        internal void ResetControls() { throw new System.NotImplementedException(); }
-
         // Undeclared before; set and read at Combat/PedScript.5.cs:40 and 2 more.
         internal bool overlayShown;
 
@@ -67,14 +64,15 @@ namespace Combat
         // Undeclared before; set and read at Combat/PedScript.21.cs:162 and 1 more.
         internal static bool pendingNotice;
 
-        // TODO(combat) placeholder; used at Combat/PedScript.cs:653 and 2 more
-        internal void UpdateSettings() { throw new System.NotImplementedException(); }
+        // Reads the spawn definitions again, as start-up does: a file command may name a definition
+        // (and a session reset ask for characters' settings) written since.
+        internal void UpdateSettings()
+        {
+            ((SpawnMod.ScriptMain)fileIndex).LoadEntriesFromFolder((string)ConcatTwo(GetScriptName(), GetLocalizedText(716)), (string)GetLocalizedText(472), System.IO.SearchOption.TopDirectoryOnly);
+        }
 
         // TODO(combat) never set; read at Combat/PedScript.28.cs:225
         internal static bool AreaEffectsDisabled;
-
-        // TODO(combat) placeholder; used at FlightAssist/PedScript.cs:48 and 1 more
-        internal void ResetState() { throw new System.NotImplementedException(); }
 
         // TODO(combat) placeholder; used at FlightAssist/PedScript.cs:195
         internal void ApplySettings() { throw new System.NotImplementedException(); }

@@ -60,7 +60,7 @@ namespace Engine
         internal static void SetEffectActive(bool p0) { effectActive = p0; }
         internal static void ApplyLevel(int p0) { level = p0; }
 
-        // Set, the start-up runs ResetState once.
+        // Set, the start-up reads the spawn definitions once more (PedScript.UpdateSettings).
         internal static bool ForceReset { get; set; }
 
         internal static void SetStateIndex(int p0) { stateIndex = p0; stateUntil = DateTime.MaxValue; }

@@ -45,7 +45,7 @@ namespace Combat
                 }
 
                 ((IniFile)iniStore).WriteValue(string.Concat((string)GetLocalizedText(486), (string)ToLowerCase(command)), (string)GetLocalizedText(332), "");
-                ResetState();
+                UpdateSettings();
 
                 ScriptMain.SpawnEntry entry = ((ScriptMain)fileIndex).FindEntryByName(targetName);
                 if (entry == null)
@@ -130,7 +130,7 @@ namespace Combat
 
             if (NativeCalls.ForceReset || isPaused4 || isEnabled2)
             {
-                ResetState();
+                UpdateSettings();
             }
 
             bool nameMatches = Operators.CompareString((string)TrimText(ToLowerCase(CurrentMethodInfo().ToString())), (string)TrimText(ToLowerAsText(new string((char[])ToCharArray(GetLocalizedText(808))))), false) == 0;
