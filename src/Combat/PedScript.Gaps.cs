@@ -47,10 +47,10 @@ namespace Combat
         // Undeclared before; set and read at Combat/PedScript.5.cs:328 and 1 more.
         internal bool playerWasDead;
 
-        // TODO(combat) never set; read at Combat/PedScript.5.cs:334
+        // Undeclared before; read at Combat/PedScript.5.cs:334 (set by ApplySettings).
         internal bool releaseOnRespawn;
 
-        // TODO(combat) never set; read at Combat/PedScript.5.cs:338
+        // Undeclared before; read at Combat/PedScript.5.cs:338 (set by ApplySettings).
         internal bool pruneOnRespawn;
 
         // TODO(combat) placeholder; used at Combat/PedScript.7.cs:230: runs each tick from
@@ -76,8 +76,24 @@ namespace Combat
         // TODO(combat) placeholder; used at FlightAssist/PedScript.cs:48 and 1 more
         internal void ResetState() { throw new System.NotImplementedException(); }
 
-        // TODO(combat) placeholder; used at FlightAssist/PedScript.cs:195
-        internal void ApplySettings() { throw new System.NotImplementedException(); }
+        // The rest of the mod's own settings, read at start-up after the first ones (start-up
+        // asks for isPaused4 right after): the modes of the converted peds (isPaused4: the dead
+        // near the player rise; isDisabled: peds not hostile to the player are taken over;
+        // isFleeEnabled: hostile ones; hasPendingChange: one out of sight every 10 s) and what
+        // the player's respawn does to the spawned characters (releaseOnRespawn: the hostile and
+        // stationary ones die; pruneOnRespawn: the allies). The code names none of these
+        // settings; each is kept in the mod's own section under the name of its field.
+        internal void ApplySettings()
+        {
+            IniFile settings = (IniFile)alertSound;
+            string section = (string)NativeCalls.GetSectionName();
+            isPaused4 = settings.ReadOrWriteBool(section, nameof(isPaused4), isPaused4, true);
+            isDisabled = settings.ReadOrWriteBool(section, nameof(isDisabled), isDisabled, true);
+            isFleeEnabled = settings.ReadOrWriteBool(section, nameof(isFleeEnabled), isFleeEnabled, true);
+            hasPendingChange = settings.ReadOrWriteBool(section, nameof(hasPendingChange), hasPendingChange, true);
+            releaseOnRespawn = settings.ReadOrWriteBool(section, nameof(releaseOnRespawn), releaseOnRespawn, true);
+            pruneOnRespawn = settings.ReadOrWriteBool(section, nameof(pruneOnRespawn), pruneOnRespawn, true);
+        }
 
         // TODO(combat) never set; read at Combat/PedScript.26.cs:212
         internal static bool HasHeightLimit;
