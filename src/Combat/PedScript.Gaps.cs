@@ -76,8 +76,21 @@ namespace Combat
         // TODO(combat) placeholder; used at FlightAssist/PedScript.cs:48 and 1 more
         internal void ResetState() { throw new System.NotImplementedException(); }
 
-        // TODO(combat) placeholder; used at FlightAssist/PedScript.cs:195
-        internal void ApplySettings() { throw new System.NotImplementedException(); }
+        // Start-up, once the settings and the spawn definitions are read: the mod's menu gets an
+        // item for each definition (its name; choosing it opens the character's settings sheet),
+        // and the preload of ShowHelpText is due once.
+        internal void ApplySettings()
+        {
+            foreach (SpawnMod.ScriptMain.SpawnEntry entry in ((SpawnMod.ScriptMain)fileIndex).Entries)
+            {
+                Trainer.MenuScreen.MenuItem item = ((Trainer.MenuScreen)SelectedTarget).AddOrUpdateItem(entry.Prefix, entry.Source);
+                if (item != null)
+                {
+                    item.Data = entry;
+                }
+            }
+            keepRunning = true;
+        }
 
         // TODO(combat) never set; read at Combat/PedScript.26.cs:212
         internal static bool HasHeightLimit;
