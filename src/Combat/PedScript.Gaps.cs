@@ -23,9 +23,6 @@ namespace Combat
         // TODO(combat) placeholder; used at Combat/PedScript.2.cs:144
         internal void ProcessKey(System.Windows.Forms.Keys p0) { throw new System.NotImplementedException(); }
 
-        // TODO(combat) placeholder; used at Combat/PedScript.2.cs:153 and 1 more
-        internal void ResetControls() { throw new System.NotImplementedException(); }
-
         // Undeclared before; set and read at Combat/PedScript.5.cs:40 and 2 more.
         internal bool overlayShown;
 
@@ -47,16 +44,21 @@ namespace Combat
         // Undeclared before; set and read at Combat/PedScript.5.cs:328 and 1 more.
         internal bool playerWasDead;
 
-        // TODO(combat) never set; read at Combat/PedScript.5.cs:334
+        // Undeclared before; read at Combat/PedScript.5.cs:334 (set by ApplySettings).
         internal bool releaseOnRespawn;
 
-        // TODO(combat) never set; read at Combat/PedScript.5.cs:338
+        // Undeclared before; read at Combat/PedScript.5.cs:338 (set by ApplySettings).
         internal bool pruneOnRespawn;
 
-        // TODO(combat) placeholder; used at Combat/PedScript.7.cs:230: runs each tick from
-        // ProcessFrame; nothing tells what it does (ProcessPunch, the one uncalled per-tick step,
-        // needs a powered player)
-        internal void UpdateTargets() { throw new System.NotImplementedException(); }
+        // Each tick (ProcessFrame), while the player is powered: the aim point and reticle of
+        // ProcessPunch, whose aimDirection the attack-target search (ProcessAttackTargets) reads.
+        internal void UpdateTargets()
+        {
+            if (activeGrab != null)
+            {
+                ProcessPunch();
+            }
+        }
 
         // TODO(combat) never set; read at Combat/Program.cs:250
         internal static bool suppressNotices;
@@ -67,20 +69,36 @@ namespace Combat
         // Undeclared before; set and read at Combat/PedScript.21.cs:162 and 1 more.
         internal static bool pendingNotice;
 
-        // TODO(combat) placeholder; used at Combat/PedScript.cs:653 and 2 more
-        internal void UpdateSettings() { throw new System.NotImplementedException(); }
+        // Reads the spawn definitions again, as start-up does: a file command may name a definition
+        // (and a session reset ask for characters' settings) written since.
+        internal void UpdateSettings()
+        {
+            ((SpawnMod.ScriptMain)fileIndex).LoadEntriesFromFolder((string)ConcatTwo(GetScriptName(), GetLocalizedText(716)), (string)GetLocalizedText(472), System.IO.SearchOption.TopDirectoryOnly);
+        }
 
         // TODO(combat) never set; read at Combat/PedScript.28.cs:225
         internal static bool AreaEffectsDisabled;
 
-        // TODO(combat) placeholder; used at FlightAssist/PedScript.cs:48 and 1 more
-        internal void ResetState() { throw new System.NotImplementedException(); }
-
-        // Start-up, once the settings and the spawn definitions are read: the mod's menu gets an
-        // item for each definition (its name; choosing it opens the character's settings sheet),
-        // and the preload of ShowHelpText is due once.
+        // The rest of the mod's own settings, read at start-up after the first ones (start-up
+        // asks for isPaused4 right after): the modes of the converted peds (isPaused4: the dead
+        // near the player rise; isDisabled: peds not hostile to the player are taken over;
+        // isFleeEnabled: hostile ones; hasPendingChange: one out of sight every 10 s) and what
+        // the player's respawn does to the spawned characters (releaseOnRespawn: the hostile and
+        // stationary ones die; pruneOnRespawn: the allies). The code names none of these
+        // settings; each is kept in the mod's own section under the name of its field. Then the
+        // mod's menu gets an item for each spawn definition (its name; choosing it opens the
+        // character's settings sheet), and the preload of ShowHelpText is due once.
         internal void ApplySettings()
         {
+            IniFile settings = (IniFile)alertSound;
+            string section = (string)NativeCalls.GetSectionName();
+            isPaused4 = settings.ReadOrWriteBool(section, nameof(isPaused4), isPaused4, true);
+            isDisabled = settings.ReadOrWriteBool(section, nameof(isDisabled), isDisabled, true);
+            isFleeEnabled = settings.ReadOrWriteBool(section, nameof(isFleeEnabled), isFleeEnabled, true);
+            hasPendingChange = settings.ReadOrWriteBool(section, nameof(hasPendingChange), hasPendingChange, true);
+            releaseOnRespawn = settings.ReadOrWriteBool(section, nameof(releaseOnRespawn), releaseOnRespawn, true);
+            pruneOnRespawn = settings.ReadOrWriteBool(section, nameof(pruneOnRespawn), pruneOnRespawn, true);
+
             foreach (SpawnMod.ScriptMain.SpawnEntry entry in ((SpawnMod.ScriptMain)fileIndex).Entries)
             {
                 Trainer.MenuScreen.MenuItem item = ((Trainer.MenuScreen)SelectedTarget).AddOrUpdateItem(entry.Prefix, entry.Source);
