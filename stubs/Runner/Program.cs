@@ -1,6 +1,6 @@
 // Host runner for the stand-in of the game's script API (not the real script host): loads a mod
-// assembly, creates its scripts, then reads commands from stdin and does the host's part (ticks,
-// key events, world steps) and prints what happens. Usage: mono Runner.exe path/to/Mod.dll < cmds
+// assembly, has Host create its scripts, then reads commands from stdin, has Host do the host's part
+// (ticks, key events, world steps) and prints what happens. Usage: mono Runner.exe path/to/Mod.dll < cmds
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -19,9 +19,8 @@ namespace Runner
 {
     static class Program
     {
-        static readonly List<Script> scripts = new List<Script>();
+        static readonly Host host = new Host(Console.Out);
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
-        const float FrameSeconds = 1f / 60f;
         static int notificationsShown;
 
         static int Main(string[] args)
@@ -29,7 +28,7 @@ namespace Runner
             Thread.CurrentThread.CurrentCulture = Inv;
             if (args.Length < 1) { Console.WriteLine("usage: Runner.exe <mod assembly> < commands"); return 2; }
             var player = Game.Player.Character; // made first, so the player ped is always #1
-            if (!LoadScripts(Path.GetFullPath(args[0]))) return 1;
+            if (!host.Load(Path.GetFullPath(args[0]))) return 1;
 
             string line;
             while ((line = Console.ReadLine()) != null)
@@ -44,41 +43,6 @@ namespace Runner
             return 0;
         }
 
-        static bool LoadScripts(string path)
-        {
-            string dir = Path.GetDirectoryName(path);
-            AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>
-            {
-                var name = new AssemblyName(e.Name).Name;
-                if (name == typeof(Game).Assembly.GetName().Name) return typeof(Game).Assembly;
-                var file = Path.Combine(dir, name + ".dll");
-                return File.Exists(file) ? Assembly.LoadFrom(file) : null;
-            };
-            Assembly asm;
-            try { asm = Assembly.LoadFrom(path); }
-            catch (Exception e) { Console.WriteLine("cannot load " + path + ": " + e.Message); return false; }
-
-            Type[] types;
-            try { types = asm.GetTypes(); }
-            catch (ReflectionTypeLoadException e)
-            {
-                types = e.Types.Where(t => t != null).ToArray();
-                foreach (var le in e.LoaderExceptions.Take(5)) Console.WriteLine("load error: " + le?.Message);
-            }
-            foreach (var t in types.Where(t => t.IsClass && !t.IsAbstract && typeof(Script).IsAssignableFrom(t)).OrderBy(t => t.FullName))
-            {
-                if (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
-                {
-                    Console.WriteLine("no parameterless constructor: " + t.FullName);
-                    continue;
-                }
-                try { scripts.Add((Script)Activator.CreateInstance(t, true)); }
-                catch (Exception e) { Console.WriteLine("exception in constructor of " + t.FullName + ": " + Describe(e)); }
-            }
-            Console.WriteLine("scripts: " + (scripts.Count == 0 ? "none" : string.Join(", ", scripts.Select(s => s.GetType().FullName))));
-            return true;
-        }
-
         static bool Run(string line)
         {
             var parts = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
@@ -87,10 +51,10 @@ namespace Runner
             switch (cmd)
             {
                 case "quit": return false;
-                case "hold": Hold(ParseKey(rest)); break;
-                case "release": Release(ParseKey(rest)); break;
-                case "press": { var k = ParseKey(rest); Hold(k); Tick(1); Release(k); break; }
-                case "tick": Tick(parts.Length > 1 ? int.Parse(parts[1], Inv) : 1); break;
+                case "hold": host.Hold(ParseKey(rest)); break;
+                case "release": host.Release(ParseKey(rest)); break;
+                case "press": { var k = ParseKey(rest); host.Hold(k); host.Tick(1); host.Release(k); break; }
+                case "tick": host.Tick(parts.Length > 1 ? int.Parse(parts[1], Inv) : 1); break;
                 case "wait": Thread.Sleep(int.Parse(parts[1], Inv)); break;
                 case "type": UserInput.Enqueue(rest); break;
                 case "screen": PrintScreen(); break;
@@ -118,63 +82,6 @@ namespace Runner
             if (s.Length == 1 && char.IsDigit(s[0])) return Keys.D0 + (s[0] - '0');
             if (s.Length > 0 && !char.IsDigit(s[0]) && Enum.TryParse(s, true, out Keys k)) return k;
             throw new ArgumentException("not a key name (System.Windows.Forms.Keys): " + s);
-        }
-
-        static void Hold(Keys key)
-        {
-            Keyboard.Hold(key);
-            var e = new KeyEventArgs(key | Keyboard.Modifiers);
-            foreach (var s in scripts) Guard(s, "KeyDown", () => s.RaiseKeyDown(e));
-        }
-
-        static void Release(Keys key)
-        {
-            Keyboard.Release(key);
-            var e = new KeyEventArgs(key | Keyboard.Modifiers);
-            foreach (var s in scripts) Guard(s, "KeyUp", () => s.RaiseKeyUp(e));
-        }
-
-        // ---- frames ----
-        static readonly Dictionary<string, int> tickErrors = new Dictionary<string, int>();
-
-        static void Tick(int frames)
-        {
-            tickErrors.Clear();
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            for (int i = 0; i < frames; i++)
-            {
-                Frame.Clear();
-                foreach (var s in scripts)
-                {
-                    int now = Game.GameTime;
-                    if (s.LastTickTime >= 0 && s.Interval > 0 && now - s.LastTickTime < s.Interval) continue;
-                    s.LastTickTime = now;
-                    try { s.RaiseTick(); }
-                    catch (Exception e)
-                    {
-                        string key = "exception in Tick (" + s.GetType().FullName + "): " + Describe(e);
-                        tickErrors.TryGetValue(key, out int n);
-                        tickErrors[key] = n + 1;
-                    }
-                }
-                World.StepFrame(FrameSeconds);
-                int due = (int)((i + 1) * FrameSeconds * 1000) - (int)clock.ElapsedMilliseconds;
-                if (due > 0) Thread.Sleep(due);
-            }
-            foreach (var kv in tickErrors) Console.WriteLine(kv.Key + (kv.Value > 1 ? " [x" + kv.Value + "]" : ""));
-        }
-
-        static void Guard(Script s, string what, Action a)
-        {
-            try { a(); }
-            catch (Exception e) { Console.WriteLine("exception in " + what + " (" + s.GetType().FullName + "): " + Describe(e)); }
-        }
-
-        static string Describe(Exception e)
-        {
-            while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
-            string at = (e.StackTrace ?? "").Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.Length > 0);
-            return e.GetType().FullName + ": " + e.Message + (at != null ? " (" + at + ")" : "");
         }
 
         // ---- printing ----
