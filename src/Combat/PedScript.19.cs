@@ -29,7 +29,7 @@ namespace Combat
                         // Random.Next has an exclusive upper bound, so the number shown is 1, 2 or
                         // 3. This line uses scale 0.85, the throttled path uses 0.75 and the
                         // finishing path uses 1.0.
-                        Engine.NativeCalls.ShowFloatingText(ConcatText(Engine.NativeCalls.GetTextPrefix(), GetLocalizedString(46076), IntToString(RandomNext(PedScript.randomSource, 1, 4)), GetLocalizedString(38884)), Ped, false, 0.85, 55d, false, false, 0d);
+                        Engine.NativeCalls.ShowFloatingText(ConcatText(Engine.NativeCalls.eas(), GetLocalizedString(46076), IntToString(RandomNext(PedScript.randomSource, 1, 4)), GetLocalizedString(38884)), Ped, false, 0.85, 55d, false, false, 0d);
 
                         foreach (BoneStrikeEffect effect in particles)
                         {
@@ -86,8 +86,8 @@ namespace Combat
                     RunSpatter(effect);
                 }
 
-                // The prefix here comes from GetSessionObject, not GetTextPrefix as in the flush
-                // path.
+                // The prefix here comes from GetSessionObject, the same folder (eas()) as in the
+                // flush path.
                 Engine.NativeCalls.ShowFloatingText(ConcatText(GetSessionObject(), GetLocalizedString(46076), IntToString(RandomNext(PedScript.randomSource, 1, 4)), GetLocalizedString(38884)), Ped, false, 0.75, 55d, false, false, 0d);
             }
 
