@@ -50,9 +50,10 @@ namespace Combat
             blipStyle = new NativeCalls.ActionBinding("");
             activeController = new NativeCalls.KeyboardHandler();
             anchorObject = new NativeCalls.OverlayHandler();
-            // The spawn definition of every ped that is not spawned from a definition file,
-            // the player's own included.
-            worldState = new ScriptMain.SpawnEntry();
+            // The spawn definition of every ped that is not spawned from a definition file, the
+            // player's own included: the mod's own settings file in its folder, which start-up
+            // reads as alertSound.
+            worldState = new ScriptMain.SpawnEntry((string)ConcatThree(GetScriptName(), NativeCalls.eds(), Localization.HashLookup.kgy(42574)));
 
             // The menus are all closed at first. Only the main one keeps its page and selection
             // in the settings file, as they all share the mod's title as their name. The items
