@@ -20,12 +20,12 @@ namespace Combat
                     ReleaseThrusters();
                 }
 
-                // While Level is 1 or 2 and the flight is enabled, the stored velocity is written
-                // back each tick so the character keeps its launch motion during the wind-up
-                // animation.
+                // While Level is 1 or 2 and the flight is enabled, the launch velocity (ImpactVector)
+                // is written back each tick so the character keeps its launch motion during the
+                // wind-up animation.
                 if (IsEnabled && Level > 0 && Level < 3)
                 {
-                    SetEntityVelocity(Target, StoredVelocity);
+                    SetEntityVelocity(Target, ImpactVector);
                 }
 
                 if (!HasTarget2)
@@ -283,7 +283,7 @@ namespace Combat
                         }
 
                         // Footprints under both feet
-                        if (PedScript.frameCount % 100 == 0)
+                        if (PedScript.globalCounter % 100 == 0)
                         {
                             List<Vector3> footPoints = new List<Vector3>();
                             footPoints.Add(ComputeDirection(AddVectors(GetPedBonePosition(Target, Bone.SKEL_L_Foot), GetWorldUp())));
@@ -401,7 +401,7 @@ namespace Combat
                         SpeedFactor = MinDouble(1d, elapsed.TotalMilliseconds / 1000d);
 
                         // Scorch mark under the body
-                        if (PedScript.frameCount % 300 == 0)
+                        if (PedScript.globalCounter % 300 == 0)
                         {
                             Vector3 origin = GetEntityPosition(Target);
                             Vector3 spot = ComputeDirection(AddVectors(origin.Around(0.3f), ScaleVector(Vector3.WorldUp, 2f)));
@@ -464,7 +464,7 @@ namespace Combat
                 }
                 else if (Level == 4)
                 {
-                    UpdateFlight();
+                    Update();
                 }
                 else if (Level == 5)
                 {
