@@ -85,7 +85,9 @@ namespace Combat
         // isFleeEnabled: hostile ones; hasPendingChange: one out of sight every 10 s) and what
         // the player's respawn does to the spawned characters (releaseOnRespawn: the hostile and
         // stationary ones die; pruneOnRespawn: the allies). The code names none of these
-        // settings; each is kept in the mod's own section under the name of its field.
+        // settings; each is kept in the mod's own section under the name of its field. Then the
+        // mod's menu gets an item for each spawn definition (its name; choosing it opens the
+        // character's settings sheet), and the preload of ShowHelpText is due once.
         internal void ApplySettings()
         {
             IniFile settings = (IniFile)alertSound;
@@ -96,6 +98,16 @@ namespace Combat
             hasPendingChange = settings.ReadOrWriteBool(section, nameof(hasPendingChange), hasPendingChange, true);
             releaseOnRespawn = settings.ReadOrWriteBool(section, nameof(releaseOnRespawn), releaseOnRespawn, true);
             pruneOnRespawn = settings.ReadOrWriteBool(section, nameof(pruneOnRespawn), pruneOnRespawn, true);
+
+            foreach (SpawnMod.ScriptMain.SpawnEntry entry in ((SpawnMod.ScriptMain)fileIndex).Entries)
+            {
+                Trainer.MenuScreen.MenuItem item = ((Trainer.MenuScreen)SelectedTarget).AddOrUpdateItem(entry.Prefix, entry.Source);
+                if (item != null)
+                {
+                    item.Data = entry;
+                }
+            }
+            keepRunning = true;
         }
 
         // TODO(combat) never set; read at Combat/PedScript.26.cs:212
