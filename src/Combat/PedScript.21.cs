@@ -26,6 +26,8 @@ namespace Combat {
 				CanMove = true;
 				CanAttack = true;
 				CanGrab = true;
+				// Flight is allowed, as the pickups are: nothing else gives a character the power.
+				IsAirborne = true;
 				IsReady = true;
 				IsVisible = true;
 				SpeedScale = 1d;

@@ -343,6 +343,8 @@ namespace Combat
                 {
                     tasks.Dispose();
                 }
+
+                UpdatePowers();
             }
 
             /// <summary>

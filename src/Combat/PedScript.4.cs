@@ -97,6 +97,8 @@ namespace Combat
             {
                 activeGrab = task.Context;
                 activeTarget = task;
+                // The attack parts take the keys of their slots from the binding just loaded.
+                ResetControllerLog(activeGrab);
             }
 
             RefreshOverlay(ped);

@@ -268,6 +268,18 @@ namespace Combat
             {
                 ResetControllerState(activeGrab);
             }
+            if (ToBool(GetBwValue(flightSetting)))
+            {
+                ((PedState)activeGrab).UpdateFlightState(false, false);
+            }
+            if (ToBool(GetBwValue(grabSetting)))
+            {
+                ((PedState)activeGrab).TryPickup((Entity)((PedState)activeGrab).DefaultAnchor, false);
+            }
+            if (ToBool(GetBwValue(visionSetting)))
+            {
+                ((PedState)activeGrab).SetVisionMode(PedState.TVisionMode.normal);
+            }
         }
 
         private void ApplyGrabAnimation(ref PedState state)

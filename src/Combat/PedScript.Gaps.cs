@@ -50,14 +50,47 @@ namespace Combat
         // Undeclared before; read at Combat/PedScript.5.cs:338 (set by ApplySettings).
         internal bool pruneOnRespawn;
 
-        // Each tick (ProcessFrame), while the player is powered: the aim point and reticle of
-        // ProcessPunch, whose aimDirection the attack-target search (ProcessAttackTargets) reads.
+        // Each tick (ProcessFrame), while the player is powered: whether he holds a weapon (isArmed,
+        // which the time scale and the attack reach read; ProcessPunch draws only without one),
+        // then the aim point and reticle of ProcessPunch, whose aimDirection the attack-target
+        // search (ProcessAttackTargets) reads.
         internal void UpdateTargets()
         {
             if (activeGrab != null)
             {
+                isArmed = WeaponHashOf(((Ped)PlayerCharacter(LocalPlayer())).Weapons.Current) != WeaponHash.Unarmed;
                 ProcessPunch();
             }
+        }
+
+        // The powers' hotkeys that nothing else keeps (as cachedSetting and toggleSetting): flight
+        // on and off, grab or throw (or pick up), vision on and off.
+        internal object flightSetting;
+        internal object grabSetting;
+        internal object visionSetting;
+
+        // The binding every character starts from (blipStyle): an entry for each attack of the mod
+        // (TSpecialAttack), usable, with no key until the character's settings file gives one.
+        internal static Engine.NativeCalls.ActionBinding NewAttackBinding()
+        {
+            List<Engine.NativeCalls.ActionBinding.AttackEntry> entries = new List<Engine.NativeCalls.ActionBinding.AttackEntry>();
+            foreach (TSpecialAttack attack in Enum.GetValues(typeof(TSpecialAttack)))
+            {
+                if (attack != TSpecialAttack.none)
+                {
+                    entries.Add(new Engine.NativeCalls.ActionBinding.AttackEntry { hfd = (int)attack, IsEnabled = true });
+                }
+            }
+            Engine.NativeCalls.ActionBinding binding = new Engine.NativeCalls.ActionBinding("");
+            binding.hag = new List<Engine.NativeCalls.ActionBinding.AttackGroup> { new Engine.NativeCalls.ActionBinding.AttackGroup { hgz = entries } };
+            return binding;
+        }
+
+        // A hotkey of the powers in the mod's key map, on a game control; its key in the settings
+        // is named by the control's number, as no text of the mod names it.
+        internal object RegisterPowerKey(Engine.NativeCalls.controls control)
+        {
+            return ((Engine.NativeCalls.KeyMap)currentEntity).Register(Conversions.ToString((int)control), control, Engine.NativeCalls.controllerControls.None, (IniFile)alertSound, "", false, false);
         }
 
         // TODO(combat) never set; read at Combat/Program.cs:250

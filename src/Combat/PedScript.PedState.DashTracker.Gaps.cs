@@ -30,6 +30,19 @@ namespace Combat
                     Weight = 1d;
                 }
 
+                // The start, which its twin ApproachBehavior has and DashTracker lacked (its base
+                // only re-arms, so the random attacks never ran it): a ped is taken only while idle.
+                public override void ClearEntries(Entity target, Vector3 position = default(Vector3))
+                {
+                    if (PainLevel == 0 && Engine.NativeCalls.IsPed(target))
+                    {
+                        PainLevel = 1;
+                        Target = target;
+                        BasePosition = default(Vector3);
+                        lastTick = GetNow();
+                    }
+                }
+
                 // Undeclared before; set and read at Combat/PedScript.71.cs:27 and 20 more.
                 internal object owner;
 

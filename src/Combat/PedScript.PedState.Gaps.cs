@@ -169,6 +169,42 @@ namespace Combat
             // Undeclared before; set and read at Combat/PedScript.59.cs:313.
             internal bool axw;
 
+            // Each tick, after the parts (UpdateSegments): the steps of the powers that run every
+            // frame and that nothing else calls: the grab controller, the prop pickup, the vehicle
+            // break-in, the grab-and-launch routine, flight (its poses, the hyper mode, the launch
+            // and impact routine) and the vision marks. The player also starts each idle attack
+            // part whose key (ProcessPressedKeys) is down on the aimed target, as UpdateFollowLogic
+            // starts its attack, and breaks into the vehicle he tries to enter as his settings say.
+            private void UpdatePowers()
+            {
+                ((App.Grabbing.AttachmentController)Handle).ApplyState();
+                ((PickupController)Handler).UpdateAttachment();
+                ((CarryBehaviour)Carrier).ProcessInteractionFrame();
+                Activity.RunRoutine();
+                UpdateTimers();
+                UpdateFlightState();
+                RunCrashSequence();
+                DrawEntityLights();
+                if (!IsActive)
+                {
+                    return;
+                }
+                foreach (TaskBase part in Candidates2)
+                {
+                    if (IsHandlerReady(part) && !part.HasPain() && HasSlotItem(Context, part.slot))
+                    {
+                        Entity target = (Entity)DefaultAnchor;
+                        part.ResolveTarget(ref target, Direction4, true);
+                        part.ClearEntries(target, Direction4);
+                    }
+                }
+                object vehicle = PedScript.GetVehicleTryingToEnter(Target);
+                if (Engine.NativeCalls.ecz(vehicle))
+                {
+                    AttachEntity(Carrier, vehicle, ((ActorData)Config).Mode);
+                }
+            }
+
             // Same helper as Combat.PedScript.PedState.BlastEffectRoutine.SetVelocity (Combat/PedScript.64.cs:159); called at Combat/PedScript.46.cs:391.
             internal static void SetVelocity(object entity, Vector3 velocity)
             {

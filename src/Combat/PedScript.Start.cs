@@ -47,7 +47,7 @@ namespace Combat
             menuHost = new MediaPlayer.Actions.BodyParts();
             pedFactory = new MediaPlayer.Squad();
             ragdollService = new NativeCalls.EffectHost();
-            blipStyle = new NativeCalls.ActionBinding("");
+            blipStyle = NewAttackBinding();
             activeController = new NativeCalls.KeyboardHandler();
             anchorObject = new NativeCalls.OverlayHandler();
             // The spawn definition of every ped that is not spawned from a definition file, the

@@ -145,9 +145,11 @@ namespace Combat
 
         private static bool globalFlag8;
 
-        private bool wasEnabled;
+        // Slow motion is on (the time scale's last condition), and it comes while the powered
+        // player holds a weapon (isArmed); nothing turns either off.
+        private bool wasEnabled = true;
 
-        private bool isPaused3;
+        private bool isPaused3 = true;
 
         private static int stepCount;
 

@@ -349,10 +349,18 @@ namespace Engine
             int ms = (int)Math.Round(p1 * 1000d);
             SetRagdoll(p0, ms, ms, TRagdollType.Default, true, true, false);
         }
-        internal static void een(object p0, double p1) { SetRagdoll(p0, p1); }
-        internal static void Stagger(object p0, double p1) { SetRagdoll(p0, p1); }
-        internal static void StartCooldown(object p0, double p1) { SetRagdoll(p0, p1); }
-        internal static void ResetPed(object p0, double p1) { SetRagdoll(p0, p1); }
+        // The attacks call these on their own ped as they start (and each frame of a long pull),
+        // and drop the attack once that ped ragdolls: the ped cannot ragdoll for the given seconds.
+        internal static void een(object p0, double p1)
+        {
+            Ped ped = Part4Support.EntityOf(p0) as Ped;
+            if (ped == null) return;
+            ped.CanRagdoll = false;
+            Part4Support.RagdollAgainAt(ped, Game.GameTime + (int)Math.Round(p1 * 1000d));
+        }
+        internal static void Stagger(object p0, double p1) { een(p0, p1); }
+        internal static void StartCooldown(object p0, double p1) { een(p0, p1); }
+        internal static void ResetPed(object p0, double p1) { een(p0, p1); }
 
         // Starts the ragdoll's time again from now.
         internal static void ResetPed(Ped p0) { Function.Call(Hash.RESET_PED_RAGDOLL_TIMER, p0); }
@@ -496,6 +504,7 @@ namespace Engine
             internal static int LastLooped;
             static readonly List<KeyValuePair<int, KeyValuePair<int, Entity>>> stops = new List<KeyValuePair<int, KeyValuePair<int, Entity>>>();
             static readonly List<Thruster> sounds = new List<Thruster>();
+            static readonly Dictionary<Ped, int> ragdollBlocks = new Dictionary<Ped, int>();
 
             // An entity given as itself, an EntityHandle or a handle number.
             internal static Entity EntityOf(object o)
@@ -526,15 +535,28 @@ namespace Engine
                 stops.Add(new KeyValuePair<int, KeyValuePair<int, Entity>>(handle, new KeyValuePair<int, Entity>(Game.GameTime + ms, EntityOf(entity))));
             }
 
+            internal static void RagdollAgainAt(Ped ped, int gameTime)
+            {
+                int until;
+                ragdollBlocks[ped] = ragdollBlocks.TryGetValue(ped, out until) ? Math.Max(until, gameTime) : gameTime;
+            }
+
             internal static void PlayOnce(object sound)
             {
                 if (!sounds.Contains((Thruster)sound)) sounds.Add((Thruster)sound);
             }
 
-            // Stops the looped effects that are due or whose entity is gone, and keeps the sounds
-            // that play once going; runs whenever an effect starts or a clip is checked.
+            // Stops the looped effects that are due or whose entity is gone, keeps the sounds that
+            // play once going and lets peds ragdoll again once their time is up; runs whenever an
+            // effect starts or a clip is checked.
             internal static void Update()
             {
+                foreach (Ped ped in new List<Ped>(ragdollBlocks.Keys))
+                {
+                    if (Game.GameTime < ragdollBlocks[ped]) continue;
+                    if (Entity.Exists(ped)) ped.CanRagdoll = true;
+                    ragdollBlocks.Remove(ped);
+                }
                 for (int i = stops.Count - 1; i >= 0; i--)
                 {
                     var s = stops[i];

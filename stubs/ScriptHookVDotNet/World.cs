@@ -43,7 +43,8 @@ namespace GTA
         internal static void Remove(Entity e) { entities.Remove(e); }
 
         /// <summary>Stand-in: back to a new world (tests start from it): no entities but a new
-        /// player ped, keys released, time scale 1, noon, no wanted level, nothing drawn or logged.</summary>
+        /// player ped, keys released, time scale 1, noon, no wanted level, camera still, nothing drawn
+        /// or logged.</summary>
         public static void Reset()
         {
             foreach (var e in entities.ToArray()) e.Delete();
@@ -52,6 +53,7 @@ namespace GTA
             Game.Player.WantedLevel = 0;
             CurrentDayTime = new TimeSpan(12, 0, 0);
             GameplayCamera.ResetPosition();
+            GameplayCamera.StopShaking();
             RenderingCamera = null;
             DestroyAllCameras();
             Keyboard.ReleaseAll();

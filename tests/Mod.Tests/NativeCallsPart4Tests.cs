@@ -58,9 +58,11 @@ namespace Mod.Tests
         {
             Ped a = NewPed(Vector3.Zero), b = NewPed(Vector3.Zero), c = NewPed(Vector3.Zero);
             NativeCalls.SetRagdoll(a, 1000, 1000, NativeCalls.TRagdollType.arms_windMill, true, true, false);
+            // An attack keeps its own ped from ragdolling for a time.
             NativeCalls.een(b, 2d);
+            NativeCalls.SetRagdoll(b, 1000, 1000, NativeCalls.TRagdollType.arms_windMill, true, true, false);
             Assert.Equal(1000, a.RagdollTimeLeft);
-            Assert.Equal(2000, b.RagdollTimeLeft);
+            Assert.False(b.IsRagdoll);
 
             b.Armor = c.Armor = 50;
             NativeCalls.DamagePed(b, 80, null, true);

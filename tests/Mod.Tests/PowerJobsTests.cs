@@ -1,0 +1,225 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Combat;
+using Engine;
+using GTA;
+using GTA.Math;
+using GTA.Native;
+using GTA.StandIn;
+using Localization;
+using Runner;
+using Xunit;
+
+namespace Mod.Tests
+{
+    // The powers of the powered player as the host runs the script (the runner's Host, a fresh
+    // folder as the current one). The activation check keeps the power key from giving them, so
+    // the player is powered through the code path it guards (UpdatePedBehavior, forced); the
+    // attacks' keys are bound in the character's settings file, the other powers are on the game's
+    // controls. One ped stands in reach ahead of the player, one out of reach to the side.
+    public class PowerJobsTests : IDisposable
+    {
+        const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+        readonly string dir = Path.Combine(Path.GetTempPath(), "powers-" + Guid.NewGuid().ToString("N"));
+        readonly string cwd = Environment.CurrentDirectory;
+        readonly StringWriter output = new StringWriter();
+        Host host;
+        object script;
+        Ped player, near, far;
+
+        public PowerJobsTests()
+        {
+            Directory.CreateDirectory(dir);
+            Environment.CurrentDirectory = dir;
+            NativeCalls.dtp = Path.Combine(dir, "settings.ini");
+            World.Reset();
+            Log.ClearEvents();
+            if (Directory.Exists(NativeCalls.GetScriptName())) Directory.Delete(NativeCalls.GetScriptName(), true);
+            // The attacks' keys, in the binding's section of the character's settings file (the
+            // mod's own, which the player's state uses).
+            Directory.CreateDirectory(NativeCalls.GetScriptName());
+            File.WriteAllText(NativeCalls.GetScriptName() + NativeCalls.eds() + HashLookup.kgy(42574), "[]\r\n203=L\r\n9=J\r\n");
+        }
+
+        public void Dispose()
+        {
+            NativeCalls.dtp = "";
+            Environment.CurrentDirectory = cwd;
+            World.Reset();
+            Directory.Delete(dir, true);
+            if (Directory.Exists(NativeCalls.GetScriptName())) Directory.Delete(NativeCalls.GetScriptName(), true);
+        }
+
+        static object Get(object o, string name)
+        {
+            for (Type t = o.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo field = t.GetField(name, Any);
+                if (field != null) return field.GetValue(o);
+            }
+            throw new MissingFieldException(name);
+        }
+
+        object State => Get(script, "activeGrab");
+
+        // Started, powered, past the start-up of the powered ped (up to a second, then a second's
+        // rest) and standing at the origin facing the peds.
+        void StartPowered()
+        {
+            host = new Host(output);
+            host.Load(typeof(PedScript).Assembly.Location);
+            host.Tick(30);
+            script = host.Scripts.Single();
+            player = Game.Player.Character;
+            script.GetType().GetMethod("UpdatePedBehavior", Any).Invoke(script, new object[] { null, player, true });
+            host.Tick(130);
+            player.Position = Vector3.Zero;
+            player.Velocity = Vector3.Zero;
+            near = World.CreatePed(new Model("a_m_y_test"), new Vector3(0f, 1.5f, 0f));
+            far = World.CreatePed(new Model("a_m_y_test"), new Vector3(6f, 2f, 0f));
+            host.Tick(10);
+        }
+
+        void Press(Keys key)
+        {
+            host.Hold(key);
+            host.Tick(1);
+            host.Release(key);
+        }
+
+        [Fact]
+        public void AnAttacksKeyStartsItOnThePedInReach()
+        {
+            StartPowered();
+            // The ped in reach is the target.
+            Assert.Same(near, Get(State, "DefaultAnchor"));
+
+            // The take-down (203) lifts the ped in reach and throws it ahead; the one out of reach
+            // is left alone.
+            Press(Keys.L);
+            host.Tick(40);
+            Assert.True(near.IsRagdoll);
+            Assert.True(near.Velocity.Y > 1f, near.Position + " " + near.Velocity);
+            Assert.False(far.IsRagdoll);
+            Assert.Equal(new Vector3(6f, 2f, 0f), far.Position);
+        }
+
+        [Fact]
+        public void TheHeartRipOffsKeyPullsThePedInAndLeavesItLimp()
+        {
+            StartPowered();
+            Press(Keys.J);
+            host.Tick(60);
+            Assert.True(near.Position.Y < 1.4f, near.Position + " " + near.Velocity);
+            Assert.True(near.IsRagdoll);
+            Assert.False(far.IsRagdoll);
+        }
+
+        [Fact]
+        public void TheAttackControlRunsTheNextAttackOfTheRandomOrderOnThePedInReach()
+        {
+            StartPowered();
+            // The order is drawn from the script's random source: a seed whose first draw is the
+            // third of the six random attacks (melee, flight grab, air dash, the two standing
+            // ground punches, the glide) gives the air dash.
+            int seed = 0;
+            while (new Random(seed).Next(0, 6) != 2) seed++;
+            typeof(PedScript).GetField("randomSource", Any).SetValue(null, new Random(seed));
+
+            Press(Keys.R);
+            host.Tick(1);
+            // The player closes in on the ped in reach, at ten times the gap to the point a unit
+            // before it.
+            Assert.Equal("DashTracker", Get(State, "ActiveHandler").GetType().Name);
+            Assert.Equal(5f, player.Velocity.Y, 1);
+            Assert.Equal(Vector3.Zero, far.Velocity);
+        }
+
+        [Fact]
+        public void ThePickupControlGrabsTheDownedPedInReachAndThenThrowsIt()
+        {
+            StartPowered();
+            near.SetRagdoll(60000);
+            Press(Keys.E);
+            host.Tick(40);
+            Assert.True(near.IsAttached());
+
+            Press(Keys.E);
+            host.Tick(10);
+            Assert.False(near.IsAttached(), near.Velocity + " " + near.Position);
+            Assert.False(far.IsAttached());
+        }
+
+        [Fact]
+        public void TheFlightControlTogglesFlightAndItsPoses()
+        {
+            StartPowered();
+            Press(Keys.F);
+            host.Tick(10);
+            Assert.True((bool)Get(State, "IsEnabled"));
+            Assert.NotNull(player.AnimName);
+
+            // A second press within a second changes nothing; after it flight ends.
+            Press(Keys.F);
+            Assert.True((bool)Get(State, "IsEnabled"));
+            host.Tick(70);
+            Press(Keys.F);
+            host.Tick(2);
+            Assert.False((bool)Get(State, "IsEnabled"));
+        }
+
+        [Fact]
+        public void TheVisionControlMarksThePedsOnScreenUntilItIsPressedAgain()
+        {
+            StartPowered();
+            Press(Keys.LMenu);
+            host.Tick(20);
+            Assert.Equal(200, near.Alpha);
+            Assert.Contains(Frame.Shapes, shape => shape.StartsWith("spotlight"));
+
+            Press(Keys.LMenu);
+            host.Tick(2);
+            Assert.Equal(255, near.Alpha);
+            Assert.DoesNotContain(Frame.Shapes, shape => shape.StartsWith("spotlight"));
+        }
+
+        [Fact]
+        public void TimeSlowsWhileThePoweredPlayerHoldsAWeapon()
+        {
+            StartPowered();
+            player.Weapons.Give(WeaponHash.Pistol, 10, true, true);
+            host.Tick(2);
+            Assert.Equal(0.2f, Game.TimeScale);
+
+            player.Weapons.Select(WeaponHash.Unarmed);
+            host.Tick(2);
+            Assert.Equal(1f, Game.TimeScale);
+        }
+
+        [Fact]
+        public void WSAndSpaceDriveTheTrainThePoweredPlayerRides()
+        {
+            StartPowered();
+            Vehicle train = World.CreateVehicle(new Model("freight"), new Vector3(0f, 20f, 0f));
+            train.Speed = 10f;
+            player.SetIntoVehicle(train, VehicleSeat.Driver);
+            host.Tick(2);
+            Assert.Equal(10f, train.Speed, 2);
+
+            Press(Keys.W);
+            host.Tick(1);
+            Assert.Equal(10.2f, train.Speed, 2);
+            // Braking takes a double step while the train still runs forward.
+            Press(Keys.S);
+            host.Tick(1);
+            Assert.Equal(9.8f, train.Speed, 2);
+            Press(Keys.Space);
+            host.Tick(1);
+            Assert.Equal(14.8f, train.Speed, 2);
+        }
+    }
+}
