@@ -62,7 +62,7 @@ namespace Combat
                     Bone lastBone = (Bone)boneArgument.GetResult<int>();
                     // The stored bone is cleared after reading, so an older hit cannot decide a
                     // later check.
-                    CallNative(Hash.CLEAR_PED_LAST_DAMAGE_BONE, (InputArgument)ToPedInputArgument(ped));
+                    CallNative(Hash.CLEAR_PED_LAST_DAMAGE_BONE, new InputArgument[] { ToPedInputArgument(ped) });
                     if (lastBone == Bone.IKHead || lastBone == Bone.SkelHead)
                     {
                         ignoredHandles.Add(HandleOf(ped));
@@ -76,7 +76,7 @@ namespace Combat
                 ClearAllTasks(ped.Task);
                 // With writhing off, a revived ped cannot drop back into the injured writhe state.
                 ped.CanWrithe = false;
-                CallNative(Hash.RESURRECT_PED, (InputArgument)ped);
+                CallNative(Hash.RESURRECT_PED, new InputArgument[] { ped });
                 Function.Call(Hash.REVIVE_INJURED_PED, (InputArgument)ToPedInputArgument(ped));
             }
 
