@@ -1,23 +1,21 @@
 using System;
 using GTA;
 using GTA.Math;
-using NAudio.Wave;
 
 namespace Engine
 {
     internal static partial class NativeCalls
     {
-        // One of the mod's sound files played from an entity or a position: louder near the
-        // camera, silent beyond its range. Where the file or the sound device is missing it stays
-        // silent.
+        // One of the mod's sound files played from an entity or a position through a media
+        // player of its own (App.MediaPlayer, the player PlaySound uses): louder near the camera,
+        // silent beyond its range. A file that is missing stays silent.
         internal partial class Thruster
         {
             readonly object source;
             readonly bool looped;
             readonly double volume;
             readonly double range;
-            AudioFileReader reader;
-            WaveOutEvent output;
+            App.MediaPlayer player;
             int fadeStart, fadeEnd;
 
             internal Thruster(string file, object source, bool looped, double volume, double range, double startMs)
@@ -26,19 +24,17 @@ namespace Engine
                 this.looped = looped;
                 this.volume = volume;
                 this.range = range;
-                try
-                {
-                    reader = new AudioFileReader(file);
-                    reader.CurrentTime = TimeSpan.FromMilliseconds(startMs);
-                    output = new WaveOutEvent();
-                    output.Init(reader);
-                    Update();
-                    output.Play();
-                }
-                catch (Exception)
+                player = new App.MediaPlayer();
+                player.Load(file);
+                if (player.MediaControl == null)
                 {
                     Release();
+                    return;
                 }
+                // Media positions are in 100 ns units.
+                player.SetPosition(startMs * 1e4);
+                Update();
+                player.Play(false);
             }
 
             // Volume for the distance from the camera to the source (entity or position).
@@ -55,30 +51,29 @@ namespace Engine
             // Follows the camera and the source, loops, ends a fade; false once the sound is over.
             internal bool Update()
             {
-                if (output == null) return false;
+                if (player == null) return false;
                 if (fadeEnd > 0 && Game.GameTime >= fadeEnd)
                 {
                     Release();
                     return false;
                 }
-                if (output.PlaybackState == PlaybackState.Stopped && reader.Position > 0)
+                if (player.HasReachedTarget(0d))
                 {
                     if (!looped)
                     {
                         Release();
                         return false;
                     }
-                    reader.Position = 0;
-                    output.Play();
+                    player.Play(true);
                 }
-                reader.Volume = VolumeAt(GameplayCamera.Position);
+                player.FadeTo(VolumeAt(GameplayCamera.Position));
                 return true;
             }
 
             // Stops now, or fades out over the given ms when asked to fade.
             internal void Stop(bool p0, int p1)
             {
-                if (p0 && p1 > 0 && output != null)
+                if (p0 && p1 > 0 && player != null)
                 {
                     fadeStart = Game.GameTime;
                     fadeEnd = fadeStart + p1;
@@ -93,10 +88,12 @@ namespace Engine
 
             void Release()
             {
-                output?.Dispose();
-                reader?.Dispose();
-                output = null;
-                reader = null;
+                if (player != null)
+                {
+                    player.Stop2();
+                    player.Release();
+                }
+                player = null;
             }
         }
     }
