@@ -153,7 +153,8 @@ namespace Combat
                     ResetControls();
                     bool notFound = true;
                     // The loop looks for an existing entry with the same Prefix, using an ordinal,
-                    // case-sensitive comparison. A notice is shown only when there is none.
+                    // case-sensitive comparison. A notice is shown only when there is none;
+                    // otherwise the character spawns beside the player.
                     foreach (ScriptMain.SpawnEntry candidate in ((ScriptMain)fileIndex).Entries)
                     {
                         if (Operators.CompareString((string)candidate.Prefix, (string)entry.Prefix, false) == 0)
@@ -165,6 +166,10 @@ namespace Combat
                     if (notFound)
                     {
                         Engine.NativeCalls.ShowNotification(ConcatTwo(bannerText, GetLocalizedText(16112)), 3000);
+                    }
+                    else
+                    {
+                        CreatePedRecord(entry);
                     }
                 }
             }

@@ -12,17 +12,19 @@ namespace Combat
         private partial class AvoidanceState
         {
             /// <summary>
-            /// Sets every combat and avoidance field to a fixed starting value; none of the
-            /// constructor arguments are read here, so the caller must fill Agent, target and other
-            /// links afterwards.
+            /// Creates the character of the definition at the position, with its state (Agent) in
+            /// the squad and binding given, and adds it to displayRecords; IsArmed tells whether
+            /// the character exists. The other combat and avoidance fields get a fixed starting
+            /// value; the caller fills the target and other links afterwards.
             /// </summary>
             public AvoidanceState(SpawnMod.ScriptMain.SpawnEntry spawnEntry, App.MediaPlayer.Squad squad, Engine.NativeCalls.ActionBinding binding, Vector3 position)
             {
                 // ResetState runs first, so any field it touches is then overwritten by the
                 // explicit assignments below.
                 ResetState();
-                Agent = null;
-                IsArmed = false;
+                Ped ped = World.CreatePed(spawnEntry.PedModel, position);
+                IsArmed = IsValidTarget(ped);
+                Agent = IsArmed ? new PedState(GetInstance(), ped, spawnEntry, squad, binding) : null;
                 GroupLeader = null;
                 TargetPed = null;
                 nearbyPeds = new List<Ped>();
@@ -67,6 +69,10 @@ namespace Combat
                 mode = 0;
                 reactionDelay = 20;
                 maxDuration = 1000;
+                if (IsArmed)
+                {
+                    displayRecords.Add(this);
+                }
             }
 
             /// <summary>

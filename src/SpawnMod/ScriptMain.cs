@@ -5,7 +5,9 @@ using System.Windows.Forms;
 using GTA;
 using IniFiles;
 
-// The spawn definitions: one settings file each, in a folder the script loads at start-up.
+// The spawn definitions: one settings file each, in a folder the script loads at start-up: the
+// files whose names end in the pattern the script gives, so that a pattern without a wildcard
+// still lets several definitions sit side by side.
 //   [Spawn]
 //   Name=<shown in notices; the file name without extension when missing>
 //   Model=<ped model name or hash>
@@ -22,8 +24,8 @@ namespace SpawnMod
 
         internal List<SpawnEntry> Entries { get; private set; }
 
-        // Loads every file in the folder that matches the pattern, in place of what was loaded
-        // before; a folder that does not exist holds none.
+        // Loads every file in the folder whose name ends in the pattern, in place of what was
+        // loaded before; a folder that does not exist holds none.
         internal void LoadEntriesFromFolder(string p0, string p1, SearchOption p2)
         {
             Entries.Clear();
@@ -31,7 +33,7 @@ namespace SpawnMod
             {
                 return;
             }
-            foreach (string file in Directory.GetFiles(p0, p1, p2))
+            foreach (string file in Directory.GetFiles(p0, "*" + p1, p2))
             {
                 Entries.Add(new SpawnEntry(file));
             }
@@ -74,13 +76,22 @@ namespace SpawnMod
             // The name notices show.
             internal string Source { get; private set; }
 
+            // The model the character is created with (by name or hash).
+            internal Model PedModel
+            {
+                get
+                {
+                    int hash;
+                    return int.TryParse(model, out hash) ? new Model(hash) : new Model(model);
+                }
+            }
+
             // Loads the definition's ped model; a missing model, or one that is no ped of the
             // game, is refused with a notice (p1: the banner it starts with; p2: the menu the
             // spawn was asked from, left as it is).
             internal static bool TryApplyModel(SpawnEntry p0, object p1, object p2)
             {
-                int hash;
-                Model ped = int.TryParse(p0.model, out hash) ? new Model(hash) : new Model(p0.model);
+                Model ped = p0.PedModel;
                 if (p0.model.Length > 0 && ped.IsValid && ped.IsInCdImage && ped.IsPed && ped.Request(1000))
                 {
                     return true;
