@@ -21,6 +21,9 @@ namespace Combat
             Instance = this;
             isActive = true;
             lastActionTime = GetCurrentTime();
+            // The mod's menus tick and the Ctrl spawn keys work only while it is set; nothing
+            // else sets it.
+            isLocked = true;
             AddTickHandler(this, new EventHandler(OnScriptTick));
             AddKeyDownHandler(this, new KeyEventHandler(HandleKeyDown));
             SetInterval(this, slotIndex);
