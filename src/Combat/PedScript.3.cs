@@ -270,6 +270,7 @@ namespace Combat
                 if (((PedState)task.Context).IsActive)
                 {
                     elapsedTime = 0d;
+                    activeEntries.Remove((PedState)task.Context);
                     activeGrab = null;
                     activeTarget = null;
                     SetMaxHealth(PlayerCharacter(LocalPlayer()), 200);

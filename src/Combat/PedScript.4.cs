@@ -92,11 +92,13 @@ namespace Combat
 
             DrunkAnimator task = new DrunkAnimator(this, new PedState(this, ped, (SpawnMod.ScriptMain.SpawnEntry)worldState, (App.MediaPlayer.Squad)pedFactory, (Engine.NativeCalls.ActionBinding)blipStyle));
             activeTasks.Add(task);
-            // An active context becomes activeGrab and activeTarget, replacing any earlier one.
+            // An active context (the player's) becomes activeGrab and activeTarget, replacing any
+            // earlier one, and one of the active entries.
             if (((PedState)task.Context).IsActive)
             {
                 activeGrab = task.Context;
                 activeTarget = task;
+                activeEntries.Add((PedState)task.Context);
             }
 
             RefreshOverlay(ped);

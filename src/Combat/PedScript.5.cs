@@ -66,8 +66,10 @@ namespace Combat
                     isActive2 = false;
                     if (activeWrapper != null)
                     {
+                        // remove() clears Target, so the preview ped is taken first.
+                        object preview = ((PedState)activeWrapper).Target;
                         RemoveItem(activeWrapper);
-                        ((GTA.Entity)((PedState)activeWrapper).Target).Delete();
+                        ((GTA.Entity)preview).Delete();
                         activeWrapper = null;
                     }
                 }
@@ -89,8 +91,9 @@ namespace Combat
                     if (menusClosed)
                     {
                         menuWasOpen = false;
+                        object preview = ((PedState)activeWrapper).Target;
                         RemoveItem(activeWrapper);
-                        DeleteEntity(((PedState)activeWrapper).Target);
+                        DeleteEntity(preview);
                         activeWrapper = null;
                     }
                 }

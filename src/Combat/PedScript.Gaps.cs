@@ -20,8 +20,62 @@ namespace Combat
 {
     partial class PedScript
     {
-        // TODO(combat) placeholder; used at Combat/PedScript.2.cs:144
-        internal void ProcessKey(System.Windows.Forms.Keys p0) { throw new System.NotImplementedException(); }
+        // A key that neither the key capture nor the binding overlay took: menuKey closes whatever
+        // menu of the mod is open, or else opens the mod's menu; toggleKey switches the mod on or
+        // off; any other key goes to the open menu (see PedScript.Sheets.cs for what choosing an
+        // item does).
+        internal void ProcessKey(System.Windows.Forms.Keys p0)
+        {
+            Trainer.MenuScreen sheet = (Trainer.MenuScreen)ReadCurrentValue(secondaryHandler);
+            if (p0 == menuKey)
+            {
+                bool anyOpen = ((Trainer.MenuScreen)SelectedTarget).ShouldRefresh || ((Trainer.MenuScreen)cameraTarget).ShouldRefresh || sheet.ShouldRefresh;
+                UpdateSpawnState();
+                if (!anyOpen)
+                {
+                    CancelTask(SelectedTarget);
+                    ((Trainer.MenuScreen)SelectedTarget).OpenedAt = GetCurrentTime();
+                }
+                return;
+            }
+            if (p0 == toggleKey)
+            {
+                ToggleEnabled();
+                return;
+            }
+            if (MenuChoiceFor(SelectedTarget, p0) == Trainer.MenuScreen.menuResult.selectItem)
+            {
+                ChooseMenuItem((Trainer.MenuScreen.MenuItem)ReadCurrent(SelectedTarget));
+                return;
+            }
+            if (MenuChoiceFor(cameraTarget, p0) == Trainer.MenuScreen.menuResult.selectItem && activeWrapper != null)
+            {
+                PedState state = (PedState)activeWrapper;
+                ApplyGrabAnimation(ref state);
+                LoadSheet(state);
+                SyncGrabState(true);
+                return;
+            }
+            // An edit's prompt (the on-screen keyboard) keeps the keys from the sheet for a moment
+            // after it closes.
+            if (!HasPendingInput(secondaryHandler) && IsKeyDown(secondaryHandler, p0))
+            {
+                if (activeWrapper != null)
+                {
+                    ChooseSheetRow((PedState)activeWrapper, (Trainer.MenuScreen.MenuItem)ReadCurrent(sheet));
+                }
+                return;
+            }
+            MenuChoiceFor(cameraBlip, p0);
+            if (activeHandler != null)
+            {
+                MenuChoiceFor(activeHandler, p0);
+            }
+            if (pendingEntity != null)
+            {
+                MenuChoiceFor(pendingEntity, p0);
+            }
+        }
 
         // Undeclared before; set and read at Combat/PedScript.5.cs:40 and 2 more.
         internal bool overlayShown;
@@ -29,8 +83,25 @@ namespace Combat
         // Undeclared before; set and read at Combat/PedScript.5.cs:80 and 2 more.
         internal bool menuWasOpen;
 
-        // TODO(combat) placeholder; used at Combat/PedScript.5.cs:218
-        internal void UpdateOverlay() { throw new System.NotImplementedException(); }
+        // Each tick: while the mod's menu is open, the hints (hudOverlay, made once by
+        // DrawOverlayText) are drawn beside it, LineHeight pixels apart on a 720-line screen.
+        internal void UpdateOverlay()
+        {
+            if (!((Trainer.MenuScreen)SelectedTarget).ShouldRefresh)
+            {
+                return;
+            }
+            if (hudOverlay == null)
+            {
+                DrawOverlayText();
+            }
+            Engine.NativeCalls.NameRegistry overlay = (Engine.NativeCalls.NameRegistry)hudOverlay;
+            for (int index = 0; index < overlay.Lines.Count; index++)
+            {
+                Engine.NativeCalls.NameRegistry.Line line = overlay.Lines[index];
+                Trainer.MenuScreen.DrawText(line.Text, 0.3, 0.03 + index * overlay.LineHeight / 720d, line.Color, false, true, line.Scale, (short)line.Font, true, 80);
+            }
+        }
 
         // Undeclared before; set and read at Combat/PedScript.5.cs:228 and 1 more.
         internal bool inputActive;
@@ -38,8 +109,28 @@ namespace Combat
         // Undeclared before; set and read at Combat/PedScript.5.cs:252 and 2 more.
         internal bool wasPressed;
 
-        // TODO(combat) placeholder; used at Combat/PedScript.5.cs:315
-        internal void DrawStatusBars() { throw new System.NotImplementedException(); }
+        // Each tick while the mod is on: the bars of the powered player (activeGrab), bottom left:
+        // health, and power (Blend, which daylight fills), the power drawn brighter by day
+        // (CalculateTimeOfDayLevel).
+        internal void DrawStatusBars()
+        {
+            if (activeGrab == null)
+            {
+                return;
+            }
+            PedState state = (PedState)activeGrab;
+            Ped ped = (Ped)state.Target;
+            DrawStatusBar(0.92, (double)ped.Health / ped.MaxHealth, Color.FromArgb(255, 200, 40, 40));
+            DrawStatusBar(0.94, state.Blend, Color.FromArgb(CalculateTimeOfDayLevel(), 240, 200, 40));
+        }
+
+        // A bar 0.15 wide at the height y, filled by the part of 0..1 the value gives.
+        private static void DrawStatusBar(double y, double value, Color color)
+        {
+            double part = Math.Max(0d, Math.Min(1d, value));
+            Trainer.MenuScreen.DrawRect(0.1, y, 0.15, 0.012, Color.FromArgb(150, 0, 0, 0));
+            Trainer.MenuScreen.DrawRect(0.025 + 0.075 * part, y, 0.15 * part, 0.008, color);
+        }
 
         // Undeclared before; set and read at Combat/PedScript.5.cs:328 and 1 more.
         internal bool playerWasDead;

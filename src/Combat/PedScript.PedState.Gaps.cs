@@ -38,7 +38,8 @@ namespace Combat
             // Undeclared before; set and read at Combat/PedScript.2.cs:311.
             internal bool IsStationary;
 
-            // TODO(combat) never set; read at Combat/PedScript.5.cs:47 and 15 more
+            // Undeclared before; the settings sheet of a previewed character (OpenSettingsSheet),
+            // read at Combat/PedScript.5.cs:47 and 15 more.
             internal App.MediaPlayer.OptionGroup Menu;
 
             // Undeclared before; set at Combat/PedScript.21.cs:62, read at Combat/Program.cs:80 and 3

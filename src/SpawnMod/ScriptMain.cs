@@ -52,7 +52,7 @@ namespace SpawnMod
 
         internal partial class SpawnEntry
         {
-            const string Section = "Spawn";
+            internal const string Section = "Spawn";
 
             internal SpawnEntry(string file)
             {

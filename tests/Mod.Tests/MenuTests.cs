@@ -1,0 +1,149 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Combat;
+using Engine;
+using GTA;
+using GTA.StandIn;
+using IniFiles;
+using Localization;
+using Runner;
+using Xunit;
+
+namespace Mod.Tests
+{
+    // The mod's menus, hotkeys and HUD as the runner drives them: the runner's Host starts the
+    // script in a fresh folder, with F5 as its menu key, F6 as its toggle key and one spawn
+    // definition; keys arrive as key events, and the last frame holds what was drawn. The mod's
+    // own settings go to the shared settings file (NativeCalls.dtp).
+    public class MenuTests : IDisposable
+    {
+        readonly string dir = Path.Combine(Path.GetTempPath(), "menus-" + Guid.NewGuid().ToString("N"));
+        readonly string cwd = Environment.CurrentDirectory;
+        readonly string definition;
+        readonly Host host = new Host(new StringWriter());
+
+        public MenuTests()
+        {
+            Directory.CreateDirectory(dir);
+            Environment.CurrentDirectory = dir;
+            NativeCalls.dtp = Path.Combine(dir, "settings.ini");
+            World.Reset();
+            File.WriteAllText(HashLookup.GetString(502), "[" + HashLookup.GetString(554) + "]\r\n" + HashLookup.GetString(578) + "=F5\r\n["
+                + HashLookup.GetString(596) + "]\r\n" + HashLookup.GetString(578) + "=F6\r\n");
+            string definitions = NativeCalls.GetScriptName() + HashLookup.GetString(716);
+            Directory.CreateDirectory(definitions);
+            definition = Path.Combine(definitions, "hero" + HashLookup.GetString(472));
+            File.WriteAllText(definition, "[Spawn]\r\nName=Hero\r\nModel=a_m_y_hero\r\n");
+            host.Load(typeof(PedScript).Assembly.Location);
+            host.Tick(30);
+        }
+
+        public void Dispose()
+        {
+            NativeCalls.dtp = "";
+            Environment.CurrentDirectory = cwd;
+            World.Reset();
+            Directory.Delete(dir, true);
+            if (Directory.Exists(NativeCalls.GetScriptName())) Directory.Delete(NativeCalls.GetScriptName(), true);
+        }
+
+        // A key event, then enough frames for a menu that has just opened to take keys.
+        void Press(Keys key)
+        {
+            host.Hold(key);
+            host.Tick(1);
+            host.Release(key);
+            host.Tick(15);
+        }
+
+        static string[] Texts() => Frame.Texts.Select(t => t.Text).ToArray();
+
+        object Field(string name) =>
+            typeof(PedScript).GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic).GetValue(host.Scripts[0]);
+
+        string Setting(string section, string key) => new IniFile(definition).ReadValue(section, key, "");
+
+        [Fact]
+        public void TheMenuKeyOpensTheMenuWithItsHintsAndClosesIt()
+        {
+            Assert.Empty(Texts());
+            Press(Keys.F5);
+            Assert.Contains(HashLookup.GetString(1346), Texts());
+            Assert.Contains("Hero", Texts());
+            Assert.Contains(HashLookup.GetString(7212), Texts());
+            Press(Keys.F5);
+            Assert.Empty(Texts());
+        }
+
+        [Fact]
+        public void ASheetKeepsItsEditsInTheDefinitionAndAnEmptyAnswerKeepsTheName()
+        {
+            Press(Keys.F5);
+            Press(Keys.Down);
+            Press(Keys.Return);
+            UserInput.Enqueue("Villain");
+            Press(Keys.Return);
+            Assert.Equal("Villain", Setting("Spawn", "Name"));
+            UserInput.Enqueue("");
+            Press(Keys.Return);
+            Assert.Equal("Villain", Setting("Spawn", "Name"));
+            Assert.Contains("Villain", Texts());
+
+            // The grab animation's row opens its choice; the one chosen is kept, and shown.
+            Press(Keys.Down);
+            Press(Keys.Return);
+            Assert.Contains(HashLookup.GetString(2740), Texts());
+            Press(Keys.Down);
+            Press(Keys.Return);
+            string chosen = ((int)App.Grabbing.AttachmentController.GrabController.TGrabAnim.oneHandOnRightSide).ToString();
+            Assert.Equal(chosen, Setting(HashLookup.GetString(18108), "general"));
+            Assert.Contains(HashLookup.GetString(14438) + chosen, Texts());
+        }
+
+        [Fact]
+        public void AFlightPoseRowPosesThePreviewWhichGoesWhenTheMenusClose()
+        {
+            Press(Keys.F5);
+            Press(Keys.Down);
+            Press(Keys.Return);
+            Ped preview = World.GetAllEntities().OfType<Ped>().Single(p => p.Model == new Model("a_m_y_hero"));
+            Assert.True(preview.FreezePosition);
+            Press(Keys.Down);
+            Press(Keys.Down);
+            object state = Field("activeWrapper");
+            Assert.Equal("hyper", state.GetType().GetField("FlightState").GetValue(state).ToString());
+            Press(Keys.F5);
+            Assert.False(preview.Exists());
+            Assert.Null(Field("activeWrapper"));
+        }
+
+        [Fact]
+        public void TheToggleKeyAndTheEnableItemSwitchTheModOnAndOff()
+        {
+            Press(Keys.F6);
+            Assert.True((bool)Field("isEnabled"));
+            Press(Keys.F5);
+            Press(Keys.Return);
+            Assert.False((bool)Field("isEnabled"));
+        }
+
+        [Fact]
+        public void WhileThePlayerIsPoweredItsBarsShowAndThePreloadRunsOnce()
+        {
+            Press(Keys.F6);
+            host.Tick(10);
+            Assert.Empty(Frame.Rects);
+            // What ManagePlayerPed does once the activation check lets it, with the player's
+            // health of 200 (searchRadius, which nothing sets yet).
+            typeof(PedScript).GetField("searchRadius", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(host.Scripts[0], 200);
+            typeof(PedScript).GetMethod("UpdatePedBehavior", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(host.Scripts[0], new object[] { null, Game.Player.Character, true });
+            host.Tick(110);
+            Assert.Equal(new[] { 0.92f, 0.92f, 0.94f, 0.94f }, Frame.Rects.Select(r => (float)Math.Round(r.Y, 2)).ToArray());
+            Assert.False((bool)Field("keepRunning"));
+        }
+    }
+}
