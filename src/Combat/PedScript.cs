@@ -341,9 +341,12 @@ namespace Combat
 
         private double elapsedTime;
 
-        private double timeStep;
+        // What each non-forced UpdatePedBehavior call on the player adds to elapsedTime: the
+        // fourth such call powers the player.
+        private double timeStep = 0.25;
 
-        private int searchRadius;
+        // The health a powered ped is given (its maximum is 100 more).
+        private int searchRadius = 200;
 
         private List<int> ignoredHandles;
 

@@ -192,6 +192,8 @@ namespace Combat
             NativeCalls.SetGauge(settings.ReadOrWriteDouble((string)GetLocalizedText(1198), HashLookup.GetString(1234), ReadGauge(), true));
             WriteRatio(settings.ReadOrWriteDouble((string)GetLocalizedText(1256), (string)GetLocalizedText(1234), ReadRatio(), true));
             NativeCalls.SetEnabled(Operators.CompareString(settings.ReadOrWriteString((string)GetLocalizedText(1290), (string)GetLocalizedText(1234), (string)GetLocalizedText(1334), true), HashLookup.GetString(1340), false) == 0);
+            // The mod's on/off state, where ToggleEnabled writes it (on when missing).
+            isEnabled = settings.ReadOrWriteBool((string)GetLocalizedText(1346), (string)GetLocalizedText(4922), true, true);
             ApplySettings();
 
             // Only characters within 100 units of the gameplay camera are checked.
