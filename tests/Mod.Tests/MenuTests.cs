@@ -124,21 +124,18 @@ namespace Mod.Tests
         public void TheToggleKeyAndTheEnableItemSwitchTheModOnAndOff()
         {
             Press(Keys.F6);
-            Assert.True((bool)Field("isEnabled"));
+            Assert.False((bool)Field("isEnabled"));
             Press(Keys.F5);
             Press(Keys.Return);
-            Assert.False((bool)Field("isEnabled"));
+            Assert.True((bool)Field("isEnabled"));
         }
 
         [Fact]
         public void WhileThePlayerIsPoweredItsBarsShowAndThePreloadRunsOnce()
         {
-            Press(Keys.F6);
             host.Tick(10);
             Assert.Empty(Frame.Rects);
-            // What ManagePlayerPed does once the activation check lets it, with the player's
-            // health of 200 (searchRadius, which nothing sets yet).
-            typeof(PedScript).GetField("searchRadius", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(host.Scripts[0], 200);
+            // What ManagePlayerPed does once the activation check lets it.
             typeof(PedScript).GetMethod("UpdatePedBehavior", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(host.Scripts[0], new object[] { null, Game.Player.Character, true });
             host.Tick(110);
