@@ -1,0 +1,269 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using App;
+using Combat;
+using Engine;
+using GTA;
+using GTA.Math;
+using GTA.Native;
+using GTA.StandIn;
+using Localization;
+using Runner;
+using Xunit;
+
+namespace Mod.Tests
+{
+    // Jobs of the script as the host runs it (converted peds, dismemberment marks, the mod's
+    // sound files, the activation panel): the runner's Host creates it and raises its ticks, in a
+    // fresh folder as the current one, with the mod's own settings in a file there.
+    public abstract class WorldJobsTestBase : IDisposable
+    {
+        protected readonly string dir = Path.Combine(Path.GetTempPath(), "jobs-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+        readonly string cwd = Environment.CurrentDirectory;
+        protected readonly StringWriter output = new StringWriter();
+        protected Host host;
+
+        protected WorldJobsTestBase()
+        {
+            Directory.CreateDirectory(dir);
+            Environment.CurrentDirectory = dir;
+            NativeCalls.dtp = dir + "settings.ini";
+            World.Reset();
+        }
+
+        public void Dispose()
+        {
+            NativeCalls.dtp = "";
+            Environment.CurrentDirectory = cwd;
+            World.Reset();
+            Directory.Delete(dir, true);
+            if (Directory.Exists(NativeCalls.GetScriptName())) Directory.Delete(NativeCalls.GetScriptName(), true);
+        }
+
+        // The mod's own settings (where start-up reads them), then the script through its start-up.
+        protected void Start(string settings = "")
+        {
+            File.WriteAllText(NativeCalls.dtp, settings);
+            host = new Host(output);
+            host.Load(typeof(PedScript).Assembly.Location);
+            host.Tick(30);
+        }
+
+        // A bool setting of the mod's own section; the file holds the text that reads as true.
+        protected static string On(string name) => "[" + NativeCalls.GetSectionName() + "]\r\n" + name + "=\"" + HashLookup.kgy(1340) + "\"\r\n";
+
+        protected static object Static(string field) => typeof(PedScript).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+
+        protected static Ped NewPed(float x, float y, bool dead = false)
+        {
+            Ped ped = World.CreatePed(new Model("a_m_y_skater_01"), new Vector3(x, y, 0f));
+            if (dead) ped.Kill();
+            return ped;
+        }
+
+        // Ctrl with the key the powers are registered on (INPUT_MULTIPLAYER_INFO).
+        protected void PressPowersKey()
+        {
+            host.Hold(Keys.ControlKey);
+            host.Hold(Keys.Z);
+            host.Tick(2);
+            host.Release(Keys.Z);
+            host.Release(Keys.ControlKey);
+        }
+    }
+
+    public class ConvertedPedTests : WorldJobsTestBase
+    {
+        // The camera looks north from behind the player: these peds are out of its view, and the
+        // player is farther than the 17 units a risen ped looks for a victim. (Behind the
+        // activation check the first converted ped brings up its panel once the process has used
+        // a minute of CPU time; a test process stays below that.)
+        [Fact]
+        public void ADeadPedNearThePlayerRisesHuntsTheNearestPedAndConvertsIt()
+        {
+            Start(On("isPaused4"));
+            Ped dead = NewPed(0f, -30f, true), victim = NewPed(1f, -30f);
+
+            host.Tick(300);
+
+            Assert.True(dead.IsAlive);
+            Assert.Equal(300, dead.MaxHealth);
+            Assert.Equal(300, victim.MaxHealth);
+            Assert.Equal("GoToEntity #" + Game.Player.Character.Handle, victim.TaskName);
+            Assert.Equal("", output.ToString().Replace("scripts: Combat.PedScript", "").Trim());
+        }
+
+        [Fact]
+        public void WithoutAModeTheDeadStayDead()
+        {
+            Start();
+            Ped dead = NewPed(0f, -30f, true);
+            host.Tick(120);
+            Assert.True(dead.IsDead);
+        }
+
+        [Fact]
+        public void APedKilledByAHitOnTheHeadStaysDead()
+        {
+            Start(On("isPaused4"));
+            Ped dead = NewPed(0f, -30f, true);
+            dead.LastDamageBone = (int)Bone.SKEL_Head;
+            host.Tick(120);
+            Assert.True(dead.IsDead);
+        }
+
+        [Fact]
+        public void InTheModeForPedsNotHostileACalmPedIsTakenOverAndOneFightingThePlayerIsNot()
+        {
+            Start(On("isDisabled"));
+            Ped calm = NewPed(0f, -30f), hostile = NewPed(40f, -30f);
+            hostile.Task.FightAgainst(Game.Player.Character);
+
+            host.Tick(120);
+
+            Assert.Equal(300, calm.MaxHealth);
+            Assert.Equal(200, hostile.MaxHealth);
+        }
+
+        // Peds near a fresh attack (the risen ped's hand-over): one fighting takes a bat and goes on
+        // fighting; one running away is knocked down, then cowers, then flees again.
+        [Fact]
+        public void AfterAnAttackAFighterTakesABatAndARunningFleerFallsCowersAndFlees()
+        {
+            Start(On("isPaused4"));
+            NewPed(0f, -30f, true);
+            NewPed(1f, -30f);
+            Ped fighter = NewPed(5f, 5f), fleer = NewPed(-5f, 5f);
+            fighter.Task.FightAgainst(NewPed(6f, 5f));
+            fleer.Task.FleeFrom(Vector3.Zero);
+
+            bool fell = false, cowered = false;
+            for (int frame = 0; frame < 480; frame++)
+            {
+                // It runs until it cowers.
+                if (!cowered) fleer.Velocity = new Vector3(-8f, 0f, 0f);
+                fell |= fleer.IsRagdoll;
+                cowered |= fleer.TaskName == "Cower";
+                host.Tick(1);
+            }
+
+            Assert.Equal(WeaponHash.Bat, fighter.Weapons.Current.Hash);
+            Assert.Equal("FightAgainstHatedTargets 50.0", fighter.TaskName);
+            Assert.True(fell && cowered);
+            Assert.StartsWith("FleeFrom", fleer.TaskName);
+        }
+    }
+
+    public class DismembermentTests : WorldJobsTestBase
+    {
+        [DllImport("DismembermentASI.asi")] static extern int BoneDrawCount();
+        [DllImport("DismembermentASI.asi")] static extern int BoneDrawAt(int index, out int ped, out int startBone, out int endBone);
+        [DllImport("DismembermentASI.asi")] static extern void ClearBoneDraws();
+
+        // The plug-in's record: ped handle, start and end bone of each mark.
+        static int[][] Marks() => Enumerable.Range(0, BoneDrawCount()).Select(i =>
+        {
+            BoneDrawAt(i, out int ped, out int start, out int end);
+            return new[] { ped, start, end };
+        }).ToArray();
+
+        [Fact]
+        public void AHitPedIsMarkedAndThePlayersMarksGoWhenHeIsBackOnHisFeet()
+        {
+            ClearBoneDraws();
+            Start();
+            var parts = (MediaPlayer.Actions.BodyParts)Static("menuHost");
+            // The plug-in's presence, which the mod checks by its file.
+            File.WriteAllText(dir + HashLookup.kgy(72604), "");
+            Ped ped = NewPed(2f, 2f, true), player = Game.Player.Character;
+
+            // As the head-rip's last stage records the dead victim; its record, which the tick's
+            // CleanupPeds runs, marks it once its double is ready.
+            Assert.NotNull(parts.FindOrAddRecord(ped, true));
+            Assert.True(parts.TryRegisterHit(player.Handle, 31086, 56604));
+            host.Tick(10);
+            Assert.Contains(new[] { ped.Handle, 31086, 56604 }, Marks());
+            Assert.Contains(new[] { player.Handle, 31086, 56604 }, Marks());
+
+            player.Kill();
+            host.Tick(2);
+            player.Resurrect();
+            host.Tick(2);
+
+            Assert.DoesNotContain(Marks(), m => m[0] == player.Handle);
+            Assert.Contains(new[] { ped.Handle, 31086, 56604 }, Marks());
+        }
+    }
+
+    public class SoundFileTests : WorldJobsTestBase
+    {
+        // 16000 bytes: one second for the stand-in's filter graph. (A missing file: see
+        // NativeCallsPart4Tests.AMissingSoundFileStaysSilent.)
+        [Fact]
+        public void ASoundFileInTheModsFolderPlaysThroughTheMediaPlayerToItsEnd()
+        {
+            string file = NativeCalls.eas() + HashLookup.kgy(71098);
+            File.WriteAllBytes(file, new byte[16000]);
+            try
+            {
+                var sound = (NativeCalls.Thruster)NativeCalls.CreateThruster(file, NewPed(0f, 5f), false, 0.75, 150d, false, false, 0d);
+                Assert.True(sound.Update());
+                System.Threading.Thread.Sleep(1200);
+                Assert.False(sound.Update());
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+    }
+
+    public class ActivationPanelTests : WorldJobsTestBase
+    {
+        [Fact]
+        public void ThePowersKeyBringsUpThePanelWhichRefusesTheIdentityAndBackspaceClosesIt()
+        {
+            // The panel's settings: the key that asks for an identity.
+            File.WriteAllText(dir + HashLookup.kgy(41668), "[" + HashLookup.kgy(67574) + "]\r\n" + HashLookup.kgy(4922) + "=F5\r\n");
+            Start(On("isPaused4"));
+            var actions = (MediaPlayer.Actions)Static("overlayConfig");
+
+            PressPowersKey();
+            Assert.Contains(Frame.Rects, r => r.Width == 0.8f && r.Height == 0.8f);
+            Assert.Equal(200, Game.Player.Character.MaxHealth);
+
+            // An identity typed at its prompt is taken and refused: the module stays locked.
+            UserInput.Enqueue("ABCD-1234");
+            host.Hold(Keys.F5);
+            host.Tick(1);
+            host.Release(Keys.F5);
+            host.Tick(2);
+            Assert.Empty(UserInput.Answers);
+            Assert.True(actions.IsLocked);
+            // While the panel is up the tick stops before the converted peds' scan.
+            Ped dead = NewPed(0f, -30f, true);
+            host.Tick(90);
+            Assert.Contains(Frame.Rects, r => r.Width == 0.8f && r.Height == 0.8f);
+            Assert.True(dead.IsDead);
+
+            host.Hold(Keys.Back);
+            host.Tick(1);
+            host.Release(Keys.Back);
+            host.Tick(1);
+            Assert.DoesNotContain(Frame.Rects, r => r.Width == 0.8f && r.Height == 0.8f);
+            Assert.True(dead.IsAlive);
+            // The round goes on: the first converted ped brings the panel back.
+            host.Tick(2);
+            Assert.Contains(Frame.Rects, r => r.Width == 0.8f && r.Height == 0.8f);
+
+            // Asked again, the gate stays shut.
+            PressPowersKey();
+            Assert.Equal(200, Game.Player.Character.MaxHealth);
+            Assert.True(actions.IsLocked);
+        }
+    }
+}
