@@ -62,7 +62,7 @@ namespace Combat
                     Bone lastBone = (Bone)boneArgument.GetResult<int>();
                     // The stored bone is cleared after reading, so an older hit cannot decide a
                     // later check.
-                    CallNative(Hash.CLEAR_PED_LAST_DAMAGE_BONE, (InputArgument)ToPedInputArgument(ped));
+                    CallNative(Hash.CLEAR_PED_LAST_DAMAGE_BONE, new InputArgument[] { ToPedInputArgument(ped) });
                     if (lastBone == Bone.IKHead || lastBone == Bone.SkelHead)
                     {
                         ignoredHandles.Add(HandleOf(ped));
@@ -76,7 +76,7 @@ namespace Combat
                 ClearAllTasks(ped.Task);
                 // With writhing off, a revived ped cannot drop back into the injured writhe state.
                 ped.CanWrithe = false;
-                CallNative(Hash.RESURRECT_PED, (InputArgument)ped);
+                CallNative(Hash.RESURRECT_PED, new InputArgument[] { ped });
                 Function.Call(Hash.REVIVE_INJURED_PED, (InputArgument)ToPedInputArgument(ped));
             }
 
@@ -92,11 +92,13 @@ namespace Combat
 
             DrunkAnimator task = new DrunkAnimator(this, new PedState(this, ped, (SpawnMod.ScriptMain.SpawnEntry)worldState, (App.MediaPlayer.Squad)pedFactory, (Engine.NativeCalls.ActionBinding)blipStyle));
             activeTasks.Add(task);
-            // An active context becomes activeGrab and activeTarget, replacing any earlier one.
+            // An active context (the player's) becomes activeGrab and activeTarget, replacing any
+            // earlier one, and one of the active entries.
             if (((PedState)task.Context).IsActive)
             {
                 activeGrab = task.Context;
                 activeTarget = task;
+                activeEntries.Add((PedState)task.Context);
                 // The attack parts take the keys of their slots from the binding just loaded.
                 ResetControllerLog(activeGrab);
             }
