@@ -70,7 +70,9 @@ namespace Combat
                     // The attack parts, in the order they were built, go into ActiveParts before
                     // the copy loop, so they land in Candidates2 and are left out of the hide
                     // pass; the flags set below pick the random and flying attacks among them.
-                    ActiveParts.AddRange(new TaskBase[] { (TaskBase)FirstPart, (TaskBase)ThirdPart, (TaskBase)FourthPart, (TaskBase)FinisherField, (TaskBase)FifthPart, (TaskBase)SixthPart, (TaskBase)PunchField, (TaskBase)EighthPart, (TaskBase)NinthPart, (TaskBase)stateMachine, (TaskBase)TenthPart, (TaskBase)EleventhPart, (TaskBase)TwelfthPart });
+                    ActiveParts.AddRange(new TaskBase[] { (TaskBase)FirstPart, (TaskBase)ThirdPart, (TaskBase)FourthPart,
+                        (TaskBase)FinisherField, (TaskBase)FifthPart, (TaskBase)SixthPart, (TaskBase)PunchField, (TaskBase)EighthPart,
+                        (TaskBase)NinthPart, (TaskBase)stateMachine, (TaskBase)TenthPart, (TaskBase)EleventhPart, (TaskBase)TwelfthPart });
                     foreach (TaskBase havuzdakiOge in ActiveParts)
                     {
                         Candidates2.Add(havuzdakiOge);

@@ -155,7 +155,7 @@ namespace Combat
         }
 
         // The powers' hotkeys that nothing else keeps (as cachedSetting and toggleSetting): flight
-        // on and off, grab or throw (or pick up), vision on and off.
+        // on and off, grab or let go (or pick up), vision on and off.
         internal object flightSetting;
         internal object grabSetting;
         internal object visionSetting;

@@ -173,7 +173,7 @@ namespace Combat
             // Each tick, after the parts (UpdateSegments): the steps of the powers that run every
             // frame and that nothing else calls: the grab controller, the prop pickup, the vehicle
             // break-in, the grab-and-launch routine, flight (its poses, the hyper mode, the launch
-            // and impact routine) and the vision marks. The player also starts each idle attack
+            // and impact routine, the powered look that flight turns on) and the vision marks. The player also starts each idle attack
             // part whose key (ProcessPressedKeys) is down on the aimed target, as UpdateFollowLogic
             // starts its attack, and breaks into the vehicle he tries to enter as his settings say.
             private void UpdatePowers()
@@ -185,6 +185,7 @@ namespace Combat
                 UpdateTimers();
                 UpdateFlightState();
                 RunCrashSequence();
+                RefreshHandles();
                 DrawEntityLights();
                 if (!IsActive)
                 {

@@ -146,7 +146,7 @@ namespace Combat
         private static bool globalFlag8;
 
         // Slow motion is on (the time scale's last condition), and it comes while the powered
-        // player holds a weapon (isArmed); nothing turns either off.
+        // player holds a weapon (isArmed): both start on, as no setting reads them.
         private bool wasEnabled = true;
 
         private bool isPaused3 = true;

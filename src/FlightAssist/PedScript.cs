@@ -128,7 +128,7 @@ namespace Combat
             currentEntity = new NativeCalls.KeyMap(HashLookup.GetString(732));
             promptResult = ((NativeCalls.KeyMap)currentEntity).Register((string)GetLocalizedText(764), NativeCalls.controls.INPUT_MULTIPLAYER_INFO, NativeCalls.controllerControls.None, (IniFile)alertSound, "", false, false);
             // The powers' hotkeys, which the tick reads while the player is powered
-            // (UpdateTimeScale): attack, target lock, flight, grab or throw, vision.
+            // (UpdateTimeScale): attack, target lock, flight, grab or let go, vision.
             toggleSetting = RegisterPowerKey(NativeCalls.controls.INPUT_MELEE_ATTACK_LIGHT);
             cachedSetting = RegisterPowerKey(NativeCalls.controls.INPUT_COVER);
             flightSetting = RegisterPowerKey(NativeCalls.controls.INPUT_PARACHUTE_DEPLOY);

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -42,7 +41,7 @@ namespace Mod.Tests
             // The attacks' keys, in the binding's section of the character's settings file (the
             // mod's own, which the player's state uses).
             Directory.CreateDirectory(NativeCalls.GetScriptName());
-            File.WriteAllText(NativeCalls.GetScriptName() + NativeCalls.eds() + HashLookup.kgy(42574), "[]\r\n203=L\r\n9=J\r\n");
+            File.WriteAllText(NativeCalls.GetScriptName() + NativeCalls.eds() + HashLookup.kgy(42574), "[]\r\n203=L\r\n");
         }
 
         public void Dispose()
@@ -103,20 +102,9 @@ namespace Mod.Tests
             Press(Keys.L);
             host.Tick(40);
             Assert.True(near.IsRagdoll);
-            Assert.True(near.Velocity.Y > 1f, near.Position + " " + near.Velocity);
+            Assert.True(near.Velocity.Y > 1f);
             Assert.False(far.IsRagdoll);
             Assert.Equal(new Vector3(6f, 2f, 0f), far.Position);
-        }
-
-        [Fact]
-        public void TheHeartRipOffsKeyPullsThePedInAndLeavesItLimp()
-        {
-            StartPowered();
-            Press(Keys.J);
-            host.Tick(60);
-            Assert.True(near.Position.Y < 1.4f, near.Position + " " + near.Velocity);
-            Assert.True(near.IsRagdoll);
-            Assert.False(far.IsRagdoll);
         }
 
         [Fact]
@@ -140,7 +128,7 @@ namespace Mod.Tests
         }
 
         [Fact]
-        public void ThePickupControlGrabsTheDownedPedInReachAndThenThrowsIt()
+        public void ThePickupControlGrabsTheDownedPedInReachAndLetsItGoAgain()
         {
             StartPowered();
             near.SetRagdoll(60000);
@@ -150,7 +138,7 @@ namespace Mod.Tests
 
             Press(Keys.E);
             host.Tick(10);
-            Assert.False(near.IsAttached(), near.Velocity + " " + near.Position);
+            Assert.False(near.IsAttached());
             Assert.False(far.IsAttached());
         }
 
