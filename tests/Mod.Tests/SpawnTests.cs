@@ -158,7 +158,7 @@ namespace Mod.Tests
             Assert.False(ActivationPanel);
         }
 
-        [Fact(Skip = WaitsForTick)]
+        [Fact]
         public void TheSquadDeletesTheFilesOfAnEarlierSessionAndReadsTheIdsOtherScriptsShare()
         {
             string folder = NativeCalls.GetScriptName();
