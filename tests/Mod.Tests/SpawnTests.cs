@@ -21,11 +21,6 @@ namespace Mod.Tests
     // and a spawn through CreatePedRecord starts its round (the panel) at once instead.
     public class SpawnTests : IDisposable
     {
-        // Until these are in main, the script does not get this far.
-        const string WaitsForKeys = "waits for ProcessKey (issue 11) and the enabled state (issue 9)";
-        const string WaitsForEnabled = "waits for the enabled state (issue 9)";
-        const string WaitsForTick = "waits for UpdateOverlay (issue 11), which the tick runs before the squad";
-
         readonly string dir = Path.Combine(Path.GetTempPath(), "spawn-" + Guid.NewGuid().ToString("N"));
         readonly string cwd = Environment.CurrentDirectory;
         readonly string definitions = NativeCalls.GetScriptName() + HashLookup.GetString(716);
@@ -106,7 +101,7 @@ namespace Mod.Tests
             Assert.Contains(crowd.TaskName, new[] { "WanderAround", "UseMobilePhone" });
         }
 
-        [Fact(Skip = WaitsForKeys)]
+        [Fact]
         public void CtrlWithADefinitionsKeySpawnsItThroughTheActivationCheckWhichStopsIt()
         {
             Start();
@@ -119,7 +114,7 @@ namespace Mod.Tests
             Assert.Single(World.GetAllPeds());
         }
 
-        [Fact(Skip = WaitsForEnabled)]
+        [Fact]
         public void EachFileCommandNamesItsVariantThenTheActivationCheckStopsTheSpawn()
         {
             Start();
@@ -156,6 +151,22 @@ namespace Mod.Tests
             Assert.Equal("", CommandValue(374));
             Assert.Empty(Frame.Notifications.Where(n => n.EndsWith("First") || n.EndsWith("Second")));
             Assert.False(ActivationPanel);
+        }
+
+        // Switched off (the state start-up reads), a file command shows its notice and then the
+        // disabled banner; the activation is not asked.
+        [Fact]
+        public void WhileTheModIsOffAFileCommandShowsTheDisabledBannerInsteadOfAskingTheActivation()
+        {
+            new IniFile(NativeCalls.dtp).WriteValue(HashLookup.GetString(1346), HashLookup.GetString(4922), "False");
+            Start();
+            Command(388, first);
+            host.Tick(70);
+
+            Assert.Contains(HashLookup.GetString(16490) + "First", Frame.Notifications);
+            Assert.Contains(Frame.Notifications, n => n.EndsWith(HashLookup.GetString(16520)));
+            Assert.False(ActivationPanel);
+            Assert.Equal("", CommandValue(388));
         }
 
         [Fact]
