@@ -1,5 +1,5 @@
 // Members that src uses on Combat.PedScript but that no file of it declared (notes: gaps.md, part B).
-// A "TODO(combat)" member has a placeholder body or is a plain field nothing sets yet; an
+// A "Nothing sets it" field is read by the code but set by nothing; an
 // "Undeclared before" field is one the code sets and reads; a "Same helper as" member is the
 // small helper a sibling class already defines, with the same body.
 using System;
@@ -184,10 +184,10 @@ namespace Combat
             return ((Engine.NativeCalls.KeyMap)currentEntity).Register(Conversions.ToString((int)control), control, Engine.NativeCalls.controllerControls.None, (IniFile)alertSound, "", false, false);
         }
 
-        // TODO(combat) never set; read at Combat/Program.cs:250
+        // Nothing sets it; read at Combat/Program.cs:250
         internal static bool suppressNotices;
 
-        // TODO(combat) never set; read at Combat/Program.cs:322 and 1 more
+        // Nothing sets it; read at Combat/Program.cs:322 and 1 more
         internal static bool isMuted;
 
         // Undeclared before; set and read at Combat/PedScript.21.cs:162 and 1 more.
@@ -200,7 +200,7 @@ namespace Combat
             ((SpawnMod.ScriptMain)fileIndex).LoadEntriesFromFolder((string)ConcatTwo(GetScriptName(), GetLocalizedText(716)), (string)GetLocalizedText(472), System.IO.SearchOption.TopDirectoryOnly);
         }
 
-        // TODO(combat) never set; read at Combat/PedScript.28.cs:225
+        // Nothing sets it; read at Combat/PedScript.28.cs:225
         internal static bool AreaEffectsDisabled;
 
         // The rest of the mod's own settings, read at start-up after the first ones (start-up
@@ -234,16 +234,16 @@ namespace Combat
             keepRunning = true;
         }
 
-        // TODO(combat) never set; read at Combat/PedScript.26.cs:212
+        // Nothing sets it; read at Combat/PedScript.26.cs:212
         internal static bool HasHeightLimit;
 
-        // TODO(combat) never set; read at Combat/PedScript.26.cs:214
+        // Nothing sets it; read at Combat/PedScript.26.cs:214
         internal static float HeightLimit;
 
-        // TODO(combat) never set; read at Combat/PedScript.38.cs:38
+        // Nothing sets it; read at Combat/PedScript.38.cs:38
         internal static bool TargetingSuspended;
 
-        // TODO(combat) never set; read at Combat/PedScript.23.cs:77
+        // Nothing sets it; read at Combat/PedScript.23.cs:77
         internal static bool DetectVehicles;
 
         // Starts a screen effect by name for a time (as AimTracker.ProcessBlast does).
@@ -285,7 +285,7 @@ namespace Combat
             return false;
         }
 
-        // TODO(combat) never set; read at Combat/PedScript.30.cs:39
+        // Nothing sets it; read at Combat/PedScript.30.cs:39
         internal static bool IsLocked;
 
         // Same helper as Combat.PedScript.AimTracker.GetNativeHash (Combat/PedScript.2.2.cs:246); called at Combat/PedScript.15.cs:30.

@@ -1,5 +1,5 @@
 // Members that src uses on Combat.PedScript.PedState.DashTracker but that no file of it declared (notes: gaps.md, part B).
-// A "TODO(combat)" member has a placeholder body or is a plain field nothing sets yet; an
+// A "Nothing sets it" field is read by the code but set by nothing; an
 // "Undeclared before" field is one the code sets and reads; a "Same helper as" member is the
 // small helper a sibling class already defines, with the same body.
 using System;
@@ -58,7 +58,7 @@ namespace Combat
                 // Undeclared before; set and read at Combat/PedScript.71.cs:188.
                 internal System.DateTime lastPunchTime;
 
-                // TODO(combat) never set; read at Combat/PedScript.71.cs:256 and 1 more
+                // Nothing sets it; read at Combat/PedScript.71.cs:256 and 1 more
                 internal static Combat.PedScript.PedState.DashTracker cachedInstance;
             }
         }

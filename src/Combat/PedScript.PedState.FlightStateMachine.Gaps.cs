@@ -1,5 +1,5 @@
 // Members that src uses on Combat.PedScript.PedState.FlightStateMachine but that no file of it declared (notes: gaps.md, part B).
-// A "TODO(combat)" member has a placeholder body or is a plain field nothing sets yet; an
+// A "Nothing sets it" field is read by the code but set by nothing; an
 // "Undeclared before" field is one the code sets and reads; a "Same helper as" member is the
 // small helper a sibling class already defines, with the same body.
 using System;

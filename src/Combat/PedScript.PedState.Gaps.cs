@@ -1,5 +1,5 @@
 // Members that src uses on Combat.PedScript.PedState but that no file of it declared (notes: gaps.md, part B).
-// A "TODO(combat)" member has a placeholder body or is a plain field nothing sets yet; an
+// A "Nothing sets it" field is read by the code but set by nothing; an
 // "Undeclared before" field is one the code sets and reads; a "Same helper as" member is the
 // small helper a sibling class already defines, with the same body.
 using System;
@@ -28,7 +28,7 @@ namespace Combat
             // Undeclared before; set and read at Combat/PedScript.9.cs:146 and 1 more.
             internal bool HasAimPoint;
 
-            // TODO(combat) never set; read at Combat/PedScript.9.cs:230 (whether the aim search takes
+            // Nothing sets it; read at Combat/PedScript.9.cs:230 (whether the aim search takes
             // props as well, the place where SpawnAnchor passes true)
             internal bool TargetFilter;
 
@@ -55,7 +55,7 @@ namespace Combat
             // Undeclared before; set and read at Combat/Program.cs:109 and 2 more.
             internal bool RightThrusterPending;
 
-            // TODO(combat) never set; read at Combat/Program.cs:156
+            // Nothing sets it; read at Combat/Program.cs:156
             internal bool IsStable;
 
             // Undeclared before; set at Combat/PedScript.21.cs:67, read at Combat/Program.cs:170 and 1
@@ -127,13 +127,13 @@ namespace Combat
             // Combat/PedScript.21.cs:115, read at Combat/PedScript.70.cs:141 and 32 more.
             internal double AnimSpeed;
 
-            // TODO(combat) never set; read at Combat/PedScript.23.cs:17
+            // Nothing sets it; read at Combat/PedScript.23.cs:17
             internal bool ImpactEnabled;
 
-            // TODO(combat) never set; read at Combat/PedScript.23.cs:136 and 1 more
+            // Nothing sets it; read at Combat/PedScript.23.cs:136 and 1 more
             internal double TrackedImpactForce;
 
-            // TODO(combat) never set; read at Combat/PedScript.23.cs:151 and 1 more
+            // Nothing sets it; read at Combat/PedScript.23.cs:151 and 1 more
             internal double ImpactForce;
 
             // Undeclared before; set and read at Combat/PedScript.23.cs:240 and 2 more.
