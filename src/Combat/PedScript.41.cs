@@ -65,7 +65,11 @@ namespace Combat
 				if (ActiveHandler != null)
 				{
 					NativeCalls.StartCooldown(Target, 2.0);
-					((TaskBase)ActiveHandler).ClearEntries((global::GTA.Entity)DefaultAnchor, default(global::GTA.Math.Vector3));
+					// Started as UpdateFollowLogic starts a part: the standing ground punches begin in
+					// ResolveTarget and strike in ClearEntries, the other parts begin in ClearEntries.
+					global::GTA.Entity anchor = (global::GTA.Entity)DefaultAnchor;
+					((TaskBase)ActiveHandler).ResolveTarget(ref anchor, default(global::GTA.Math.Vector3), true);
+					((TaskBase)ActiveHandler).ClearEntries(anchor, default(global::GTA.Math.Vector3));
 				}
 			}
 
