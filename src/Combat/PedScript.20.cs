@@ -379,7 +379,7 @@ namespace Combat
             private List<Entity> trackedEntities;
             public bool IsDisabled;
             public object Filter;
-            internal DateTime LastUpdate;
+            private DateTime LastUpdate;
             public double FallHeight;
             private double CurrentSpeed;
             private DateTime LastStateTime;

@@ -260,7 +260,9 @@ namespace Combat
                         {
                             ((PedState)activeGrab).Cleanup();
                         }
-                        ((PedState)activeGrab).LastUpdate = GetCurrentTime();
+                        // A quick press restarts the charge ComputeRatio measures; a longer hold
+                        // lets it grow.
+                        ((PedState)activeGrab).LastUpdate5 = GetCurrentTime();
                     }
                 }
                 else if (wasPressed)

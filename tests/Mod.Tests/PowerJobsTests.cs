@@ -128,6 +128,48 @@ namespace Mod.Tests
         }
 
         [Fact]
+        public void TheAttackControlStartsAStandingGroundPunchOfTheRandomOrder()
+        {
+            StartPowered();
+            // A seed whose first draw is the fifth random attack, the standing ground punch that
+            // grabs (213): it begins in ResolveTarget and strikes in ClearEntries.
+            int seed = 0;
+            while (new Random(seed).Next(0, 6) != 4) seed++;
+            typeof(PedScript).GetField("randomSource", Any).SetValue(null, new Random(seed));
+
+            Press(Keys.R);
+            host.Tick(1);
+            // The ped in reach is seized (ragdolled) at once, then struck ahead.
+            Assert.True(near.IsRagdoll);
+            host.Tick(45);
+            Assert.True(near.Velocity.Y > 1f);
+            Assert.Equal(new Vector3(6f, 2f, 0f), far.Position);
+        }
+
+        [Fact]
+        public void HoldingTheKeyOfTheChosenAttackChargesItAfterAQuickPress()
+        {
+            StartPowered();
+            // The key capture (activeController) is attached to the player's binding and settings
+            // file by its own member, AttachHandler, which nothing calls yet. It asks a key for
+            // each attack in turn: K for the chosen one (the first), none for the other ten.
+            object controller = Get(script, "activeController");
+            object source = Get(State, "Source");
+            typeof(PedScript).GetMethod("AttachHandler", Any, null, new[] { typeof(object), typeof(object), typeof(object) }, null)
+                .Invoke(null, new[] { controller, source.GetType().GetProperty("Context", Any).GetValue(source), Get(State, "Context") });
+            Press(Keys.K);
+            for (int i = 0; i < 10; i++) Press(Keys.Escape);
+
+            // The first 200 ms of the hold are a quick press, which restarts the charge
+            // (ComputeRatio: 0 to 1 over two seconds); the rest of a second's hold charges it.
+            host.Hold(Keys.K);
+            host.Tick(60);
+            double charge = (double)State.GetType().GetMethod("ComputeRatio", Any).Invoke(State, null);
+            host.Release(Keys.K);
+            Assert.InRange(charge, 0.25, 0.9);
+        }
+
+        [Fact]
         public void ThePickupControlGrabsTheDownedPedInReachAndLetsItGoAgain()
         {
             StartPowered();
