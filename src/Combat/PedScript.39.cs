@@ -283,7 +283,7 @@ namespace Combat
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public bool IsRecentlyUpdated()
             {
-                TimeSpan elapsed = GetNow().Subtract(LastUpdateTime3);
+                TimeSpan elapsed = GetNow().Subtract(LastUpdate3);
                 // True when the last update was less than 200 ms ago.
                 return elapsed.TotalMilliseconds < 200d;
             }
