@@ -5,7 +5,6 @@ using System.Threading;
 using App;
 using DirectShowLib;
 using GTA;
-using GTA.Math;
 using GTA.StandIn;
 using Localization;
 using StandIn.ActivationServer;
@@ -13,30 +12,8 @@ using Xunit;
 
 namespace Mod.Tests
 {
-    // A fresh temp folder as the current one (the mod writes some files there) and a new world.
-    public abstract class AppTestBase : IDisposable
-    {
-        protected readonly string dir = Path.Combine(Path.GetTempPath(), "app-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
-        private readonly string previousDirectory = Environment.CurrentDirectory;
-
-        protected AppTestBase()
-        {
-            Directory.CreateDirectory(dir);
-            Environment.CurrentDirectory = dir;
-            World.Reset();
-        }
-
-        public void Dispose()
-        {
-            Environment.CurrentDirectory = previousDirectory;
-            Directory.Delete(dir, true);
-        }
-
-        protected static Ped NewPed(float x, float y) => World.CreatePed(new Model("a_m_y_skater_01"), new Vector3(x, y, 0f));
-    }
-
     // The squad registry shares handle lists with other scripts through files.
-    public class SquadTests : AppTestBase
+    public class SquadTests : FolderTestBase
     {
         string Folder => dir + Engine.NativeCalls.eds() + Path.DirectorySeparatorChar;
 
@@ -82,7 +59,7 @@ namespace Mod.Tests
     }
 
     // The activation check: locked until a valid answer comes, with a periodic panel.
-    public class ActivationTests : AppTestBase
+    public class ActivationTests : FolderTestBase
     {
         [Fact]
         public void AttemptWithoutAValidAnswerLeavesTheModuleLockedAndThePanelDue()
@@ -114,7 +91,7 @@ namespace Mod.Tests
     }
 
     // The media player plays files through DirectShow (the stand-in's filter graph).
-    public class MediaPlayerTests : AppTestBase
+    public class MediaPlayerTests : FolderTestBase
     {
         // 160000 bytes: ten seconds for the stand-in's graph.
         string NewClip()
@@ -194,7 +171,7 @@ namespace Mod.Tests
     }
 
     // Grabbing: a ped takes hold of another and lets it go.
-    public class GrabTests : AppTestBase
+    public class GrabTests : FolderTestBase
     {
         [Fact]
         public void GrabAttachesOnePedToAnotherAndLetsItGo()

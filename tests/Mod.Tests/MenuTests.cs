@@ -4,65 +4,39 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Combat;
-using Engine;
 using GTA;
 using GTA.StandIn;
 using IniFiles;
 using Localization;
-using Runner;
 using Xunit;
 
 namespace Mod.Tests
 {
-    // The mod's menus, hotkeys and HUD as the runner drives them: the runner's Host starts the
-    // script in a fresh folder, with F5 as its menu key, F6 as its toggle key and one spawn
-    // definition; keys arrive as key events, and the last frame holds what was drawn. The mod's
-    // own settings go to the shared settings file (NativeCalls.dtp).
-    public class MenuTests : IDisposable
+    // The mod's menus, hotkeys and HUD as the runner drives them (ScriptTestBase), with F5 as its
+    // menu key, F6 as its toggle key and one spawn definition; keys arrive as key events, and the
+    // last frame holds what was drawn.
+    public class MenuTests : ScriptTestBase
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "menus-" + Guid.NewGuid().ToString("N"));
-        readonly string cwd = Environment.CurrentDirectory;
         readonly string definition;
-        readonly Host host = new Host(new StringWriter());
 
         public MenuTests()
         {
-            Directory.CreateDirectory(dir);
-            Environment.CurrentDirectory = dir;
-            NativeCalls.dtp = Path.Combine(dir, "settings.ini");
-            World.Reset();
             File.WriteAllText(HashLookup.GetString(502), "[" + HashLookup.GetString(554) + "]\r\n" + HashLookup.GetString(578) + "=F5\r\n["
                 + HashLookup.GetString(596) + "]\r\n" + HashLookup.GetString(578) + "=F6\r\n");
-            string definitions = NativeCalls.GetScriptName() + HashLookup.GetString(716);
             Directory.CreateDirectory(definitions);
             definition = Path.Combine(definitions, "hero" + HashLookup.GetString(472));
             File.WriteAllText(definition, "[Spawn]\r\nName=Hero\r\nModel=a_m_y_hero\r\n");
-            host.Load(typeof(PedScript).Assembly.Location);
-            host.Tick(30);
-        }
-
-        public void Dispose()
-        {
-            NativeCalls.dtp = "";
-            Environment.CurrentDirectory = cwd;
-            World.Reset();
-            Directory.Delete(dir, true);
-            if (Directory.Exists(NativeCalls.GetScriptName())) Directory.Delete(NativeCalls.GetScriptName(), true);
+            Start();
         }
 
         // A key event, then enough frames for a menu that has just opened to take keys.
-        void Press(Keys key)
+        new void Press(Keys key)
         {
-            host.Hold(key);
-            host.Tick(1);
-            host.Release(key);
+            base.Press(key);
             host.Tick(15);
         }
 
         static string[] Texts() => Frame.Texts.Select(t => t.Text).ToArray();
-
-        object Field(string name) =>
-            typeof(PedScript).GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic).GetValue(host.Scripts[0]);
 
         string Setting(string section, string key) => new IniFile(definition).ReadValue(section, key, "");
 

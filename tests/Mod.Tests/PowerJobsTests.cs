@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Combat;
 using Engine;
@@ -10,32 +8,22 @@ using GTA.Math;
 using GTA.Native;
 using GTA.StandIn;
 using Localization;
-using Runner;
 using Xunit;
 
 namespace Mod.Tests
 {
-    // The powers of the powered player as the host runs the script (the runner's Host, a fresh
-    // folder as the current one). The activation check keeps the power key from giving them, so
-    // the player is powered through the code path it guards (UpdatePedBehavior, forced); the
-    // attacks' keys are bound in the character's settings file, the other powers are on the game's
-    // controls. One ped stands in reach ahead of the player, one out of reach to the side.
-    public class PowerJobsTests : IDisposable
+    // The powers of the powered player as the host runs the script (ScriptTestBase). The
+    // activation check keeps the power key from giving them, so the player is powered through the
+    // code path it guards (UpdatePedBehavior, forced); the attacks' keys are bound in the
+    // character's settings file, the other powers are on the game's controls. One ped stands in
+    // reach ahead of the player, one out of reach to the side.
+    public class PowerJobsTests : ScriptTestBase
     {
-        const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
-        readonly string dir = Path.Combine(Path.GetTempPath(), "powers-" + Guid.NewGuid().ToString("N"));
-        readonly string cwd = Environment.CurrentDirectory;
-        readonly StringWriter output = new StringWriter();
-        Host host;
         object script;
         Ped player, near, far;
 
         public PowerJobsTests()
         {
-            Directory.CreateDirectory(dir);
-            Environment.CurrentDirectory = dir;
-            NativeCalls.dtp = Path.Combine(dir, "settings.ini");
-            World.Reset();
             Log.ClearEvents();
             if (Directory.Exists(NativeCalls.GetScriptName())) Directory.Delete(NativeCalls.GetScriptName(), true);
             // The attacks' keys, in the binding's section of the character's settings file (the
@@ -44,35 +32,13 @@ namespace Mod.Tests
             File.WriteAllText(NativeCalls.GetScriptName() + NativeCalls.eds() + HashLookup.kgy(42574), "[]\r\n203=L\r\n");
         }
 
-        public void Dispose()
-        {
-            NativeCalls.dtp = "";
-            Environment.CurrentDirectory = cwd;
-            World.Reset();
-            Directory.Delete(dir, true);
-            if (Directory.Exists(NativeCalls.GetScriptName())) Directory.Delete(NativeCalls.GetScriptName(), true);
-        }
-
-        static object Get(object o, string name)
-        {
-            for (Type t = o.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo field = t.GetField(name, Any);
-                if (field != null) return field.GetValue(o);
-            }
-            throw new MissingFieldException(name);
-        }
-
-        object State => Get(script, "activeGrab");
+        object State => Field(script, "activeGrab");
 
         // Started, powered, past the start-up of the powered ped (up to a second, then a second's
         // rest) and standing at the origin facing the peds.
         void StartPowered()
         {
-            host = new Host(output);
-            host.Load(typeof(PedScript).Assembly.Location);
-            host.Tick(30);
-            script = host.Scripts.Single();
+            script = Start();
             player = Game.Player.Character;
             script.GetType().GetMethod("UpdatePedBehavior", Any).Invoke(script, new object[] { null, player, true });
             host.Tick(130);
@@ -83,19 +49,12 @@ namespace Mod.Tests
             host.Tick(10);
         }
 
-        void Press(Keys key)
-        {
-            host.Hold(key);
-            host.Tick(1);
-            host.Release(key);
-        }
-
         [Fact]
         public void AnAttacksKeyStartsItOnThePedInReach()
         {
             StartPowered();
             // The ped in reach is the target.
-            Assert.Same(near, Get(State, "DefaultAnchor"));
+            Assert.Same(near, Field(State, "DefaultAnchor"));
 
             // The take-down (203) lifts the ped in reach and throws it ahead; the one out of reach
             // is left alone.
@@ -122,7 +81,7 @@ namespace Mod.Tests
             host.Tick(1);
             // The player closes in on the ped in reach, at ten times the gap to the point a unit
             // before it.
-            Assert.Equal("DashTracker", Get(State, "ActiveHandler").GetType().Name);
+            Assert.Equal("DashTracker", Field(State, "ActiveHandler").GetType().Name);
             Assert.Equal(5f, player.Velocity.Y, 1);
             Assert.Equal(Vector3.Zero, far.Velocity);
         }
@@ -153,10 +112,10 @@ namespace Mod.Tests
             // The key capture (activeController) is attached to the player's binding and settings
             // file by its own member, AttachHandler, which nothing calls yet. It asks a key for
             // each attack in turn: K for the chosen one (the first), none for the other ten.
-            object controller = Get(script, "activeController");
-            object source = Get(State, "Source");
+            object controller = Field(script, "activeController");
+            object source = Field(State, "Source");
             typeof(PedScript).GetMethod("AttachHandler", Any, null, new[] { typeof(object), typeof(object), typeof(object) }, null)
-                .Invoke(null, new[] { controller, source.GetType().GetProperty("Context", Any).GetValue(source), Get(State, "Context") });
+                .Invoke(null, new[] { controller, source.GetType().GetProperty("Context", Any).GetValue(source), Field(State, "Context") });
             Press(Keys.K);
             for (int i = 0; i < 10; i++) Press(Keys.Escape);
 
@@ -190,16 +149,16 @@ namespace Mod.Tests
             StartPowered();
             Press(Keys.F);
             host.Tick(10);
-            Assert.True((bool)Get(State, "IsEnabled"));
+            Assert.True((bool)Field(State, "IsEnabled"));
             Assert.NotNull(player.AnimName);
 
             // A second press within a second changes nothing; after it flight ends.
             Press(Keys.F);
-            Assert.True((bool)Get(State, "IsEnabled"));
+            Assert.True((bool)Field(State, "IsEnabled"));
             host.Tick(70);
             Press(Keys.F);
             host.Tick(2);
-            Assert.False((bool)Get(State, "IsEnabled"));
+            Assert.False((bool)Field(State, "IsEnabled"));
         }
 
         [Fact]

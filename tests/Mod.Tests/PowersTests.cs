@@ -1,8 +1,6 @@
-using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Combat;
 using Engine;
@@ -10,51 +8,20 @@ using GTA;
 using GTA.StandIn;
 using IniFiles;
 using Localization;
-using Runner;
 using SpawnMod;
 using Xunit;
 
 namespace Mod.Tests
 {
     // The player's powers by key and by file command, the enabled state and the session reset, with
-    // the script started as the runner starts it (Host), in a fresh folder as the current one.
-    public class PowersTests : IDisposable
+    // the script started as the runner starts it (ScriptTestBase).
+    public class PowersTests : ScriptTestBase
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "powers-" + Guid.NewGuid().ToString("N"));
-        readonly string cwd = Environment.CurrentDirectory;
-        readonly string definitions = NativeCalls.GetScriptName() + HashLookup.GetString(716);
-        readonly StringWriter output = new StringWriter();
-        Host host;
-
-        public PowersTests()
+        // Start ticks past the script's start-up (200 ms) and the first once-a-second check.
+        public PowersTests() : base(70)
         {
-            Directory.CreateDirectory(dir);
-            Environment.CurrentDirectory = dir;
-            NativeCalls.dtp = Path.Combine(dir, "settings.ini");
-            World.Reset();
             Directory.CreateDirectory(definitions);
         }
-
-        public void Dispose()
-        {
-            NativeCalls.dtp = "";
-            Environment.CurrentDirectory = cwd;
-            World.Reset();
-            Directory.Delete(dir, true);
-            if (Directory.Exists(NativeCalls.GetScriptName())) Directory.Delete(NativeCalls.GetScriptName(), true);
-        }
-
-        // Starts the script and ticks past its start-up (200 ms) and the first once-a-second check.
-        PedScript Start()
-        {
-            host = new Host(output);
-            host.Load(typeof(PedScript).Assembly.Location);
-            host.Tick(70);
-            return (PedScript)host.Scripts[0];
-        }
-
-        static object Field(PedScript script, string name) =>
-            typeof(PedScript).GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(script);
 
         static int Powered(PedScript script) => ((IList)Field(script, "activeTasks")).Count;
 
@@ -67,16 +34,6 @@ namespace Mod.Tests
 
         static IniFile Commands() => new IniFile(HashLookup.GetString(502), "");
 
-        void PressPowersKey()
-        {
-            host.Hold(Keys.ControlKey);
-            host.Hold(Keys.Z);
-            host.Tick(2);
-            host.Release(Keys.Z);
-            host.Release(Keys.ControlKey);
-            host.Tick(2);
-        }
-
         // The activation module is not activated, so the key that gives the powers opens its panel
         // instead, at the first press and at the second alike: the player never gets the powers.
         [Fact]
@@ -86,6 +43,7 @@ namespace Mod.Tests
             for (int press = 0; press < 2; press++)
             {
                 PressPowersKey();
+                host.Tick(2);
                 Assert.Equal(0, Powered(script));
                 Assert.Equal(200, Game.Player.Character.MaxHealth);
                 Assert.Contains(Frame.Rects, r => r.Width == 0.8f && r.Height == 0.8f);

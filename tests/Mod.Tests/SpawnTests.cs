@@ -1,52 +1,30 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
-using Combat;
 using Engine;
 using GTA;
 using GTA.StandIn;
 using IniFiles;
 using Localization;
-using Runner;
 using Xunit;
 
 namespace Mod.Tests
 {
-    // Spawning characters as the host runs the script (the runner's Host, a fresh folder as the
-    // current one): the crowd ped, the defined characters by key and by file command, and the squad
-    // registry. The activation check stays in force: its server refuses, the module stays locked,
-    // and a spawn through CreatePedRecord starts its round (the panel) at once instead.
-    public class SpawnTests : IDisposable
+    // Spawning characters as the host runs the script (ScriptTestBase): the crowd ped, the defined
+    // characters by key and by file command, and the squad registry. The activation check stays in
+    // force: its server refuses, the module stays locked, and a spawn through CreatePedRecord
+    // starts its round (the panel) at once instead.
+    public class SpawnTests : ScriptTestBase
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "spawn-" + Guid.NewGuid().ToString("N"));
-        readonly string cwd = Environment.CurrentDirectory;
-        readonly string definitions = NativeCalls.GetScriptName() + HashLookup.GetString(716);
-        readonly StringWriter output = new StringWriter();
         readonly string first;
-        Host host;
 
         public SpawnTests()
         {
-            Directory.CreateDirectory(dir);
-            Environment.CurrentDirectory = dir;
-            NativeCalls.dtp = Path.Combine(dir, "settings.ini");
-            World.Reset();
             Frame.Notifications.Clear();
             Directory.CreateDirectory(definitions);
             first = Definition("", "[Spawn]\r\nName=First\r\nModel=a_m_y_hipster_01\r\nKey=NumPad1\r\n");
             Definition("b", "[Spawn]\r\nName=Second\r\nModel=a_m_m_business_01\r\nKey=NumPad2\r\n");
-        }
-
-        public void Dispose()
-        {
-            NativeCalls.dtp = "";
-            Environment.CurrentDirectory = cwd;
-            World.Reset();
-            Directory.Delete(dir, true);
-            if (Directory.Exists(NativeCalls.GetScriptName())) Directory.Delete(NativeCalls.GetScriptName(), true);
         }
 
         // A definition file: its name ends in the pattern the script loads them by.
@@ -55,22 +33,6 @@ namespace Mod.Tests
             string file = Path.Combine(definitions, name + HashLookup.GetString(472));
             File.WriteAllText(file, text);
             return file;
-        }
-
-        void Start()
-        {
-            host = new Host(output);
-            host.Load(typeof(PedScript).Assembly.Location);
-            host.Tick(30);
-        }
-
-        void Ctrl(Keys key)
-        {
-            host.Hold(Keys.ControlKey);
-            host.Hold(key);
-            host.Tick(1);
-            host.Release(key);
-            host.Release(Keys.ControlKey);
         }
 
         // A file command: the settings entry of the command names a file.
@@ -186,7 +148,7 @@ namespace Mod.Tests
             {
                 Assert.False(File.Exists(folder + HashLookup.GetString(file)));
             }
-            var squad = (App.MediaPlayer.Squad)typeof(PedScript).GetField("pedFactory", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            var squad = (App.MediaPlayer.Squad)Field("pedFactory");
             Assert.Equal(new List<int> { 7, 8 }, squad.blacklistIds);
         }
     }

@@ -1,79 +1,31 @@
-using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using App;
-using Combat;
 using Engine;
 using GTA;
 using GTA.Math;
 using GTA.Native;
 using GTA.StandIn;
 using Localization;
-using Runner;
 using Xunit;
 
 namespace Mod.Tests
 {
-    // Jobs of the script as the host runs it (converted peds, dismemberment marks, the mod's
-    // sound files, the activation panel): the runner's Host creates it and raises its ticks, in a
-    // fresh folder as the current one, with the mod's own settings in a file there.
-    public abstract class WorldJobsTestBase : IDisposable
+    // Jobs of the script as the host runs it (ScriptTestBase): converted peds, dismemberment marks,
+    // the mod's sound files, the activation panel.
+    public abstract class WorldJobsTestBase : ScriptTestBase
     {
-        protected readonly string dir = Path.Combine(Path.GetTempPath(), "jobs-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
-        readonly string cwd = Environment.CurrentDirectory;
-        protected readonly StringWriter output = new StringWriter();
-        protected Host host;
-
-        protected WorldJobsTestBase()
-        {
-            Directory.CreateDirectory(dir);
-            Environment.CurrentDirectory = dir;
-            NativeCalls.dtp = dir + "settings.ini";
-            World.Reset();
-        }
-
-        public void Dispose()
-        {
-            NativeCalls.dtp = "";
-            Environment.CurrentDirectory = cwd;
-            World.Reset();
-            Directory.Delete(dir, true);
-            if (Directory.Exists(NativeCalls.GetScriptName())) Directory.Delete(NativeCalls.GetScriptName(), true);
-        }
-
         // The mod's own settings (where start-up reads them), then the script through its start-up.
         protected void Start(string settings = "")
         {
             File.WriteAllText(NativeCalls.dtp, settings);
-            host = new Host(output);
-            host.Load(typeof(PedScript).Assembly.Location);
-            host.Tick(30);
+            base.Start();
         }
 
         // A bool setting of the mod's own section; the file holds the text that reads as true.
         protected static string On(string name) => "[" + NativeCalls.GetSectionName() + "]\r\n" + name + "=\"" + HashLookup.kgy(1340) + "\"\r\n";
-
-        protected static object Static(string field) => typeof(PedScript).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-
-        protected static Ped NewPed(float x, float y, bool dead = false)
-        {
-            Ped ped = World.CreatePed(new Model("a_m_y_skater_01"), new Vector3(x, y, 0f));
-            if (dead) ped.Kill();
-            return ped;
-        }
-
-        // Ctrl with the key the powers are registered on (INPUT_MULTIPLAYER_INFO).
-        protected void PressPowersKey()
-        {
-            host.Hold(Keys.ControlKey);
-            host.Hold(Keys.Z);
-            host.Tick(2);
-            host.Release(Keys.Z);
-            host.Release(Keys.ControlKey);
-        }
     }
 
     public class ConvertedPedTests : WorldJobsTestBase
@@ -176,7 +128,7 @@ namespace Mod.Tests
         {
             ClearBoneDraws();
             Start();
-            var parts = (MediaPlayer.Actions.BodyParts)Static("menuHost");
+            var parts = (MediaPlayer.Actions.BodyParts)Field("menuHost");
             // The plug-in's presence, which the mod checks by its file.
             File.WriteAllText(dir + HashLookup.kgy(72604), "");
             Ped ped = NewPed(2f, 2f, true), player = Game.Player.Character;
@@ -230,7 +182,7 @@ namespace Mod.Tests
             // The panel's settings: the key that asks for an identity.
             File.WriteAllText(dir + HashLookup.kgy(41668), "[" + HashLookup.kgy(67574) + "]\r\n" + HashLookup.kgy(4922) + "=F5\r\n");
             Start(On("isPaused4"));
-            var actions = (MediaPlayer.Actions)Static("overlayConfig");
+            var actions = (MediaPlayer.Actions)Field("overlayConfig");
 
             PressPowersKey();
             Assert.Contains(Frame.Rects, r => r.Width == 0.8f && r.Height == 0.8f);
