@@ -456,11 +456,13 @@ namespace Engine
 
         internal static void StartParticleFxOnBone(object p0, int p1, object p2, object p3, object p4, Vector3 p5, double p6, double p7) { StartParticleOnBone(p0, p1, p2, p3, (Vector3)p4, p5, p6, p7); }
 
-        // A looped effect on the bone p1 of the ped p0; answers its handle, which eqg stops.
+        // A looped effect on the bone p1 of the ped p0; answers its handle, which eqg stops. It is
+        // the last looped effect (eqh) until the next.
         internal static object StartParticleOnBone(object p0, int p1, object p2, object p3, Vector3 p4, Vector3 p5, double p6, double p7, int p8, object p9, double p10, double p11, bool p12)
         {
             UseEffectAsset(p2);
             int handle = Function.Call<int>(Hash.START_PARTICLE_FX_LOOPED_ON_PED_BONE, (string)p3, (Ped)p0, p4.X, p4.Y, p4.Z, p5.X, p5.Y, p5.Z, p1, (float)p6, false, false, false);
+            lastEffect = handle;
             if (p8 > 0)
             {
                 eqg(handle, p9, p8);
@@ -491,7 +493,8 @@ namespace Engine
         internal static void AttachProp(object p0, object p1, object p2, Vector3 p3, Vector3 p4, double p5, double p6) { efv(p0, p1, p2, p3, p4, p5, p6); }
 
         // A looped effect on the entity p0 at offset p3 (at the position p3 without an entity),
-        // stopped after p8 ms when p8 is positive; answers its handle.
+        // stopped after p8 ms when p8 is positive; answers its handle, the last looped effect (eqh)
+        // until the next.
         internal static int efw(object p0, object p1, object p2, object p3, Vector3 p4, double p5, double p6, bool p7, int p8, object p9, double p10, double p11, bool p12)
         {
             UseEffectAsset(p1);
@@ -499,6 +502,7 @@ namespace Engine
             int handle = Exists(p0)
                 ? Function.Call<int>(Hash.START_PARTICLE_FX_LOOPED_ON_ENTITY, (string)p2, (Entity)p0, at.X, at.Y, at.Z, p4.X, p4.Y, p4.Z, (float)p5, false, false, false)
                 : Function.Call<int>(Hash.START_PARTICLE_FX_LOOPED_AT_COORD, (string)p2, at.X, at.Y, at.Z, p4.X, p4.Y, p4.Z, (float)p5, false, false, false, false);
+            lastEffect = handle;
             if (p8 > 0)
             {
                 eqg(handle, p9, p8);

@@ -572,8 +572,9 @@ namespace Engine
             }
         }
 
-        // Looped effects the layer keeps: stopped when their time is up or their owner is gone,
-        // and grown from their start scale to their end scale over that time.
+        // Looped effects the layer keeps, whichever part started them: stopped when their time is
+        // up or their owner is gone, and grown from their start scale to their end scale over that
+        // time.
         sealed class TimedEffect
         {
             internal Entity Owner;
@@ -586,7 +587,8 @@ namespace Engine
         static readonly Dictionary<int, TimedEffect> timedEffects = new Dictionary<int, TimedEffect>();
         static int lastEffect = -1;
 
-        // The most recently started looped effect, -1 for none this frame.
+        // The most recently started looped effect, of any part (eqh reads it too), -1 for none this
+        // frame.
         internal static int GetLastEffect() { return lastEffect; }
 
         // A looped effect p1 of asset p2 on the entity p0 (on the ped's bone of that id when it is
@@ -646,8 +648,8 @@ namespace Engine
             return StartLoopedEffect(p0, p1, p2, p3, p4, p5, p6, p7, p8, p9 as Entity);
         }
 
-        // The effect p0 stops p2 ms from now, or once p1 is gone (p3 to p5: the same at every
-        // call); a second call moves the time on.
+        // The effect p0 stops p2 ms from now, or once p1 is gone (p3 to p5: not read); a second
+        // call moves the time on. Parts 2 and 4 keep their effects here too (StopEffectLater).
         internal static void StopParticleAfter(object p0, object p1, int p2, double p3, double p4, bool p5)
         {
             int handle = Convert.ToInt32(p0);

@@ -201,12 +201,12 @@ namespace Engine
         }
 
         // Stops a looped effect after the given ms, or sooner when the entity is gone.
-        internal static void StopEffectLater(object p0, object p1, int p2, double p3, double p4, bool p5) { Part4Support.StopAfter((int)p0, p2, p1); }
+        internal static void StopEffectLater(object p0, object p1, int p2, double p3, double p4, bool p5) { StopParticleAfter(p0, Part4Support.EntityOf(p1), p2, p3, p4, p5); }
         internal static void RemoveAfter(object p0, object p1, int p2, double p3, double p4, bool p5) { StopEffectLater(p0, p1, p2, p3, p4, p5); }
         internal static void RemoveParticleLater(object p0, object p1, int p2, double p3, double p4, bool p5) { StopEffectLater(p0, p1, p2, p3, p4, p5); }
 
-        // The handle of the looped effect started last.
-        internal static int eqh() { return Part4Support.LastLooped; }
+        // The handle of the looped effect started last (GetLastEffect).
+        internal static int eqh() { return GetLastEffect(); }
         internal static int GetActiveCount() { return eqh(); }
 
         internal static void egn(int p0, bool p1) { Function.Call(Hash.STOP_PARTICLE_FX_LOOPED, p0, p1); }
@@ -497,12 +497,11 @@ namespace Engine
             internal List<Ped> TrackedHandles { get; set; } = new List<Ped>();
         }
 
-        // State of the members above: looped effects to stop later, sounds that play once.
+        // State of the members above: sounds that play once, peds kept from ragdolling. (Their
+        // looped effects are kept with part 3's, StopParticleAfter.)
         private static class Part4Support
         {
             internal static readonly System.Random Random = new System.Random();
-            internal static int LastLooped;
-            static readonly List<KeyValuePair<int, KeyValuePair<int, Entity>>> stops = new List<KeyValuePair<int, KeyValuePair<int, Entity>>>();
             static readonly List<Thruster> sounds = new List<Thruster>();
             static readonly Dictionary<Ped, int> ragdollBlocks = new Dictionary<Ped, int>();
 
@@ -524,15 +523,10 @@ namespace Engine
 
             internal static object Looped(int handle, double alpha, int stopAfterMs, object entity)
             {
-                LastLooped = handle;
+                lastEffect = handle;
                 Function.Call(Hash.SET_PARTICLE_FX_LOOPED_ALPHA, handle, (float)alpha);
-                if (stopAfterMs > 0) StopAfter(handle, stopAfterMs, entity);
+                if (stopAfterMs > 0) StopParticleAfter(handle, EntityOf(entity), stopAfterMs, -1d, -1d, true);
                 return handle;
-            }
-
-            internal static void StopAfter(int handle, int ms, object entity)
-            {
-                stops.Add(new KeyValuePair<int, KeyValuePair<int, Entity>>(handle, new KeyValuePair<int, Entity>(Game.GameTime + ms, EntityOf(entity))));
             }
 
             internal static void RagdollAgainAt(Ped ped, int gameTime)
@@ -546,9 +540,9 @@ namespace Engine
                 if (!sounds.Contains((Thruster)sound)) sounds.Add((Thruster)sound);
             }
 
-            // Stops the looped effects that are due or whose entity is gone, keeps the sounds that
-            // play once going and lets peds ragdoll again once their time is up; runs whenever an
-            // effect starts or a clip is checked.
+            // Stops the looped effects that are due or whose entity is gone (ResetSceneA, which the
+            // script also runs each frame), keeps the sounds that play once going and lets peds
+            // ragdoll again once their time is up; runs whenever an effect starts or a clip is checked.
             internal static void Update()
             {
                 foreach (Ped ped in new List<Ped>(ragdollBlocks.Keys))
@@ -557,13 +551,7 @@ namespace Engine
                     if (Entity.Exists(ped)) ped.CanRagdoll = true;
                     ragdollBlocks.Remove(ped);
                 }
-                for (int i = stops.Count - 1; i >= 0; i--)
-                {
-                    var s = stops[i];
-                    if (Game.GameTime < s.Value.Key && (s.Value.Value == null || Entity.Exists(s.Value.Value))) continue;
-                    Function.Call(Hash.STOP_PARTICLE_FX_LOOPED, s.Key, false);
-                    stops.RemoveAt(i);
-                }
+                ResetSceneA();
                 for (int i = sounds.Count - 1; i >= 0; i--)
                     if (!sounds[i].Update()) sounds.RemoveAt(i);
             }

@@ -91,6 +91,26 @@ namespace Mod.Tests
             Assert.Contains("stop fx " + held, Log.Particles);
         }
 
+        // Whichever part starts a looped effect, it is the last one that both readers see until the
+        // script's next frame, and its stop is kept where the script's per-frame update finds it.
+        [Fact]
+        public void ALoopedEffectOfAnyPartIsTheLastOneAndStopsInTheFrameUpdate()
+        {
+            Ped ped = NewPed(Vector3.Zero);
+            int bone = (int)NativeCalls.egc(ped, 31086, Asset, Fx, Vector3.Zero, Vector3.Zero, 1d, 1d, 1, ped, -1d, -1d, true);
+            Assert.Equal(bone, NativeCalls.eqh());
+            int entity = (int)NativeCalls.StartLoopedEntityEffect(ped, Fx, Asset, Vector3.Zero, Vector3.Zero, 1d, 1d, false, -1, null, -1d, -1d, true);
+            Assert.Equal(entity, NativeCalls.GetLastEffect());
+            int particle = (int)NativeCalls.StartLoopedParticle(ped, Fx, Asset, Vector3.Zero, Vector3.Zero, 1d, 1d, false, -1, null, -1d, -1d, true);
+            Assert.Equal(particle, NativeCalls.eqh());
+
+            Thread.Sleep(5);
+            NativeCalls.ResetSceneA();
+            NativeCalls.ResetSceneC();
+            Assert.Contains("stop fx " + bone, Log.Particles);
+            Assert.Equal(-1, NativeCalls.eqh());
+        }
+
         [Fact]
         public void EntityChecksTellKindsAndIdentity()
         {
