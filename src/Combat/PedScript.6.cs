@@ -172,6 +172,21 @@ namespace Combat
                 }
             }
 
+            // Each spawned character takes its step; one whose ped is gone throws and is left to
+            // the respawn clean-up.
+            foreach (AvoidanceState record in displayRecords)
+            {
+                try
+                {
+                    record.Update();
+                }
+                catch (Exception ex)
+                {
+                    SetProjectError(ex);
+                    ClearProjectError();
+                }
+            }
+
             if (activeTarget != null)
             {
                 ((DrunkAnimator)activeTarget).ProcessPeds();

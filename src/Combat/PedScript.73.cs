@@ -346,6 +346,51 @@ namespace Combat
 					aimPosition = AddVectors( aimPosition, MultiplyVector( sideDirection, -2f ) );
 				}
 			}
+
+			/// <summary>
+			/// The character's step, run each tick: its state runs, then it takes the squad's choice
+			/// of target (else TargetPed), steers to it and, once ApplyAvoidance has brought it to a
+			/// stop there, starts an attack, whose phases UpdatePhase runs. An ally with nothing to
+			/// fight keeps to GroupLeader; a stationary character keeps its place.
+			/// </summary>
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			public void Update()
+			{
+				PedState agent = (PedState)Agent;
+				agent.UpdateSegments();
+				SetHeroFlag( agent.Filter, false );
+				object target = ((App.MediaPlayer.Squad.Combatant)agent.Filter).SelectTarget( false );
+
+				// The squad falls back to the character itself, or to an ally's leader; neither is
+				// fought, nor a vehicle that carries the leader or one of nearbyPeds.
+				if ( !IsValidTarget( target ) || AreEqual( target, agent.Target ) || AreEqual( target, GroupLeader ) || HasSeatOccupant( (Entity)target ) )
+				{
+					target = TargetPed;
+				}
+
+				if ( IsValidTarget( target ) )
+				{
+					agent.DefaultAnchor = target;
+					if ( !agent.IsStationary )
+					{
+						ApplyAvoidance( GetPosition( target ), (Entity)target );
+						// ApplyAvoidance stops the character at the target (aimSpread back to 0); each
+						// attack started there is one use of the current one.
+						if ( mode == 0 && aimSpread == 0d )
+						{
+							ResetTimeout();
+							attackCounter++;
+							mode = 1;
+						}
+					}
+				}
+				else if ( IsValidTarget( GroupLeader ) && !agent.IsStationary )
+				{
+					ApplyAvoidance( GetPosition( GroupLeader ), (Entity)GroupLeader );
+				}
+
+				UpdatePhase();
+			}
 		}
 	}
 }

@@ -32,10 +32,12 @@ namespace Combat
             // props as well, the place where SpawnAnchor passes true)
             internal bool TargetFilter;
 
-            // Undeclared before; set and read at Combat/PedScript.2.cs:299.
+            // Undeclared before; set by CreatePedRecord for a character spawned hostile (ahead),
+            // read by nothing.
             internal bool IsHostile;
 
-            // Undeclared before; set and read at Combat/PedScript.2.cs:311.
+            // Undeclared before; set by CreatePedRecord for a character spawned on the road, whose
+            // step (AvoidanceState.Update) then keeps it in its place.
             internal bool IsStationary;
 
             // Undeclared before; the settings sheet of a previewed character (OpenSettingsSheet),
