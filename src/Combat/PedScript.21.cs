@@ -110,7 +110,6 @@ namespace Combat {
 				IsInitialized = true;
 				formation = new CameraFollower(this);
 				hazards = new List<HazardSnapshot>();
-				VisionMode = TVisionMode.default_mode;
 				NearbyEntities = new List<Entity>();
 				MarkedEntities = new List<Entity>();
 				Carrier = new CarryBehaviour(this, -1);

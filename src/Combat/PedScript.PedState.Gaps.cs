@@ -108,9 +108,6 @@ namespace Combat
             // Undeclared before; set and read at Combat/PedScript.21.cs:110.
             internal System.Collections.Generic.List<Combat.PedScript.PedState.HazardSnapshot> hazards;
 
-            // Undeclared before; set and read at Combat/PedScript.21.cs:111.
-            internal Combat.PedScript.PedState.TVisionMode VisionMode;
-
             // Undeclared before; set and read at Combat/PedScript.21.cs:123.
             internal Combat.PedScript.PedState.DashTracker FourthPart;
 

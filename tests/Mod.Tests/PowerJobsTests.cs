@@ -56,11 +56,11 @@ namespace Mod.Tests
             // The ped in reach is the target.
             Assert.Same(near, Field(State, "DefaultAnchor"));
 
-            // The take-down (203) lifts the ped in reach and throws it ahead; the one out of reach
-            // is left alone.
+            // The take-down (203) lifts the ped in reach, hurts it and throws it ahead; the one out
+            // of reach is left alone.
             Press(Keys.L);
             host.Tick(40);
-            Assert.True(near.IsRagdoll);
+            Assert.True(near.Health < 200);
             Assert.True(near.Velocity.Y > 1f);
             Assert.False(far.IsRagdoll);
             Assert.Equal(new Vector3(6f, 2f, 0f), far.Position);
@@ -174,6 +174,41 @@ namespace Mod.Tests
             host.Tick(2);
             Assert.Equal(255, near.Alpha);
             Assert.DoesNotContain(Frame.Shapes, shape => shape.StartsWith("spotlight"));
+        }
+
+        [Fact]
+        public void TheHeartRipOffTakesItsDamageTimesThePlayersFactorFromTheVictim()
+        {
+            // The player's settings (the mod's own file) bind the rip-off (9) to H and give his
+            // damage factor.
+            File.WriteAllText(NativeCalls.GetScriptName() + NativeCalls.eds() + HashLookup.kgy(42574),
+                "[]\r\n9=H\r\n[" + HashLookup.kgy(18108) + "]\r\nSpeedA=0.25\r\n");
+            StartPowered();
+            Press(Keys.H);
+            host.Tick(60);
+            // Its damage (TurnRate, 200) times the factor and the full blend.
+            Assert.Equal(150, near.Health);
+            Assert.Equal(200, far.Health);
+        }
+
+        [Fact]
+        public void TheVisionControlPlaysTheSoundOfTheVisionsMode()
+        {
+            string sound = NativeCalls.eas() + HashLookup.kgy(49450);
+            File.WriteAllBytes(sound, new byte[16000]);
+            try
+            {
+                StartPowered();
+                Press(Keys.LMenu);
+                // The default mode's sound file, at its rate, through the media player.
+                App.MediaPlayer media = App.MediaPlayer.instance;
+                Assert.Equal(sound, media.FileName);
+                Assert.Equal(0.93, ((DirectShowLib.FilterGraph)media.MediaPosition).Rate);
+            }
+            finally
+            {
+                File.Delete(sound);
+            }
         }
 
         [Fact]
