@@ -32,9 +32,10 @@ namespace Combat
         /// <summary>
         /// The settings sheet of a definition, on a preview of the character in front of the
         /// player (activeWrapper, frozen; the tick deletes it once its menus are all closed). The
-        /// sheet is bound to the definition's file: its name, the grab animation (kept in 18108,
-        /// shown and chosen on row 14438), the flight poses the preview takes while their row is
-        /// selected, and the row of the attacks' overlay (2340). NumPad0 goes back to the mod's menu.
+        /// sheet is bound to the definition's file: its name, the grab animation (kept with the
+        /// character's settings, shown and chosen on row 14438), the flight poses the preview takes
+        /// while their row is selected, the row of the attacks' overlay (2340) and the character's
+        /// settings. NumPad0 goes back to the mod's menu.
         /// </summary>
         private void OpenSettingsSheet(ScriptMain.SpawnEntry entry)
         {
@@ -49,10 +50,36 @@ namespace Combat
             object name = entry.Source;
             sheet.AddValue(ScriptMain.SpawnEntry.Section, "", ref name, MediaPlayer.OptionGroup.TVarType.stringVar, "Name");
             object grabAnimation = (int)((ActorData)state.Config).GrabAnimation;
-            sheet.AddValue((string)GetLocalizedText(18108), (string)GetLocalizedText(18108), ref grabAnimation, MediaPlayer.OptionGroup.TVarType.integerVar, visible: false);
+            sheet.AddValue(ActorData.Section, (string)GetLocalizedText(18108), ref grabAnimation, MediaPlayer.OptionGroup.TVarType.integerVar, nameof(ActorData.GrabAnimation), visible: false);
             foreach (int id in new int[] { 14438, 15596, 15246, 14990, 14678, 2340 })
             {
                 sheet.AddEntry((string)GetLocalizedText(id), (string)GetLocalizedText(id), "");
+            }
+            // A row of its type for each of the character's settings, named as its field: Enter on
+            // a number row asks for the number (an empty or non-numeric answer keeps it) and the
+            // answer goes into the definition, which the character reads at its next spawn. The
+            // grab animation is the hidden entry above, which AddValue does not add twice.
+            foreach (string setting in ActorData.Settings)
+            {
+                object value = typeof(ActorData).GetField(setting, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(state.Config);
+                MediaPlayer.OptionGroup.TVarType kind = MediaPlayer.OptionGroup.TVarType.integerVar;
+                if (value is double)
+                {
+                    kind = MediaPlayer.OptionGroup.TVarType.doubleVar;
+                }
+                else if (value is bool)
+                {
+                    kind = MediaPlayer.OptionGroup.TVarType.booleanVar;
+                }
+                else if (value is GTA.Math.Vector3)
+                {
+                    kind = MediaPlayer.OptionGroup.TVarType.vector3Var;
+                }
+                else
+                {
+                    value = Convert.ToInt32(value);
+                }
+                sheet.AddValue(ActorData.Section, setting, ref value, kind, setting);
             }
             state.Menu = sheet;
             LoadSheet(state);

@@ -73,8 +73,37 @@ namespace Mod.Tests
             Press(Keys.Down);
             Press(Keys.Return);
             string chosen = ((int)App.Grabbing.AttachmentController.GrabController.TGrabAnim.oneHandOnRightSide).ToString();
-            Assert.Equal(chosen, Setting(HashLookup.GetString(18108), "general"));
+            Assert.Equal(chosen, Setting(HashLookup.GetString(18108), "GrabAnimation"));
             Assert.Contains(HashLookup.GetString(14438) + chosen, Texts());
+        }
+
+        [Fact]
+        public void ANumberRowOfTheSheetKeepsItsAnswerInTheDefinitionForTheNextCharacter()
+        {
+            Press(Keys.F5);
+            Press(Keys.Down);
+            Press(Keys.Return);
+            // The rows after the name's, the grab animation's, the poses' and the attacks' are the
+            // character's settings: the damage factor (SpeedA) is the fourth.
+            for (int i = 0; i < 10; i++) Press(Keys.Down);
+            UserInput.Enqueue("2.5");
+            Press(Keys.Return);
+            Assert.Equal("2.5", Setting(HashLookup.GetString(18108), "SpeedA"));
+            UserInput.Enqueue("");
+            Press(Keys.Return);
+            UserInput.Enqueue("fast");
+            Press(Keys.Return);
+            Assert.Equal("2.5", Setting(HashLookup.GetString(18108), "SpeedA"));
+            Assert.Contains("SpeedA2.5", Texts());
+
+            // The next character of the definition (the preview of the sheet opened again) reads
+            // it.
+            Press(Keys.F5);
+            Press(Keys.F5);
+            Press(Keys.Down);
+            Press(Keys.Return);
+            object config = Field(Field("activeWrapper"), "Config");
+            Assert.Equal(2.5, Field(config, "SpeedA"));
         }
 
         [Fact]
