@@ -25,9 +25,10 @@ namespace App
     {
         partial class Actions
         {
-            // Starts locked, with no identity and no answer. The first ProcessEntries runs its
-            // check (IsActive), and until an answer gives the interval a round of the panel is due
-            // every minute of play (Level).
+            // Starts locked and not activated (StatusCode -2, as an unknown answer leaves it), with
+            // no identity and no answer, so a start-up that fails before a check keeps the gate
+            // shut. The first ProcessEntries runs its check (IsActive), and until an answer gives
+            // the interval a round of the panel is due every minute of play (Level).
             public Actions()
             {
                 ScriptHost.Bootstrap.kjx();
@@ -42,6 +43,7 @@ namespace App
                 Items = new List<Trainer.MenuScreen>();
                 IsActive = true;
                 IsLocked = true;
+                StatusCode = -2.0;
                 Level = 1;
             }
 

@@ -1,0 +1,44 @@
+using System.Collections;
+using System.IO;
+using System.Linq;
+using Engine;
+using GTA;
+using GTA.StandIn;
+using IniFiles;
+using Localization;
+using Xunit;
+
+namespace Mod.Tests
+{
+    // The activation module as the host runs the script (ScriptTestBase): it stays shut when
+    // start-up fails.
+    public class ActivationModuleTests : ScriptTestBase
+    {
+        public ActivationModuleTests() : base(70) { }
+
+        static bool Panel => Frame.Rects.Any(r => r.Width == 0.8f && r.Height == 0.8f);
+
+        // A folder where the module's settings file " 41668" goes makes start-up throw before the
+        // module's first check; the give command still stops at the panel.
+        [Fact]
+        public void WhenStartUpFailsTheGiveCommandStillStopsAtThePanel()
+        {
+            Directory.CreateDirectory(dir + HashLookup.kgy(41668));
+            Directory.CreateDirectory(definitions);
+            string existing = Path.Combine(definitions, HashLookup.GetString(472));
+            File.WriteAllText(existing, "[Spawn]\r\nModel=a_m_y_skater_01\r\n");
+            var script = Start();
+            Assert.Contains("UnauthorizedAccessException", output.ToString());
+
+            // The command is cleared in the frame that gives the powers: there the panel stops it.
+            var commands = new IniFile(HashLookup.GetString(502), "");
+            commands.WriteValue(HashLookup.GetString(442), HashLookup.GetString(332), existing);
+            for (int frame = 0; frame < 90 && commands.ReadValue(HashLookup.GetString(442), HashLookup.GetString(332), "") != ""; frame++) host.Tick(1);
+
+            Assert.True(Panel);
+            host.Tick(10);
+            Assert.Equal(0, ((IList)Field(script, "activeTasks")).Count);
+            Assert.Equal(200, Game.Player.Character.MaxHealth);
+        }
+    }
+}
