@@ -31,8 +31,15 @@ namespace App
                 if (CompareStrings(TrimText(this.Identity), "", false) == 0)
                 {
                     bool flag2 = ToBool(Engine.NativeCalls.ShowPrompt(this.GetSubtitleText(), this.GetErrorText(), true, this.GetHelpText(), true, 0.3, 0, 80, (string)this.GetLocalizedString(16628), 0));
+                    // The identity given is kept where the reset above reads it, so the next
+                    // dispatch sends it.
+                    if (flag2)
+                    {
+                        new IniFile(this.ReadCachedName(), "").WriteValue(this.ReadKeySafe(), this.GetTextSafe(), Engine.NativeCalls.PromptAnswer);
+                    }
                     // The one-second wait happens only when the prompt reported success and the
-                    // value read back is available. A cancelled prompt returns at once.
+                    // address ReadSafely names answers with the acceptance. A cancelled prompt
+                    // returns at once.
                     if (flag2 && this.IsAvailable(this.ReadSafely()))
                     {
                         WaitMilliseconds(1000);
@@ -40,7 +47,8 @@ namespace App
                     return false;
                 }
 
-                // With an identity present but no available target label, nothing is marked ready.
+                // With an identity present that its address (BuildTargetLabel) does not answer
+                // with the acceptance, nothing is marked ready.
                 if (!this.IsAvailable(this.BuildTargetLabel()))
                 {
                     return false;

@@ -572,14 +572,22 @@ namespace Engine
         internal static void ShowNotification(object p0, int p1) { UI.Notify(Conversions.ToString(p0)); }
 
         // A notification of text p0 under the title p1; with p2 the player is asked for a text
-        // meanwhile, and the answer is whether one was given. The other arguments style the panel
-        // the game draws for it.
+        // meanwhile (kept in PromptAnswer), and the answer is whether one was given. The other
+        // arguments style the panel the game draws for it.
         internal static object ShowPrompt(object p0, string p1, bool p2, string p3, bool p4, double p5, int p6, int p7, object p8, int p9)
         {
             string title = Conversions.ToString(p1);
             UI.Notify(title.Length > 0 ? title + "~n~" + Conversions.ToString(p0) : Conversions.ToString(p0));
-            return !p2 || Game.GetUserInput(p7).Trim().Length > 0;
+            if (!p2)
+            {
+                return true;
+            }
+            PromptAnswer = Game.GetUserInput(p7).Trim();
+            return PromptAnswer.Length > 0;
         }
+
+        // The text the player gave at the last prompt that asked for one.
+        internal static string PromptAnswer = "";
 
         internal static void DisplayText(object p0, string p1, bool p2, string p3, bool p4, double p5, int p6, int p7, object p8, int p9) { ShowPrompt(p0, p1, p2, p3, p4, p5, p6, p7, p8, p9); }
 
