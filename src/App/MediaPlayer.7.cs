@@ -221,7 +221,13 @@ namespace App {
                 try
                 {
                     bool flag = IsEnabled;
-                    if (flag)
+                    string server = ReadServerAddress();
+                    // A server address in the mod's settings stands for both.
+                    if (server.Length > 0)
+                    {
+                        str = server;
+                    }
+                    else if (flag)
                     {
                         str = (string)GetLocalizedString(67914);
                     }

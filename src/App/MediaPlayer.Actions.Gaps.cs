@@ -2,9 +2,9 @@
 // A "Same helper as" member is the small helper a sibling class already defines, with the same
 // body. The activation check's transport (LoadEntry and ParseEntry, with the copies other call
 // sites name) goes through the WebClient wrappers of MediaPlayer.9.cs to the server's address,
-// a hidden text; several texts are the unused readers of MediaPlayer.8.cs, and the first commit
-// names no number for GetStatusText, jjv, GetStatusMessage and GetHeaderText2 (69410..69470 are
-// this build's, hidden like the rest).
+// a hidden text unless the mod's settings name one (ReadServerAddress); several texts are the
+// unused readers of MediaPlayer.8.cs, and the first commit names no number for GetStatusText,
+// jjv, GetStatusMessage and GetHeaderText2 (69410..69470 are this build's, hidden like the rest).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -167,6 +167,13 @@ namespace App
             // The address of the activation server that IsEnabled selects; the request's path follows it.
             internal string GetHeaderText() { return GetTitleText(); }
 
+            // The activation server's address in the mod's settings file (its own section, key
+            // ActivationServer), "" when absent: when set, the module's requests go there.
+            internal string ReadServerAddress()
+            {
+                return new IniFile("", Engine.NativeCalls.GetScriptName()).ReadOrWriteString((string)Engine.NativeCalls.GetSectionName(), "ActivationServer", "", false).Trim();
+            }
+
             // Same helper as Combat.PedScript.PedState.TaskBase.IsKeyPressed (Combat/PedScript.52.cs:475); called at App/MediaPlayer.3.cs:52 and 15 more.
             internal bool IsKeyPressed(Keys key)
             {
@@ -261,10 +268,13 @@ namespace App
                 }
             }
 
-            // Same helper as App.MediaPlayer.Squad.Combatant.IsAvailable (App/PedHooks.dll_C.cs:122); called at App/MediaPlayer.8.cs:36 and 1 more.
+            // Whether a request to the address o (through LoadEntry, waiting for it) is answered
+            // with the acceptance, the answer ProcessCommand takes as accepted.
             internal bool IsAvailable(object o)
             {
-                return Engine.NativeCalls.ecz(o);
+                LoadEntry((string)o, null, true);
+                ParseEntry();
+                return CompareStrings(ConfigSource, GetLocalizedString(62974), false) == 0;
             }
 
             // Same helper as Trainer.MenuScreen.ContainsText (Trainer/MenuScreen.cs:1770); called at App/MediaPlayer.8.cs:84 and 1 more.

@@ -1,7 +1,9 @@
 // Stand-in for the activation server the mod's activation check asks (not the real one, and not
 // its address): a local HTTP listener that refuses every request with 403 and an empty body. The
-// test project compiles it in; it counts the requests it refused.
+// runner compiles it in (its `server` command starts it; the tests use it from there); it keeps
+// the request lines it refused.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -14,6 +16,7 @@ namespace StandIn.ActivationServer
     {
         private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         private int refused;
+        private readonly List<string> requests = new List<string>();
 
         public RefusingServer()
         {
@@ -26,6 +29,9 @@ namespace StandIn.ActivationServer
 
         public int Refused => Volatile.Read(ref refused);
 
+        /// <summary>The request lines refused ("GET /path HTTP/1.1"), in order.</summary>
+        public string[] Requests { get { lock (requests) return requests.ToArray(); } }
+
         private void Serve()
         {
             try
@@ -36,10 +42,11 @@ namespace StandIn.ActivationServer
                     using (NetworkStream stream = client.GetStream())
                     {
                         StreamReader reader = new StreamReader(stream, Encoding.ASCII);
-                        string line;
-                        while (!string.IsNullOrEmpty(line = reader.ReadLine())) { }
+                        string first = reader.ReadLine(), line = first;
+                        while (!string.IsNullOrEmpty(line)) line = reader.ReadLine();
                         byte[] answer = Encoding.ASCII.GetBytes("HTTP/1.1 403 Forbidden\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
                         stream.Write(answer, 0, answer.Length);
+                        lock (requests) requests.Add(first);
                         Interlocked.Increment(ref refused);
                     }
                 }

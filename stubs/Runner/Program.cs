@@ -14,6 +14,7 @@ using GTA;
 using GTA.Math;
 using GTA.Native;
 using GTA.StandIn;
+using StandIn.ActivationServer;
 
 namespace Runner
 {
@@ -60,6 +61,7 @@ namespace Runner
                 case "screen": PrintScreen(); break;
                 case "world": PrintWorld(); break;
                 case "natives": PrintUnknownNatives(); break;
+                case "server": PrintServer(); break;
                 case "player":
                     Game.Player.Character.Position = Vec(parts, 1);
                     Console.WriteLine("player at " + Game.Player.Character.Position.ToShortString());
@@ -137,6 +139,19 @@ namespace Runner
             if (e.Alpha != 255) sb.Append(" alpha=" + e.Alpha);
             if (e.CurrentBlip != null) sb.Append(" " + e.CurrentBlip);
             return sb.ToString();
+        }
+
+        // The activation server's stand-in on this machine, started at the first `server`: its
+        // address, then the requests it refused since the last `server`.
+        static RefusingServer server;
+        static int requestsShown;
+
+        static void PrintServer()
+        {
+            if (server == null) server = new RefusingServer();
+            Console.WriteLine("activation server stand-in at " + server.Address);
+            string[] requests = server.Requests;
+            for (; requestsShown < requests.Length; requestsShown++) Console.WriteLine("  refused '" + requests[requestsShown] + "'");
         }
 
         static void PrintUnknownNatives()
