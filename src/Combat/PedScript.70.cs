@@ -255,8 +255,8 @@ namespace Combat
                             {
                                 PainLevel = 8;
                             }
-                            // The target is ragdolled for 2.0 at release, whichever branch was
-                            // taken. It is ragdolled again for 10.0 in stage 8 once the target is
+                            // The attacker is kept from ragdolling for 2.0 s at release, whichever
+                            // branch was taken, and for 10.0 s in stage 8 once the target is
                             // re-grabbed.
                             Engine.NativeCalls.SetRagdoll(targetPed, 2.0);
                             state.ApplyEffects((GTA.Entity)Target, 20, false, 1.0);
@@ -288,7 +288,7 @@ namespace Combat
                         if (!state.IsWithinRange((GTA.Entity)Target, 2.0) && EntityExists(Target))
                         {
                             // This re-approach aims one world-up unit above the grab point. If the
-                            // move fails, the attack resets instead of ending.
+                            // move fails, the attack ends.
                             if (!state.TryMoveEntity(ComputeOffset(true, 1.0) + GetWorldUp(), (GTA.Entity)Target, 40, 1.0, false))
                             {
                                 Reset(true);
@@ -464,8 +464,8 @@ namespace Combat
                             }
                         }
                         // After 300 ms, the flags are checked in the order shown, and the first
-                        // one set decides between reset and end. Before 1300 ms, each frame past
-                        // 300 ms repeats this.
+                        // one set ends the attack. Before 1300 ms, each frame past 300 ms repeats
+                        // this.
                         if (DateAndTime.Now.Subtract(stateStart).TotalMilliseconds > 300.0)
                         {
                             if (attacksWhenClose)

@@ -27,8 +27,27 @@ namespace Combat
                 // Same helper as Combat.PedScript.PedState.PedChaseTask.IsRagdolled (Combat/n.p.u.5d.cs:243); called at Combat/PedScript.70.cs:39.
                 internal static bool IsRagdolled(object entity) => ((GTA.Ped)entity).IsRagdoll;
 
-                // Same as Combat.PedScript.PedState.DashTracker.ApplyCombatMode (Combat/PedScript.71.cs:280): ends the attack.
+                // Same as Combat.PedScript.PedState.DashTracker.ApplyCombatMode (Combat/PedScript.71.cs:280): ends the attack through its Reset.
                 internal static void SetTaskUpdate(Combat.PedScript.PedState.ArcCamera camera, bool force) => camera.Reset(force);
+
+                // Ends the attack as the other take-down, ChaseBehavior, does: after the base reset an attack
+                // under way goes idle, the owner's blend is reset, its effects run when it is not enabled, and
+                // the clips of the stages stop.
+                public override void Reset(bool force)
+                {
+                    base.Reset(force);
+                    if (PainLevel > 0)
+                    {
+                        PainLevel = 0;
+                        FinishTask(Owner);
+                        if (!((PedState)Owner).IsEnabled) ((PedState)Owner).ApplyEffects();
+                        Engine.NativeCalls.StopAnim(targetPed, GetNativeHash(9852), GetNativeHash(71214), 1.5);
+                        Engine.NativeCalls.StopAnim(targetPed, GetNativeHash(8310), GetNativeHash(71820), 1.5);
+                        Engine.NativeCalls.StopAnim(targetPed, GetNativeHash(9440), GetNativeHash(47680), 1.5);
+                        Engine.NativeCalls.StopAnim(targetPed, GetNativeHash(8892), GetNativeHash(71948), 1.5);
+                        Engine.NativeCalls.StopAnim(targetPed, GetNativeHash(9260), GetNativeHash(48924), 1.5);
+                    }
+                }
 
                 // Same helper as Combat.PedScript.PedState.BlastEffectRoutine.ScaleVector7 (Combat/PedScript.64.cs:154); called at Combat/PedScript.70.cs:65 and 4 more.
                 internal static Vector3 ScaleVector11(Vector3 vector, float factor)

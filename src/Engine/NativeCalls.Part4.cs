@@ -343,14 +343,10 @@ namespace Engine
             Function.Call(Hash.SET_PED_TO_RAGDOLL, Part4Support.EntityOf(p0), p1, p2, (int)p3, p4, p5, p6);
         }
 
-        // Ragdoll for the given seconds.
-        internal static void SetRagdoll(object p0, double p1)
-        {
-            int ms = (int)Math.Round(p1 * 1000d);
-            SetRagdoll(p0, ms, ms, TRagdollType.Default, true, true, false);
-        }
-        // The attacks call these on their own ped as they start (and each frame of a long pull),
-        // and drop the attack once that ped ragdolls: the ped cannot ragdoll for the given seconds.
+        // The attacks call these on their own ped as they start (and each frame of a long pull,
+        // or at the take-down's release and re-grab), and drop the attack once that ped ragdolls:
+        // the ped cannot ragdoll for the given seconds.
+        internal static void SetRagdoll(object p0, double p1) { een(p0, p1); }
         internal static void een(object p0, double p1)
         {
             Ped ped = Part4Support.EntityOf(p0) as Ped;

@@ -34,6 +34,9 @@ namespace Mod.Tests
 
         object State => Field(script, "activeGrab");
 
+        // The stage of one of the player's attack parts.
+        byte Stage(string part) => (byte)Field(Field(State, part), "PainLevel");
+
         // Started, powered, past the start-up of the powered ped (up to a second, then a second's
         // rest) and standing at the origin facing the peds.
         void StartPowered()
@@ -64,6 +67,23 @@ namespace Mod.Tests
             Assert.True(near.Velocity.Y > 1f);
             Assert.False(far.IsRagdoll);
             Assert.Equal(new Vector3(6f, 2f, 0f), far.Position);
+        }
+
+        [Fact]
+        public void ATakeDownEndsSoThatTheNextPressTakesDownTheNextPedInReach()
+        {
+            StartPowered();
+            Press(Keys.L);
+            host.Tick(60);
+            Assert.Equal(0, Stage("FinisherField"));
+
+            // The player steps up to the other ped, which is then the one in reach.
+            player.Position = new Vector3(6f, 0.5f, 0f);
+            host.Tick(10);
+            Press(Keys.L);
+            host.Tick(40);
+            Assert.True(far.IsRagdoll);
+            Assert.True(far.Velocity.Y > 1f);
         }
 
         [Fact]
