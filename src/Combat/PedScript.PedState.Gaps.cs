@@ -175,7 +175,8 @@ namespace Combat
             // break-in, the grab-and-launch routine, flight (its poses, the hyper mode, the launch
             // and impact routine, the powered look that flight turns on) and the vision marks. The player also starts each idle attack
             // part whose key (ProcessPressedKeys) is down on the aimed target, as UpdateFollowLogic
-            // starts its attack, and breaks into the vehicle he tries to enter as his settings say.
+            // starts its attack, but for ChaseBehavior, which has no per-frame step; and he breaks
+            // into the vehicle he tries to enter as his settings say.
             private void UpdatePowers()
             {
                 ((App.Grabbing.AttachmentController)Handle).ApplyState();
@@ -193,7 +194,7 @@ namespace Combat
                 }
                 foreach (TaskBase part in Candidates2)
                 {
-                    if (IsHandlerReady(part) && !part.HasPain() && HasSlotItem(Context, part.slot))
+                    if (IsHandlerReady(part) && !part.HasPain() && HasSlotItem(Context, part.slot) && !(part is ChaseBehavior))
                     {
                         Entity target = (Entity)DefaultAnchor;
                         part.ResolveTarget(ref target, Direction4, true);

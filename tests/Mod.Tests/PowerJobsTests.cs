@@ -29,7 +29,7 @@ namespace Mod.Tests
             // The attacks' keys, in the binding's section of the character's settings file (the
             // mod's own, which the player's state uses).
             Directory.CreateDirectory(NativeCalls.GetScriptName());
-            File.WriteAllText(NativeCalls.GetScriptName() + NativeCalls.eds() + HashLookup.kgy(42574), "[]\r\n203=L\r\n");
+            File.WriteAllText(NativeCalls.GetScriptName() + NativeCalls.eds() + HashLookup.kgy(42574), "[]\r\n203=L\r\n210=K\r\n");
         }
 
         object State => Field(script, "activeGrab");
@@ -84,6 +84,17 @@ namespace Mod.Tests
             host.Tick(40);
             Assert.True(far.IsRagdoll);
             Assert.True(far.Velocity.Y > 1f);
+        }
+
+        [Fact]
+        public void TheChaseTakeDownsKeyStartsNothingAndTheTickRunsOn()
+        {
+            StartPowered();
+            // ChaseBehavior (210) has no per-frame step: its key leaves it idle.
+            Press(Keys.K);
+            host.Tick(2);
+            Assert.Equal(0, Stage("NinthPart"));
+            Assert.DoesNotContain("exception", output.ToString());
         }
 
         [Fact]
