@@ -193,7 +193,9 @@ namespace Combat
                             if (!((PedState)Owner).TryMoveEntity(ComputeOffset(true, 1d), (Entity)Target, 80, 1d, true))
                                 Reset(true);
                         }
-                        else if (!TestEntityState(Target))
+                        // Only a ped goes on to the bite, which the later stages hold as a ped;
+                        // any other target ends the attack.
+                        else if (TestEntityState(Target))
                         {
                             PainLevel = 2;
                             // The victim's offset is stored 15% further out than measured, e.g. a

@@ -98,6 +98,22 @@ namespace Mod.Tests
         }
 
         [Fact]
+        public void AMeleeHitOnThePedInReachGoesOnToTheBite()
+        {
+            StartPowered();
+            // A seed whose first draw is the first of the six random attacks, the melee.
+            int seed = 0;
+            while (new Random(seed).Next(0, 6) != 0) seed++;
+            typeof(PedScript).GetField("randomSource", Any).SetValue(null, new Random(seed));
+
+            Press(Keys.R);
+            host.Tick(10);
+            // Past its approach the melee holds the ped to the player for the bite.
+            Assert.Equal(3, Stage("FirstPart"));
+            Assert.True(near.IsAttachedTo(player));
+        }
+
+        [Fact]
         public void TheAttackControlRunsTheNextAttackOfTheRandomOrderOnThePedInReach()
         {
             StartPowered();
