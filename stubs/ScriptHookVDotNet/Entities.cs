@@ -381,7 +381,8 @@ namespace GTA
         bool ragdoll;
         /// <summary>Stand-in: ms left of the ragdoll, or -1 for one that lasts until cleared.</summary>
         public int RagdollTimeLeft { get; private set; }
-        public bool IsRagdoll => ragdoll;
+        /// <summary>A dead ped lies limp, as one that dies goes to ragdoll in the game, until it is brought back.</summary>
+        public bool IsRagdoll => ragdoll || IsDead;
         /// <summary>Stand-in: ragdoll for that many ms (&lt;= 0: until cleared). Ignored when CanRagdoll is false.</summary>
         public void SetRagdoll(int durationMs)
         {

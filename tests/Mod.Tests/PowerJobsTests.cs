@@ -29,7 +29,7 @@ namespace Mod.Tests
             // The attacks' keys, in the binding's section of the character's settings file (the
             // mod's own, which the player's state uses).
             Directory.CreateDirectory(NativeCalls.GetScriptName());
-            File.WriteAllText(NativeCalls.GetScriptName() + NativeCalls.eds() + HashLookup.kgy(42574), "[]\r\n203=L\r\n210=K\r\n");
+            File.WriteAllText(NativeCalls.GetScriptName() + NativeCalls.eds() + HashLookup.kgy(42574), "[]\r\n203=L\r\n210=K\r\n10=H\r\n");
         }
 
         object State => Field(script, "activeGrab");
@@ -111,6 +111,26 @@ namespace Mod.Tests
             // Past its approach the melee holds the ped to the player for the bite.
             Assert.Equal(3, Stage("FirstPart"));
             Assert.True(near.IsAttachedTo(player));
+        }
+
+        [Fact]
+        public void AHeadRipOffOfADeadPedRunsToItsEndAndLeavesItsMarks()
+        {
+            DismembermentTests.ClearBoneDraws();
+            // The plug-in's presence, which the mod checks by its file.
+            File.WriteAllText(dir + HashLookup.kgy(72604), "");
+            StartPowered();
+            // Killed by a head shot, so that the dead ped is not raised again.
+            near.LastDamageBone = (int)Bone.SKEL_Head;
+            near.Kill();
+            host.Tick(2);
+
+            Press(Keys.H);
+            host.Tick(10);
+            Assert.True(near.IsAttached());
+            host.Tick(60);
+            Assert.Equal(0, Stage("Anchor4"));
+            Assert.Contains(DismembermentTests.Marks(), mark => mark[0] == near.Handle);
         }
 
         [Fact]

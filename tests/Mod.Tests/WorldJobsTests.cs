@@ -114,10 +114,10 @@ namespace Mod.Tests
     {
         [DllImport("DismembermentASI.asi")] static extern int BoneDrawCount();
         [DllImport("DismembermentASI.asi")] static extern int BoneDrawAt(int index, out int ped, out int startBone, out int endBone);
-        [DllImport("DismembermentASI.asi")] static extern void ClearBoneDraws();
+        [DllImport("DismembermentASI.asi")] internal static extern void ClearBoneDraws();
 
         // The plug-in's record: ped handle, start and end bone of each mark.
-        static int[][] Marks() => Enumerable.Range(0, BoneDrawCount()).Select(i =>
+        internal static int[][] Marks() => Enumerable.Range(0, BoneDrawCount()).Select(i =>
         {
             BoneDrawAt(i, out int ped, out int start, out int end);
             return new[] { ped, start, end };
