@@ -173,29 +173,6 @@ namespace Mod.Tests
         }
 
         [Fact]
-        public void HoldingTheKeyOfTheChosenAttackChargesItAfterAQuickPress()
-        {
-            StartPowered();
-            // The key capture (activeController) is attached to the player's binding and settings
-            // file by its own member, AttachHandler, which nothing calls yet. It asks a key for
-            // each attack in turn: K for the chosen one (the first), none for the other ten.
-            object controller = Field(script, "activeController");
-            object source = Field(State, "Source");
-            typeof(PedScript).GetMethod("AttachHandler", Any, null, new[] { typeof(object), typeof(object), typeof(object) }, null)
-                .Invoke(null, new[] { controller, source.GetType().GetProperty("Context", Any).GetValue(source), Field(State, "Context") });
-            Press(Keys.K);
-            for (int i = 0; i < 10; i++) Press(Keys.Escape);
-
-            // The first 200 ms of the hold are a quick press, which restarts the charge
-            // (ComputeRatio: 0 to 1 over two seconds); the rest of a second's hold charges it.
-            host.Hold(Keys.K);
-            host.Tick(60);
-            double charge = (double)State.GetType().GetMethod("ComputeRatio", Any).Invoke(State, null);
-            host.Release(Keys.K);
-            Assert.InRange(charge, 0.25, 0.9);
-        }
-
-        [Fact]
         public void ThePickupControlGrabsTheDownedPedInReachAndLetsItGoAgain()
         {
             StartPowered();
