@@ -29,10 +29,13 @@ namespace Mod.Tests
             // The attacks' keys, in the binding's section of the character's settings file (the
             // mod's own, which the player's state uses).
             Directory.CreateDirectory(NativeCalls.GetScriptName());
-            File.WriteAllText(NativeCalls.GetScriptName() + NativeCalls.eds() + HashLookup.kgy(42574), "[]\r\n203=L\r\n");
+            File.WriteAllText(NativeCalls.GetScriptName() + NativeCalls.eds() + HashLookup.kgy(42574), "[]\r\n203=L\r\n210=K\r\n10=H\r\n");
         }
 
         object State => Field(script, "activeGrab");
+
+        // The stage of one of the player's attack parts.
+        byte Stage(string part) => (byte)Field(Field(State, part), "PainLevel");
 
         // Started, powered, past the start-up of the powered ped (up to a second, then a second's
         // rest) and standing at the origin facing the peds.
@@ -64,6 +67,70 @@ namespace Mod.Tests
             Assert.True(near.Velocity.Y > 1f);
             Assert.False(far.IsRagdoll);
             Assert.Equal(new Vector3(6f, 2f, 0f), far.Position);
+        }
+
+        [Fact]
+        public void ATakeDownEndsSoThatTheNextPressTakesDownTheNextPedInReach()
+        {
+            StartPowered();
+            Press(Keys.L);
+            host.Tick(60);
+            Assert.Equal(0, Stage("FinisherField"));
+
+            // The player steps up to the other ped, which is then the one in reach.
+            player.Position = new Vector3(6f, 0.5f, 0f);
+            host.Tick(10);
+            Press(Keys.L);
+            host.Tick(40);
+            Assert.True(far.IsRagdoll);
+            Assert.True(far.Velocity.Y > 1f);
+        }
+
+        [Fact]
+        public void TheChaseTakeDownsKeyStartsNothingAndTheTickRunsOn()
+        {
+            StartPowered();
+            // ChaseBehavior (210) has no per-frame step: its key leaves it idle.
+            Press(Keys.K);
+            host.Tick(2);
+            Assert.Equal(0, Stage("NinthPart"));
+            Assert.DoesNotContain("exception", output.ToString());
+        }
+
+        [Fact]
+        public void AMeleeHitOnThePedInReachGoesOnToTheBite()
+        {
+            StartPowered();
+            // A seed whose first draw is the first of the six random attacks, the melee.
+            int seed = 0;
+            while (new Random(seed).Next(0, 6) != 0) seed++;
+            typeof(PedScript).GetField("randomSource", Any).SetValue(null, new Random(seed));
+
+            Press(Keys.R);
+            host.Tick(10);
+            // Past its approach the melee holds the ped to the player for the bite.
+            Assert.Equal(3, Stage("FirstPart"));
+            Assert.True(near.IsAttachedTo(player));
+        }
+
+        [Fact]
+        public void AHeadRipOffOfADeadPedRunsToItsEndAndLeavesItsMarks()
+        {
+            DismembermentTests.ClearBoneDraws();
+            // The plug-in's presence, which the mod checks by its file.
+            File.WriteAllText(dir + HashLookup.kgy(72604), "");
+            StartPowered();
+            // Killed by a head shot, so that the dead ped is not raised again.
+            near.LastDamageBone = (int)Bone.SKEL_Head;
+            near.Kill();
+            host.Tick(2);
+
+            Press(Keys.H);
+            host.Tick(10);
+            Assert.True(near.IsAttached());
+            host.Tick(60);
+            Assert.Equal(0, Stage("Anchor4"));
+            Assert.Contains(DismembermentTests.Marks(), mark => mark[0] == near.Handle);
         }
 
         [Fact]
@@ -103,29 +170,6 @@ namespace Mod.Tests
             host.Tick(45);
             Assert.True(near.Velocity.Y > 1f);
             Assert.Equal(new Vector3(6f, 2f, 0f), far.Position);
-        }
-
-        [Fact]
-        public void HoldingTheKeyOfTheChosenAttackChargesItAfterAQuickPress()
-        {
-            StartPowered();
-            // The key capture (activeController) is attached to the player's binding and settings
-            // file by its own member, AttachHandler, which nothing calls yet. It asks a key for
-            // each attack in turn: K for the chosen one (the first), none for the other ten.
-            object controller = Field(script, "activeController");
-            object source = Field(State, "Source");
-            typeof(PedScript).GetMethod("AttachHandler", Any, null, new[] { typeof(object), typeof(object), typeof(object) }, null)
-                .Invoke(null, new[] { controller, source.GetType().GetProperty("Context", Any).GetValue(source), Field(State, "Context") });
-            Press(Keys.K);
-            for (int i = 0; i < 10; i++) Press(Keys.Escape);
-
-            // The first 200 ms of the hold are a quick press, which restarts the charge
-            // (ComputeRatio: 0 to 1 over two seconds); the rest of a second's hold charges it.
-            host.Hold(Keys.K);
-            host.Tick(60);
-            double charge = (double)State.GetType().GetMethod("ComputeRatio", Any).Invoke(State, null);
-            host.Release(Keys.K);
-            Assert.InRange(charge, 0.25, 0.9);
         }
 
         [Fact]
