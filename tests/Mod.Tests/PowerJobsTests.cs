@@ -82,7 +82,7 @@ namespace Mod.Tests
             host.Tick(10);
             Press(Keys.L);
             host.Tick(40);
-            Assert.True(far.IsRagdoll);
+            Assert.True(far.Health < 200);
             Assert.True(far.Velocity.Y > 1f);
         }
 
