@@ -23,7 +23,8 @@ namespace Combat
         partial class DrunkAnimator
         {
             // Tears the animator down: the ped goes back to the relationship group it had before it
-            // was taken over (kept in Argument), then its state is removed.
+            // was taken over (kept in Argument), its state is removed and it leaves lostHandles
+            // (UntrackPed), so that UpdatePedBehavior may take it again.
             internal void remove()
             {
                 if (IsValidEntity(((PedState)Context).Target))
@@ -31,6 +32,7 @@ namespace Combat
                     CallNative(GTA.Native.Hash.SET_PED_RELATIONSHIP_GROUP_HASH, new GTA.Native.InputArgument[] { GetPed(), Argument });
                 }
                 ((PedState)Context).remove();
+                ((PedScript)Target).UntrackPed(PedHandle);
             }
 
             // Same start-up call as Combat.PedScript.PedState.CombatTask.ResetScriptState (Combat/PedScript.54.cs:97).
@@ -133,10 +135,11 @@ namespace Combat
             internal static Boolean IsRagdoll(Object ped) => ((Ped) ped).IsRagdoll;
 
             // The start-up animations (chosen once, run each pass while the ped is on its feet):
-            // Drunk totters from side to side, up to drunkFactor units per second.
+            // Drunk totters from side to side: each pass sets its sideways speed anew, up to
+            // drunkFactor units per second.
             internal void UpdateRagdollLoop()
             {
-                GetPed().Velocity += GetPed().RightVector * (float)((NextRandomDouble(PedScript.randomSource) * 2d - 1d) * drunkFactor);
+                GetPed().Velocity = GetPed().RightVector * (float)((NextRandomDouble(PedScript.randomSource) * 2d - 1d) * drunkFactor) + new GTA.Math.Vector3(0f, 0f, GetPed().Velocity.Z);
             }
 
             // VeryDrunk goes down and tries to stand up again.
