@@ -190,7 +190,8 @@ namespace Combat
         // Nothing sets it; read at Combat/Program.cs:322 and 1 more
         internal static bool isMuted;
 
-        // Undeclared before; set and read at Combat/PedScript.21.cs:162 and 1 more.
+        // Undeclared before; set when the script is created and cleared by the first PedState,
+        // which shows the notice.
         internal static bool pendingNotice;
 
         // Reads the spawn definitions again, as start-up does: a file command may name a definition

@@ -53,6 +53,8 @@ namespace Combat
             blipStyle = NewAttackBinding();
             activeController = new NativeCalls.KeyboardHandler();
             anchorObject = new NativeCalls.OverlayHandler();
+            // The session's notice is pending until the first PedState shows it.
+            pendingNotice = true;
             // The spawn definition of every ped that is not spawned from a definition file, the
             // player's own included: the mod's own settings file in its folder, which start-up
             // reads as alertSound.
