@@ -217,6 +217,8 @@ namespace Combat
                 }
 
                 Cleanup();
+                // The helper prop of the impact effects goes with the state.
+                ((NativeCalls.EntityHandle)PlayerHandle).huj();
                 UnsubscribeEvent(Handle);
                 if (IsValidEntity(Target))
                 {

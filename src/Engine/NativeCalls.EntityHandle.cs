@@ -34,7 +34,6 @@ namespace Engine
                 this.vehicle = vehicle;
                 this.seat = seat;
                 attemptsLeft = attempts;
-                Create();
             }
 
             internal TStatus Status { get; set; }
