@@ -670,7 +670,8 @@ namespace Engine
 
         internal static void RefreshEffect(int p0, object p1, int p2, double p3, double p4, bool p5) { StopParticleAfter(p0, p1, p2, p3, p4, p5); }
 
-        // Per frame: effects whose time is up or whose owner is gone stop.
+        // Per frame: effects whose time is up or whose owner is gone stop, and part 4 keeps its
+        // sounds and its peds kept from ragdolling up to date (Part4Support.Update).
         internal static void ResetSceneA()
         {
             foreach (KeyValuePair<int, TimedEffect> pair in timedEffects.ToList())
@@ -682,6 +683,7 @@ namespace Engine
                     egm(pair.Key);
                 }
             }
+            Part4Support.Update();
         }
 
         // Per frame: the growing effects take their scale for this frame.

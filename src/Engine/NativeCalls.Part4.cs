@@ -258,7 +258,7 @@ namespace Engine
         // Playing the clip, and, for a phase below 1, not yet past that phase.
         internal static bool IsAnimPlaying(object p0, object p1, object p2, double p3)
         {
-            Part4Support.Update();
+            ResetSceneA();
             Entity e = Part4Support.EntityOf(p0);
             if (!Function.Call<bool>(Hash.IS_ENTITY_PLAYING_ANIM, e, (string)p1, (string)p2, 3)) return false;
             return p3 >= 1d || Function.Call<float>(Hash.GET_ENTITY_ANIM_CURRENT_TIME, e, (string)p1, (string)p2) < p3;
@@ -515,7 +515,7 @@ namespace Engine
 
             internal static void UseAsset(object asset)
             {
-                Update();
+                ResetSceneA();
                 if (asset == null) return;
                 Function.Call(Hash.REQUEST_NAMED_PTFX_ASSET, (string)asset);
                 Function.Call(Hash._USE_PARTICLE_FX_ASSET_NEXT_CALL, (string)asset);
@@ -540,9 +540,9 @@ namespace Engine
                 if (!sounds.Contains((Thruster)sound)) sounds.Add((Thruster)sound);
             }
 
-            // Stops the looped effects that are due or whose entity is gone (ResetSceneA, which the
-            // script also runs each frame), keeps the sounds that play once going and lets peds
-            // ragdoll again once their time is up; runs whenever an effect starts or a clip is checked.
+            // Keeps the sounds that play once going (volume by distance, loop, end) and lets peds
+            // ragdoll again once their time is up; runs in ResetSceneA, which the script runs each
+            // frame and which also runs whenever an effect starts or a clip is checked.
             internal static void Update()
             {
                 foreach (Ped ped in new List<Ped>(ragdollBlocks.Keys))
@@ -551,7 +551,6 @@ namespace Engine
                     if (Entity.Exists(ped)) ped.CanRagdoll = true;
                     ragdollBlocks.Remove(ped);
                 }
-                ResetSceneA();
                 for (int i = sounds.Count - 1; i >= 0; i--)
                     if (!sounds[i].Update()) sounds.RemoveAt(i);
             }
