@@ -358,8 +358,34 @@ namespace GTA
 
         public Tasks Task { get; }
         public WeaponCollection Weapons { get; }
-        /// <summary>Stand-in: the last task given ("WanderAround", "FleeFrom 1.0,2.0,0.0", "FightAgainst #12"), or null.</summary>
-        public string TaskName { get; set; }
+        /// <summary>Stand-in: the last task given ("WanderAround", "FleeFrom 1.0,2.0,0.0", "FightAgainst #12"), or null.
+        /// A new task ends a go-to.</summary>
+        public string TaskName { get => taskName; set { taskName = value; goToTarget = null; } }
+        string taskName;
+
+        // ---- go-to (TASK_GO_TO_ENTITY) ----
+        Entity goToTarget;
+        float goToDistance, goToSpeed;
+        Vector3 walkVelocity;
+        internal void GoTo(Entity target, float distance, float speed)
+        {
+            TaskName = "GoToEntity #" + target?.Handle;
+            goToTarget = target; goToDistance = distance; goToSpeed = speed;
+        }
+        /// <summary>Each frame of a go-to, a living ped on its feet walks at the task's speed toward
+        /// the target, turned to it. Once within the task's distance, or when the walk ends
+        /// otherwise, it stands, unless something else has moved it since.</summary>
+        internal void Walk()
+        {
+            Vector3 to = goToTarget != null && goToTarget.Exists() ? goToTarget.Position - Position : Vector3.Zero;
+            to.Z = 0f;
+            float d = to.Length();
+            bool walks = d > goToDistance && IsAlive && !ragdoll && !IsInAir;
+            bool own = Velocity.X == walkVelocity.X && Velocity.Y == walkVelocity.Y;
+            walkVelocity = walks ? to * (goToSpeed / d) : Vector3.Zero;
+            if (walks) Heading = (float)(System.Math.Atan2(-to.X, to.Y) * 180d / System.Math.PI);
+            if (walks || own) Velocity = new Vector3(walkVelocity.X, walkVelocity.Y, Velocity.Z);
+        }
         /// <summary>Stand-in: the secondary look-at task, or null.</summary>
         public string LookTask { get; set; }
 

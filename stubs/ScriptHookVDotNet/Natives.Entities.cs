@@ -128,9 +128,16 @@ namespace GTA.Native
         [Native(Hash.REMOVE_ALL_PED_WEAPONS)] static object RemoveWeapons(InputArgument[] a) { P(a, 0)?.Weapons.RemoveAll(); return null; }
         [Native(Hash.SET_CURRENT_PED_WEAPON)] static object SelectWeapon(InputArgument[] a) { P(a, 0)?.Weapons.Select((WeaponHash)(uint)I(a, 1)); return null; }
         [Native(Hash.GET_SELECTED_PED_WEAPON)] static object SelectedWeapon(InputArgument[] a) => unchecked((int)(uint)(P(a, 0)?.Weapons.Current.Hash ?? WeaponHash.Unarmed));
-        /// <summary>(ped, target, duration, distance, speed, ...)</summary>
+        /// <summary>(ped, target, duration, distance, speed, ...): walks until within the distance
+        /// (the duration is not kept). A float argument given as an int carries its bits, as the
+        /// game reads it.</summary>
         [Native(Hash.TASK_GO_TO_ENTITY)]
-        static object TaskGoToEntity(InputArgument[] a) { var p = P(a, 0); if (p != null) p.TaskName = "GoToEntity #" + E(a, 1)?.Handle; return null; }
+        static object TaskGoToEntity(InputArgument[] a)
+        {
+            float speed = At(a, 4).Value is int bits ? System.BitConverter.ToSingle(System.BitConverter.GetBytes(bits), 0) : F(a, 4);
+            P(a, 0)?.GoTo(E(a, 1), F(a, 3), speed);
+            return null;
+        }
         /// <summary>(ped, vehicle, flags): leaves at once.</summary>
         [Native(Hash.TASK_LEAVE_VEHICLE)]
         static object TaskLeaveVehicle(InputArgument[] a) { P(a, 0)?.Task.LeaveVehicle(Veh(a, 1) ?? P(a, 0)?.CurrentVehicle, true); return null; }

@@ -1,7 +1,8 @@
 // Stand-in for the game's script API (not the real one): the world, raycasts, cameras.
 // The map is a flat ground plane at Z = 0. Entities are spheres for raycasts (peds and props ~0.5 m,
-// vehicles ~2 m). StepFrame integrates velocities, applies gravity to what is above the ground,
-// clamps to the ground, moves attached entities and passengers with their parent.
+// vehicles ~2 m). StepFrame walks peds on a go-to task, integrates velocities, applies gravity to
+// what is above the ground, clamps to the ground, moves attached entities and passengers with their
+// parent.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -202,6 +203,7 @@ namespace GTA
                 if (e is Ped ped && ped.IsInVehicle()) continue;
                 if (e is Vehicle v && v.CruiseSpeed.HasValue) v.Velocity = v.ForwardVector * v.CruiseSpeed.Value;
                 if (e.FreezePosition) { e.Velocity = Vector3.Zero; continue; }
+                (e as Ped)?.Walk();
                 var vel = e.Velocity;
                 if (e.Position.Z > 0f || vel.Z > 0f) vel.Z -= Gravity * dt;
                 var pos = e.Position + vel * dt;
