@@ -3,7 +3,9 @@
 // graph's state and implements the interfaces the mod casts it to. Marshal.ReleaseComObject on it
 // throws ArgumentException, since it is not a COM object.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 
 namespace DirectShowLib
@@ -18,6 +20,24 @@ namespace DirectShowLib
         public const int VFW_E_NOT_CONNECTED = unchecked((int)0x80040209);
         /// <summary>Assumed bit rate for the duration: 16000 bytes per second (128 kbit/s audio).</summary>
         public const double BytesPerSecond = 16000d;
+
+        private static readonly List<WeakReference> rendered = new List<WeakReference>();
+
+        /// <summary>Stand-in: the graphs that rendered a file and are still held by someone (a graph
+        /// let go goes once collected), oldest first.</summary>
+        public static List<FilterGraph> Rendered
+        {
+            get
+            {
+                lock (rendered)
+                {
+                    rendered.RemoveAll(w => !w.IsAlive);
+                    var graphs = new List<FilterGraph>();
+                    foreach (var w in rendered) if (w.Target is FilterGraph g) graphs.Add(g);
+                    return graphs;
+                }
+            }
+        }
 
         private readonly object gate = new object();
         private readonly Stopwatch clock = Stopwatch.StartNew();
@@ -66,8 +86,13 @@ namespace DirectShowLib
                 stopPosition = Duration;
                 basePosition = 0d; baseTime = Now();
             }
+            lock (rendered) rendered.Add(new WeakReference(this));
             return S_OK;
         }
+
+        /// <summary>Stand-in: file, state, position and duration in seconds, volume.</summary>
+        public override string ToString() =>
+            string.Format(CultureInfo.InvariantCulture, "{0} {1} {2:0.00}/{3:0.00} s volume {4}", RenderedFile, State, Position, Duration, Volume);
 
         // Run and Pause need a rendered file. Stop keeps the position (it does not rewind).
         public int Run() { return SetState(GraphState.Running); }

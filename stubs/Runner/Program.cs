@@ -7,6 +7,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -22,12 +23,14 @@ namespace Runner
         static readonly Host host = new Host(Console.Out);
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
         static int notificationsShown;
+        static string modFolder;
 
         static int Main(string[] args)
         {
             Thread.CurrentThread.CurrentCulture = Inv;
             if (args.Length < 1) { Console.WriteLine("usage: Runner.exe <mod assembly> < commands"); return 2; }
             var player = Game.Player.Character; // made first, so the player ped is always #1
+            modFolder = Path.GetDirectoryName(Path.GetFullPath(args[0]));
             if (!host.Load(Path.GetFullPath(args[0]))) return 1;
 
             string line;
@@ -100,7 +103,44 @@ namespace Runner
             if (Log.SeeThrough) effects.Add("seethrough");
             effects.AddRange(Log.ScreenEffects.Where(kv => kv.Value == 0 || kv.Value > Game.GameTime).Select(kv => "effect " + kv.Key));
             if (effects.Count > 0) sb.AppendLine("  effects: " + string.Join(", ", effects));
+            foreach (var ped in BoneDraws().GroupBy(d => d[0]))
+                sb.AppendLine($"  bone draws of #{ped.Key}: " + string.Join(", ", ped.Select(d => d[1] + "-" + d[2])));
+            foreach (var graph in MediaPlayers()) sb.AppendLine("  media " + graph);
             Console.Write(sb.Length == 0 ? "  (nothing on screen)\n" : sb.ToString());
+        }
+
+        // The DismembermentASI stand-in as the mod loads it, from its own folder: each bone draw
+        // (ped, start bone, end bone), oldest first.
+        [DllImport("libdl.so.2")] static extern IntPtr dlopen(string file, int mode);
+        [DllImport("libdl.so.2")] static extern IntPtr dlsym(IntPtr library, string name);
+        delegate int BoneDrawCountFunction();
+        delegate int BoneDrawAtFunction(int index, out int ped, out int startBone, out int endBone);
+
+        static List<int[]> BoneDraws()
+        {
+            var draws = new List<int[]>();
+            IntPtr library = dlopen(Path.Combine(modFolder, "DismembermentASI.asi"), 2);
+            if (library == IntPtr.Zero) return draws;
+            var count = (BoneDrawCountFunction)Marshal.GetDelegateForFunctionPointer(dlsym(library, "BoneDrawCount"), typeof(BoneDrawCountFunction));
+            var at = (BoneDrawAtFunction)Marshal.GetDelegateForFunctionPointer(dlsym(library, "BoneDrawAt"), typeof(BoneDrawAtFunction));
+            for (int i = 0; i < count(); i++)
+            {
+                at(i, out int ped, out int startBone, out int endBone);
+                draws.Add(new[] { ped, startBone, endBone });
+            }
+            return draws;
+        }
+
+        // The mod's media players: the filter graphs of the DirectShowLib stand-in it loaded that
+        // rendered a file (file, state, position, volume). Graphs the mod let go are collected
+        // first, so that only those it holds are listed.
+        static IEnumerable<object> MediaPlayers()
+        {
+            Type graphs = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("DirectShowLib.FilterGraph")).FirstOrDefault(t => t != null);
+            if (graphs == null) return new object[0];
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            return ((System.Collections.IEnumerable)graphs.GetProperty("Rendered").GetValue(null)).Cast<object>();
         }
 
         static void PrintWorld()
