@@ -79,6 +79,28 @@ namespace Mod.Tests
             Assert.Equal(200, Game.Player.Character.MaxHealth);
         }
 
+        // Taken by the remove command, the powers can be given again. (They are given behind the
+        // activation check, as PowerJobsTests gives them.)
+        [Fact]
+        public void PowersTakenByTheRemoveCommandAreGivenAgain()
+        {
+            string existing = Definition(HashLookup.GetString(472));
+            PedScript script = Start();
+            Ped player = Game.Player.Character;
+            void Give() => typeof(PedScript).GetMethod("UpdatePedBehavior", Any).Invoke(script, new object[] { null, player, true });
+            Give();
+            Assert.Equal(300, player.MaxHealth);
+
+            Commands().WriteValue(HashLookup.GetString(404), HashLookup.GetString(332), existing);
+            host.Tick(70);
+            Assert.Equal(0, Powered(script));
+            Assert.Equal(200, player.MaxHealth);
+
+            Give();
+            Assert.Equal(1, Powered(script));
+            Assert.Equal(300, player.MaxHealth);
+        }
+
         // Past the tick's enabled gate a wanted level of 1 is raised to 2. The toggle key writes the
         // state where start-up reads it, so a start after switching off stays off and its tick stops
         // at the gate. (A stored "True" reads as off here too: the file's bool reader accepts only

@@ -1,8 +1,10 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using App;
+using DirectShowLib;
 using Engine;
 using GTA;
 using GTA.Math;
@@ -81,6 +83,42 @@ namespace Mod.Tests
             Assert.Equal(200, hostile.MaxHealth);
         }
 
+        // In view, a risen ped first totters on the spot (the Drunk start-up, drawn first from the
+        // script's random source, here with a strong sway), then walks to the ped 3 units ahead
+        // and reaches it.
+        [Fact]
+        public void ARisenPedInViewTottersOnTheSpotThenReachesAVictimThreeUnitsAway()
+        {
+            Start(On("isPaused4"));
+            int seed = 0;
+            for (Random r = new Random(seed); r.Next(0, 9) % 3 != 0 || r.NextDouble() < 0.8; r = new Random(++seed)) { }
+            typeof(Combat.PedScript).GetField("randomSource", Any).SetValue(null, new Random(seed));
+            Ped risen = NewPed(0f, 25f, true), victim = NewPed(0f, 28f);
+
+            float farthest = 0f;
+            for (int frame = 0; frame < 420 && risen.Position.DistanceTo(victim.Position) > 2f; frame++)
+            {
+                host.Tick(1);
+                farthest = Math.Max(farthest, risen.Position.DistanceTo(victim.Position));
+            }
+            Assert.True(risen.Position.DistanceTo(victim.Position) <= 2f);
+            Assert.InRange(farthest, 3f, 3.5f);
+        }
+
+        // Once a risen ped is dead again its state goes, leaving no prop behind.
+        [Fact]
+        public void ARisenPedThatDiesAgainLeavesNoProp()
+        {
+            Start(On("isPaused4"));
+            Ped risen = NewPed(0f, -30f, true);
+            host.Tick(120);
+            Assert.True(risen.IsAlive);
+            risen.Kill();
+            host.Tick(10);
+            Assert.Empty((System.Collections.IList)Field("activeTasks"));
+            Assert.Empty(World.GetAllEntities().OfType<Prop>());
+        }
+
         // Peds near a fresh attack (the risen ped's hand-over): one fighting takes a bat and goes on
         // fighting; one running away is knocked down, then cowers, then flees again.
         [Fact]
@@ -153,24 +191,61 @@ namespace Mod.Tests
 
     public class SoundFileTests : WorldJobsTestBase
     {
-        // 16000 bytes: one second for the stand-in's filter graph. (A missing file: see
+        // Sound files of 16000 bytes in the mod's folder (one second for the stand-in's filter
+        // graph), there while the test runs, and the media players that play one.
+        readonly System.Collections.Generic.List<string> files = new System.Collections.Generic.List<string>();
+
+        string SoundFile(int name)
+        {
+            string file = NativeCalls.eas() + HashLookup.kgy(name);
+            File.WriteAllBytes(file, new byte[16000]);
+            files.Add(file);
+            return file;
+        }
+
+        static FilterGraph[] Players(string file) => FilterGraph.Rendered.Where(g => g.RenderedFile == Path.GetFullPath(file)).ToArray();
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            foreach (string file in files) File.Delete(file);
+        }
+
+        // Played from a ped as a bite's sound is, it is kept up each tick: its volume follows the
+        // distance to the camera, which moves with the player, and at its end its media player
+        // stops, with no other effect started. (A missing file: see
         // NativeCallsPart4Tests.AMissingSoundFileStaysSilent.)
         [Fact]
-        public void ASoundFileInTheModsFolderPlaysThroughTheMediaPlayerToItsEnd()
+        public void ASoundFromAPedFollowsThePlayersDistanceAndEndsWithItsFile()
         {
-            string file = NativeCalls.eas() + HashLookup.kgy(71098);
-            File.WriteAllBytes(file, new byte[16000]);
-            try
-            {
-                var sound = (NativeCalls.Thruster)NativeCalls.CreateThruster(file, NewPed(0f, 5f), false, 0.75, 150d, false, false, 0d);
-                Assert.True(sound.Update());
-                System.Threading.Thread.Sleep(1200);
-                Assert.False(sound.Update());
-            }
-            finally
-            {
-                File.Delete(file);
-            }
+            string file = SoundFile(71098);
+            Start();
+            NativeCalls.PlaySound(file, NewPed(0f, 5f), false, 0.75, 150d, false, false, 0d);
+            FilterGraph sound = Players(file).Single();
+            // 0.75 x (1 - 9.1 / 150) of full volume, in the graph's units (the mod's -2000 to 0).
+            Assert.Equal(-591, sound.Volume);
+
+            Game.Player.Character.Position = new Vector3(0f, -100f, 0f);
+            host.Tick(2);
+            // 0.75 x (1 - 109 / 150).
+            Assert.Equal(-1590, sound.Volume);
+            Assert.Equal(GraphState.Running, sound.State);
+            host.Tick(70);
+            Assert.Equal(GraphState.Stopped, sound.State);
+        }
+
+        // The first state the script builds (the powered player's, given behind the activation
+        // check as PowerJobsTests gives it) plays the notice, twice; the next one does not.
+        [Fact]
+        public void TheFirstStateOfTheScriptPlaysTheNotice()
+        {
+            string notice = SoundFile(866);
+            Start();
+            object script = host.Scripts[0];
+            System.Reflection.MethodInfo give = script.GetType().GetMethod("UpdatePedBehavior", Any);
+            give.Invoke(script, new object[] { null, Game.Player.Character, true });
+            give.Invoke(script, new object[] { null, NewPed(0f, 5f), true });
+            Assert.Equal(2, Players(notice).Length);
         }
     }
 
