@@ -83,15 +83,17 @@ namespace Mod.Tests
             Assert.Equal(200, hostile.MaxHealth);
         }
 
-        // In view, a risen ped first totters on the spot (the Drunk start-up, drawn first from the
-        // script's random source, here with a strong sway), then walks to the ped 3 units ahead
-        // and reaches it.
+        // In view, a risen ped first totters on the spot (its start-up animation), then walks to
+        // the ped 3 units ahead and reaches it.
         [Fact]
         public void ARisenPedInViewTottersOnTheSpotThenReachesAVictimThreeUnitsAway()
         {
             Start(On("isPaused4"));
+            // The start-up is drawn from the script's random source: a seed whose first draw is
+            // Drunk (the first of each three) and whose second, its sway, is above 0.8.
+            Func<Random, bool> strongDrunk = r => r.Next(0, 9) % 3 == 0 && r.NextDouble() > 0.8;
             int seed = 0;
-            for (Random r = new Random(seed); r.Next(0, 9) % 3 != 0 || r.NextDouble() < 0.8; r = new Random(++seed)) { }
+            while (!strongDrunk(new Random(seed))) seed++;
             typeof(Combat.PedScript).GetField("randomSource", Any).SetValue(null, new Random(seed));
             Ped risen = NewPed(0f, 25f, true), victim = NewPed(0f, 28f);
 
