@@ -81,13 +81,14 @@ namespace Combat
                 ComponentI = 1;
                 ComponentL = 1;
                 ComponentN = 1;
-                PitchRate = 1d;
-                RollRate = 1d;
                 WobbleAmount = 1d;
                 ShakeAmount = 1d;
-                // The heart rip-off's damage, as the state's own TurnRate; the push force's
-                // ceiling, as the state's own MaxSpeed.
+                // The damages of the finishers (the heart rip-off's TurnRate, the head rip-off's
+                // RollRate, the finishing step's PitchRate), as the state's own TurnRate; the push
+                // force's ceiling, as the state's own MaxSpeed.
                 TurnRate = 200d;
+                RollRate = 200d;
+                PitchRate = 200d;
                 SpineTwist = 10d;
                 // The first pose of each kind, the one-handed grab and the vision's default mode
                 // (whose sound ApplyVisionEffects plays).

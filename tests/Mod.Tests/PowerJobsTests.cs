@@ -114,15 +114,13 @@ namespace Mod.Tests
         }
 
         [Fact]
-        public void AHeadRipOffOfADeadPedRunsToItsEndAndLeavesItsMarks()
+        public void AHeadRipOffOfADownedPedRunsToItsEndKillsItAndLeavesItsMarks()
         {
             DismembermentTests.ClearBoneDraws();
             // The plug-in's presence, which the mod checks by its file.
             File.WriteAllText(dir + HashLookup.kgy(72604), "");
             StartPowered();
-            // Killed by a head shot, so that the dead ped is not raised again.
-            near.LastDamageBone = (int)Bone.SKEL_Head;
-            near.Kill();
+            near.SetRagdoll(60000);
             host.Tick(2);
 
             Press(Keys.H);
@@ -130,6 +128,7 @@ namespace Mod.Tests
             Assert.True(near.IsAttached());
             host.Tick(60);
             Assert.Equal(0, Stage("Anchor4"));
+            Assert.True(near.IsDead);
             Assert.Contains(DismembermentTests.Marks(), mark => mark[0] == near.Handle);
         }
 
