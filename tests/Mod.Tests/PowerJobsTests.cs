@@ -52,6 +52,15 @@ namespace Mod.Tests
             host.Tick(10);
         }
 
+        // The script's random source, on a seed whose first draw of the six random attacks is the
+        // given one.
+        static void DrawFirst(int attack)
+        {
+            int seed = 0;
+            while (new Random(seed).Next(0, 6) != attack) seed++;
+            typeof(PedScript).GetField("randomSource", Any).SetValue(null, new Random(seed));
+        }
+
         [Fact]
         public void AnAttacksKeyStartsItOnThePedInReach()
         {
@@ -102,9 +111,7 @@ namespace Mod.Tests
         {
             StartPowered();
             // A seed whose first draw is the first of the six random attacks, the melee.
-            int seed = 0;
-            while (new Random(seed).Next(0, 6) != 0) seed++;
-            typeof(PedScript).GetField("randomSource", Any).SetValue(null, new Random(seed));
+            DrawFirst(0);
 
             Press(Keys.R);
             host.Tick(10);
@@ -139,9 +146,7 @@ namespace Mod.Tests
             // The order is drawn from the script's random source: a seed whose first draw is the
             // third of the six random attacks (melee, flight grab, air dash, the two standing
             // ground punches, the glide) gives the air dash.
-            int seed = 0;
-            while (new Random(seed).Next(0, 6) != 2) seed++;
-            typeof(PedScript).GetField("randomSource", Any).SetValue(null, new Random(seed));
+            DrawFirst(2);
 
             Press(Keys.R);
             host.Tick(1);
@@ -158,9 +163,7 @@ namespace Mod.Tests
             StartPowered();
             // A seed whose first draw is the fifth random attack, the standing ground punch that
             // grabs (213): it begins in ResolveTarget and strikes in ClearEntries.
-            int seed = 0;
-            while (new Random(seed).Next(0, 6) != 4) seed++;
-            typeof(PedScript).GetField("randomSource", Any).SetValue(null, new Random(seed));
+            DrawFirst(4);
 
             Press(Keys.R);
             host.Tick(1);
