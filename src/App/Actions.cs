@@ -1,10 +1,8 @@
-// Members that src uses on App.MediaPlayer.Actions but that no file of it declared (notes: gaps.md, part B).
-// A "Same helper as" member is the small helper a sibling class already defines, with the same
-// body. The activation check's transport (LoadEntry and ParseEntry, with the copies other call
-// sites name) goes through the WebClient wrappers of MediaPlayer.9.cs to the server's address,
-// a hidden text unless the mod's settings name one (ReadServerAddress); several texts are the
-// unused readers of MediaPlayer.8.cs, and the first commit names no number for GetStatusText,
-// jjv, GetStatusMessage and GetHeaderText2 (69410..69470 are this build's, hidden like the rest).
+// The activation check's transport: LoadEntry starts a request to the activation server's
+// address through the WebClient wrappers (SetProxy, StartDownloadString, ...), and ParseEntry
+// keeps the answer in ConfigSource. The address is a hidden text unless the mod's settings name
+// one (ReadServerAddress). Several texts here are hidden texts of their own number, or come from
+// the safe readers (ReadPathSafe and the like), which give "" on a failure.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -58,19 +56,18 @@ namespace App
 
             internal void ApplyOptions(bool p0, bool p1) { ResetState(p0, p1); }
 
-            // Same helper as Combat.PedScript.PedState.ActivityState.GetLocalizedString (Combat/PedScript.46.cs:117); called at App/MediaPlayer.6.cs:34 and 237 more.
+            // The mod's text with the number key; HashLookup keeps them hidden.
             internal object GetLocalizedString(int key)
             {
                 return Localization.HashLookup.kgy(key);
             }
 
-            // Same helper as Combat.PedScript.TrimText (Combat/PedScript.10.cs:91); called at App/MediaPlayer.6.cs:35 and 4 more.
             internal object TrimText(object text) { return ((string)text).Trim(); }
 
-            // The entries depend on IsEnabled (which server answers): a changed IsEnabled forgets the last answer.
+            // The entries depend on IsEnabled (which server answers): a changed IsEnabled forgets
+            // the last answer.
             internal void ResetEntries() { ResetState(false, false); }
 
-            // Same helper as Trainer.MenuScreen.ShowSubtitle (Trainer/MenuScreen.cs:1797); called at App/MediaPlayer.6.cs:91 and 1 more.
             internal void ShowSubtitle(object text)
             {
                 UI.ShowSubtitle((string)text);
@@ -81,17 +78,16 @@ namespace App
             // The identity as it goes into an address.
             internal string ShuffleCharacters(string p0) { return Uri.EscapeDataString(p0 ?? ""); }
 
-            // Same helper as Combat.PedScript.IntToText (Combat/PedScript.10.cs:166); called at App/MediaPlayer.6.cs:105 and 9 more.
             internal object IntToText(int value) { return Conversions.ToString(value); }
 
             internal void WriteLog(string p0, object p1, bool p2) { LoadEntry(p0, p1, p2); }
 
             internal void SaveState() { ParseEntry(); }
 
-            // Same helper as Combat.PedScript.ConcatTwo (Combat/PedScript.10.cs:46); called at App/MediaPlayer.6.cs:119 and 17 more.
             internal object ConcatTwo(object first, object second) { return (string)first + (string)second; }
 
-            // The digest of a name that an answer of the server is compared with (hexadecimal MD5 of its UTF-8 bytes).
+            // The digest of a name that an answer of the server is compared with (hexadecimal MD5
+            // of its UTF-8 bytes).
             internal object ResolveName(object p0)
             {
                 using (System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create())
@@ -100,46 +96,39 @@ namespace App
                 }
             }
 
-            // Same helper as Trainer.MenuScreen.ToLowerText (Trainer/MenuScreen.cs:1767); called at App/MediaPlayer.6.cs:119 and 5 more.
             internal object ToLowerText(object text) => ((string)text).ToLower();
 
-            // Same helper as Combat.PedScript.ConcatThree (Combat/PedScript.10.cs:171); called at App/MediaPlayer.6.cs:160 and 25 more.
             internal object ConcatThree(object first, object second, object third) { return (string)first + (string)second + (string)third; }
 
-            // Same helper as Combat.PedScript.PedTracker.RecordError (Combat/PedScript.12.cs:152); called at App/MediaPlayer.6.cs:180 and 1 more.
+            // Keeps the exception as the project's last error, as a VB Catch does; ClearError
+            // clears it.
             internal void RecordError(object error)
             {
                 ProjectData.SetProjectError((Exception)error);
             }
 
-            // Same helper as Combat.PedScript.PedTracker.EntityHelpers.ClearError (Combat/PedScript.13.cs:95); called at App/MediaPlayer.6.cs:181.
             internal void ClearError()
             {
                 ProjectData.ClearProjectError();
             }
 
-            // Same helper as Combat.PedScript.PedState.DashTracker.GetNow (Combat/PedScript.71.cs:267); called at App/MediaPlayer.6.cs:218 and 2 more.
             internal DateTime GetNow()
             {
                 return Microsoft.VisualBasic.DateAndTime.Now;
             }
 
-            // Same helper as Combat.PedScript.AvoidanceState.CallNative (Combat/PedScript.75.cs:23); called at App/MediaPlayer.6.cs:220 and 1 more.
             internal void CallNative(Hash hash, object arguments) {
                 // The arguments object must be an InputArgument array, typically built from
                 // ToPedArgument and ToNativeInt results; a plain object array fails the cast.
                 Function.Call(hash, (InputArgument[])arguments);
             }
 
-            // Same helper as Combat.PedScript.AvoidanceState.GetPlayer (Combat/PedScript.75.cs:41); called at App/MediaPlayer.6.cs:233 and 14 more.
             internal object GetPlayer() {
                 return Game.Player;
             }
 
-            // Same helper as Combat.PedScript.AvoidanceState.GetPlayerCharacter (Combat/PedScript.75.cs:53); called at App/MediaPlayer.6.cs:233 and 14 more.
             internal object GetPlayerCharacter(object player) => ((Player)player).Character;
 
-            // Same helper as Combat.PedScript.PedState.MakeColor (Combat/PedScript.43.cs:111); called at App/MediaPlayer.6.cs:251 and 3 more.
             internal Color MakeColor(int alpha, int red, int green, int blue)
             {
                 // Each component must lie between 0 and 255, or Color.FromArgb throws
@@ -152,19 +141,18 @@ namespace App
 
             internal object GetSectionName() { return ReadPathSafe(); }
 
-            // Same helper as App.MediaPlayer.OptionGroup.ToText (App/MediaPlayer.14.cs:257); called at App/MediaPlayer.6.cs:256 and 10 more.
             internal object ToText(object value)
             {
                 return Conversions.ToString(value);
             }
 
-            // Same helper as Combat.PedScript.PedState.GetWhiteColor (Combat/PedScript.44.cs:30); called at App/MediaPlayer.6.cs:256 and 28 more.
             internal Color GetWhiteColor()
             {
                 return Color.White;
             }
 
-            // The address of the activation server that IsEnabled selects; the request's path follows it.
+            // The address of the activation server that IsEnabled selects; the request's path
+            // follows it.
             internal string GetHeaderText() { return GetTitleText(); }
 
             // The activation server's address in the mod's settings file (its own section, key
@@ -174,7 +162,6 @@ namespace App
                 return new IniFile("", Engine.NativeCalls.GetScriptName()).ReadOrWriteString((string)Engine.NativeCalls.GetSectionName(), "ActivationServer", "", false).Trim();
             }
 
-            // Same helper as Combat.PedScript.PedState.TaskBase.IsKeyPressed (Combat/PedScript.52.cs:475); called at App/MediaPlayer.3.cs:52 and 15 more.
             internal bool IsKeyPressed(Keys key)
             {
                 return global::Engine.NativeCalls.IsKeyPressed(key);
@@ -182,35 +169,30 @@ namespace App
 
             internal bool Evaluate(string p0) { return jih(p0); }
 
-            // Same helper as Combat.PedScript.AvoidanceState.ToBool (Combat/PedScript.75.cs:313); called at App/MediaPlayer.3.cs:71 and 3 more.
             internal static bool ToBool(object value) {
                 return Microsoft.VisualBasic.CompilerServices.Conversions.ToBoolean(value);
             }
 
             internal object CurrentProcess() { return System.Diagnostics.Process.GetCurrentProcess(); }
 
-            // Same helper as Combat.PedScript.PedState.BlastEffectRoutine.DetachEntity (Combat/PedScript.64.cs:219); called at App/MediaPlayer.3.cs:137.
             internal static void DetachEntity(object entity)
             {
                 ((Entity)entity).Detach();
             }
 
-            // Same helper as Combat.PedScript.PedState.ClearPedTasks (Combat/PedScript.44.cs:121); called at App/MediaPlayer.3.cs:138 and 1 more.
             internal void ClearPedTasks(object tasks) => ((Tasks)tasks).ClearAllImmediately();
 
-            // Same helper as Combat.PedScript.PedState.AttachmentController.GetPedTask (Combat/PedScript.58.cs:324); called at App/MediaPlayer.3.cs:138.
             internal static object GetPedTask(object ped)
             {
                 return ((Ped)ped).Task;
             }
 
-            // Same helper as Combat.PedScript.PedState.ActivityState.SetEntityFrozen (Combat/PedScript.46.cs:291); called at App/MediaPlayer.3.cs:139 and 1 more.
+            // Freezes the entity where it is, or lets it move again.
             internal void SetEntityFrozen(object entity, bool value)
             {
                 ((Entity)entity).FreezePosition = value;
             }
 
-            // Same helper as App.MediaPlayer.Actions.BodyParts.AttachmentController.PedToArgument (App/MediaPlayer.12.cs:191); called at App/MediaPlayer.3.cs:143 and 1 more.
             internal object PedToArgument(object ped)
             {
                 // The ped is cast to GTA.Ped first, so passing any other entity type
@@ -218,13 +200,11 @@ namespace App
                 return (GTA.Native.InputArgument)(GTA.Ped)ped;
             }
 
-            // Same helper as App.MediaPlayer.Actions.BodyParts.AttachmentController.IntToArgument (App/MediaPlayer.12.cs:265); called at App/MediaPlayer.3.cs:146 and 5 more.
             internal object IntToArgument(int value)
             {
                 return (GTA.Native.InputArgument)value;
             }
 
-            // Same helper as App.MediaPlayer.Actions.BodyParts.AttachmentController.StringToArgument (App/MediaPlayer.12.cs:279); called at App/MediaPlayer.3.cs:147 and 3 more.
             internal object StringToArgument(object value)
             {
                 return (GTA.Native.InputArgument)(string)value;
@@ -256,7 +236,8 @@ namespace App
 
             internal bool TryRunEntries() { return TryExecute(); }
 
-            // Forgets the last answer; with p1 the identity is read again from the settings file (p0 is false at every call).
+            // Forgets the last answer; with p1 the identity is read again from the settings file
+            // (p0 is false at every call).
             internal void ResetState(bool p0, bool p1)
             {
                 reply = "";
@@ -277,10 +258,11 @@ namespace App
                 return CompareStrings(ConfigSource, GetLocalizedString(62974), false) == 0;
             }
 
-            // Same helper as Trainer.MenuScreen.ContainsText (Trainer/MenuScreen.cs:1770); called at App/MediaPlayer.8.cs:84 and 1 more.
             internal static bool ContainsText(object text, object part) => ((string)text).Contains((string)part);
 
-            // The transport: starts fetching the address p0 through the WebClient wrappers (p1: the proxy, null for none; p2: wait for the answer here). ParseEntry puts the answer in ConfigSource; a failed or refused request answers nothing.
+            // The transport: starts fetching the address p0 through the WebClient wrappers (p1: the
+            // proxy, null for none; p2: wait for the answer here). ParseEntry puts the answer in
+            // ConfigSource; a failed or refused request answers nothing.
             internal void LoadEntry(string p0, object p1, bool p2)
             {
                 reply = null;
@@ -338,7 +320,6 @@ namespace App
 
             internal void RefreshDisplay() { ParseEntry(); }
 
-            // Same helper as Combat.PedScript.StartsWithText (Combat/PedScript.10.cs:269); called at App/MediaPlayer.2.cs:175 and 7 more.
             internal static bool StartsWithText(object text, object prefix) { return ((string)text).StartsWith((string)prefix); }
 
             internal object FormatNumber(double p0) { return Strings.FormatNumber(p0, 2); }
@@ -365,7 +346,6 @@ namespace App
 
             internal object GetTitle2() { return ReadTitleSafe(); }
 
-            // Same helper as App.MediaPlayer.Actions.BodyParts.GetErrorMessage (App/MediaPlayer+Actions+BodyParts.cs:313); called at App/MediaPlayer.5.cs:211.
             internal static object GetErrorMessage(object exception)
             {
                 return ((Exception)exception).Message;

@@ -1,5 +1,3 @@
-// Members that src uses on App.MediaPlayer.Squad.Combatant but that no file of it declared (notes: gaps.md, part B).
-// An "Undeclared before" field is one the code sets and reads.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -68,7 +66,7 @@ namespace App
                     rangeScale = 1d;
                 }
 
-                // Undeclared before; set and read at App/PedHooks.dll_C.cs:24 and 1 more.
+                // When FindTarget last scanned for candidates; it rescans once 1000 ms have passed.
                 internal System.DateTime kca;
 
                 // The candidates of FindTarget's last scan.
@@ -77,9 +75,9 @@ namespace App
                 // The squad FindTarget looks a candidate's member up in: the owner.
                 internal object kbp;
 
-                // Like the other static instance slots of these classes (Squad.activeInstance,
-                // BodyParts.instance, ...), nothing sets it: IsCombatantNull and GetCombatant, which
-                // read it, have no caller.
+                // The static instance slot that IsCombatantNull and GetCombatant read. Like
+                // Squad.activeInstance and BodyParts.instance it stays null, and neither reader
+                // has a caller.
                 internal static App.MediaPlayer.Squad.Combatant kcm;
             }
         }

@@ -1,4 +1,3 @@
-// Members that src uses on App.MediaPlayer but that no file of it declared (notes: gaps.md, part B).
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,7 +1,3 @@
-// Members that src uses on Combat.PedScript.ActorData but that no file of it declared (notes: gaps.md, part B).
-// A "Nothing sets it" field is read by the code but set by nothing; an
-// "Undeclared before" field is one the code sets and reads; a "Same helper as" member is the
-// small helper a sibling class already defines, with the same body.
 using System;
 using System.Collections.Generic;
 using System.Drawing;

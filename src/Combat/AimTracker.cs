@@ -1,7 +1,3 @@
-// Members that src uses on Combat.PedScript.AimTracker but that no file of it declared (notes: gaps.md, part B).
-// A "Nothing sets it" field is read by the code but set by nothing; an
-// "Undeclared before" field is one the code sets and reads; a "Same helper as" member is the
-// small helper a sibling class already defines, with the same body.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -22,34 +18,34 @@ namespace Combat
     {
         partial class AimTracker
         {
-            // Undeclared before; set and read at Combat/PedScript.16.cs:35 and 2 more.
+            // True until the first pass with a valid prop launches it.
             internal bool IsActive;
 
-            // Same helper as Combat.PedScript.AvoidanceState.ResetState (Combat/PedScript.74.cs:335); called at Combat/PedScript.16.cs:30.
+            // The start hook the constructor runs first (ScriptHost.Bootstrap).
             internal static void ResetState()
             {
                 ScriptHost.Bootstrap.kjx();
             }
 
-            // Undeclared before; set and read at Combat/PedScript.16.cs:31 and 5 more.
+            // The flight's particle loops, stopped when it ends; -1 marks one that never started.
             internal System.Collections.Generic.List<int> Pedestrians;
 
-            // Undeclared before; set and read at Combat/PedScript.16.cs:32 and 9 more.
+            // The weapon prop held by the ped, found within 1 unit of it.
             internal GTA.Prop Owner;
 
-            // Undeclared before; set and read at Combat/PedScript.16.cs:33 and 8 more.
+            // The thrower: its blasts spare it and credit it with the damage.
             internal GTA.Ped ExcludedEntity;
 
-            // Undeclared before; set and read at Combat/PedScript.16.cs:34 and 12 more.
+            // Handle of the thrown prop, taken from entityList and given back there at the end.
             internal Engine.NativeCalls.EntityHandle Context;
 
-            // Undeclared before; set and read at Combat/PedScript.16.cs:91 and 8 more.
+            // Where the thrown prop is now; each pass moves it on by twice Origin.
             internal GTA.Math.Vector3 Position;
 
-            // Undeclared before; set and read at Combat/PedScript.16.cs:145 and 3 more.
+            // The direction of flight, set at launch.
             internal GTA.Math.Vector3 Origin;
 
-            // Undeclared before; set and read at Combat/PedScript.16.cs:153 and 1 more.
+            // Launch time; the flight ends 1000 ms after it.
             internal System.DateTime Timestamp;
         }
     }

@@ -1,7 +1,3 @@
-// Members that src uses on Combat.PedScript.AvoidanceState but that no file of it declared (notes: gaps.md, part B).
-// A "Nothing sets it" field is read by the code but set by nothing; an
-// "Undeclared before" field is one the code sets and reads; a "Same helper as" member is the
-// small helper a sibling class already defines, with the same body.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -22,7 +18,7 @@ namespace Combat
     {
         partial class AvoidanceState
         {
-            // Undeclared before; set and read at Combat/PedScript.72.cs:29 and 2 more.
+            // The character's map blip, which remove() takes off the map; it starts as none.
             internal object dir;
         }
     }

@@ -1,7 +1,3 @@
-// Members that src uses on Combat.PedScript.PedState.DashTracker but that no file of it declared (notes: gaps.md, part B).
-// A "Nothing sets it" field is read by the code but set by nothing; an
-// "Undeclared before" field is one the code sets and reads; a "Same helper as" member is the
-// small helper a sibling class already defines, with the same body.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -30,8 +26,8 @@ namespace Combat
                     Weight = 1d;
                 }
 
-                // The start, which its twin ApproachBehavior has and DashTracker lacked (its base
-                // only re-arms, so the random attacks never ran it): a ped is taken only while idle.
+                // Starts the punch on a ped, as its twin ApproachBehavior does; only an idle tracker
+                // takes one.
                 public override void ClearEntries(Entity target, Vector3 position = default(Vector3))
                 {
                     if (PainLevel == 0 && Engine.NativeCalls.IsPed(target))
@@ -43,22 +39,22 @@ namespace Combat
                     }
                 }
 
-                // Undeclared before; set and read at Combat/PedScript.71.cs:27 and 20 more.
+                // The attacker: the owner's ped, read again on every update.
                 internal object owner;
 
-                // Undeclared before; set and read at Combat/PedScript.71.cs:49 and 7 more.
+                // When the current stage began; a stage that stalls for 2 seconds ends the punch.
                 internal System.DateTime lastTick;
 
-                // Undeclared before; set and read at Combat/PedScript.71.cs:185 and 2 more.
+                // A positive value replaces the hit's computed damage; Reset puts it back to 0.
                 internal int DamageOverride;
 
-                // Undeclared before; set and read at Combat/PedScript.71.cs:186 and 1 more.
+                // Scales the force of the hit; Reset puts it back to 1.
                 internal double Weight;
 
-                // Undeclared before; set and read at Combat/PedScript.71.cs:188.
+                // When the last punch landed.
                 internal System.DateTime lastPunchTime;
 
-                // Nothing sets it; read at Combat/PedScript.71.cs:256 and 1 more
+                // The shared instance IsInstanceNull3 and GetInstance6 look at; it stays null.
                 internal static Combat.PedScript.PedState.DashTracker cachedInstance;
             }
         }

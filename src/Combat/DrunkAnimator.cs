@@ -1,7 +1,3 @@
-// Members that src uses on Combat.PedScript.DrunkAnimator but that no file of it declared (notes: gaps.md, part B).
-// A "Nothing sets it" field is read by the code but set by nothing; an
-// "Undeclared before" field is one the code sets and reads; a "Same helper as" member is the
-// small helper a sibling class already defines, with the same body.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -35,7 +31,7 @@ namespace Combat
                 ((PedScript)Target).UntrackPed(PedHandle);
             }
 
-            // Same start-up call as Combat.PedScript.PedState.CombatTask.ResetScriptState (Combat/PedScript.54.cs:97).
+            // The start hook the constructor runs first (ScriptHost.Bootstrap).
             internal static void ResetStateCache()
             {
                 ScriptHost.Bootstrap.kjx();
@@ -46,10 +42,8 @@ namespace Combat
             // A victim that is let go (or the ped itself once taken over) is no longer claimed.
             internal static void SetOwnerHandle(object owner, int handle) => ((PedScript)owner).UntrackVehicle(handle);
 
-            // Same helper as Combat.PedScript.AvoidanceState.GetHandle (Combat/PedScript.75.cs:200); called at Combat/PedScript.14.cs:138 and 2 more.
             internal static int GetHandle(object entity) => ((Entity)entity).Handle;
 
-            // Same helper as Combat.PedScript.PedState.DashTracker.GetNow (Combat/PedScript.71.cs:267); called at Combat/PedScript.15.cs:31 and 15 more.
             internal static DateTime GetNow()
             {
                 return Microsoft.VisualBasic.DateAndTime.Now;
@@ -62,21 +56,18 @@ namespace Combat
             // The per-tick step of the ped's powers.
             internal static void TickController(object state) => ((PedState)state).UpdateSegments();
 
-            // Same helper as Combat.PedScript.ActionHelper.GetMaxHealth (Combat/PedScript.19.cs:359); called at Combat/PedScript.15.cs:87.
             internal static int GetMaxHealth(object ped) => ((GTA.Ped)ped).MaxHealth;
 
-            // Same helper as Combat.PedScript.PedState.TaskBase.GetTask (Combat/PedScript.52.cs:427); called at Combat/PedScript.15.cs:106.
             internal static object GetTask(object ped)
             {
                 return ((Ped)ped).Task;
             }
 
-            // Same helper as Combat.PedScript.AvoidanceState.NormalizeVector (Combat/PedScript.75.cs:208); called at Combat/PedScript.15.cs:119.
             internal static GTA.Math.Vector3 NormalizeVector(GTA.Math.Vector3 vector) {
                 return GTA.Math.Vector3.Normalize(vector);
             }
 
-            // Same helper as Combat.PedScript.PedState.PedChaseTask.IsValidEntity (Combat/n.p.u.5d.cs:231); called at Combat/PedScript.15.cs:120 and 1 more.
+            // Whether the entity exists.
             internal static bool IsValidEntity(object entity)
             {
                 return Engine.NativeCalls.ecz(entity);
@@ -103,7 +94,6 @@ namespace Combat
                 return (GTA.Native.InputArgument)value;
             }
 
-            // Same helper as Combat.PedScript.AvoidanceState.GetCurrentVehicle (Combat/PedScript.75.cs:269); called at Combat/PedScript.15.cs:246 and 1 more.
             internal static object GetCurrentVehicle(object ped) => ((Ped)ped).CurrentVehicle;
 
             // The ped attacks its DefaultAnchor.
@@ -125,13 +115,11 @@ namespace Combat
                 endedAt = GetNow();
             }
 
-            // Same helper as Combat.PedScript.PedState.AttackContext.NextRandomDouble (Combat/PedScript.61.cs:48); called at Combat/PedScript.15.cs:298.
             internal static double NextRandomDouble(object random)
             {
               return ((Random) random).NextDouble();
             }
 
-            // Same helper as Combat.PedScript.PedState.DashTracker.IsRagdoll (Combat/PedScript.71.cs:273); called at Combat/PedScript.15.cs:313.
             internal static Boolean IsRagdoll(Object ped) => ((Ped) ped).IsRagdoll;
 
             // The start-up animations (chosen once, run each pass while the ped is on its feet):

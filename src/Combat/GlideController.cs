@@ -1,7 +1,3 @@
-// Members that src uses on Combat.PedScript.PedState.GlideController but that no file of it declared (notes: gaps.md, part B).
-// A "Nothing sets it" field is read by the code but set by nothing; an
-// "Undeclared before" field is one the code sets and reads; a "Same helper as" member is the
-// small helper a sibling class already defines, with the same body.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -24,7 +20,7 @@ namespace Combat
         {
             partial class GlideController
             {
-                // Same start-up call as Combat.PedScript.PedState.PedChaseTask.ResetSharedState (Combat/n.p.u.5d.cs:220); called at Combat/PedScript.68.cs:310.
+                // The start hook the constructor runs first, as PedChaseTask.ResetSharedState is.
                 internal static void ClearSharedState()
                 {
                     ScriptHost.Bootstrap.kjx();

@@ -1,7 +1,3 @@
-// Members that src uses on Combat.PedScript but that no file of it declared (notes: gaps.md, part B).
-// A "Nothing sets it" field is read by the code but set by nothing; an
-// "Undeclared before" field is one the code sets and reads; a "Same helper as" member is the
-// small helper a sibling class already defines, with the same body.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -22,8 +18,8 @@ namespace Combat
     {
         // A key that neither the key capture nor the binding overlay took: menuKey closes whatever
         // menu of the mod is open, or else opens the mod's menu; toggleKey switches the mod on or
-        // off; any other key goes to the open menu (see PedScript.Sheets.cs for what choosing an
-        // item does).
+        // off; any other key goes to the open menu (ChooseMenuItem and ChooseSheetRow do what
+        // choosing an item does).
         internal void ProcessKey(System.Windows.Forms.Keys p0)
         {
             Trainer.MenuScreen sheet = (Trainer.MenuScreen)ReadCurrentValue(secondaryHandler);
@@ -77,10 +73,12 @@ namespace Combat
             }
         }
 
-        // Undeclared before; set and read at Combat/PedScript.5.cs:40 and 2 more.
+        // Whether the attack list (anchorObject) was open at the last tick; when it closes, the
+        // previewed character's settings sheet opens again.
         internal bool overlayShown;
 
-        // Undeclared before; set and read at Combat/PedScript.5.cs:80 and 2 more.
+        // Whether the previewed character's settings sheet has been open; once it and every other
+        // menu are closed, the preview ped is removed.
         internal bool menuWasOpen;
 
         // Each tick: while the mod's menu is open, the hints (hudOverlay, made once by
@@ -103,10 +101,12 @@ namespace Combat
             }
         }
 
-        // Undeclared before; set and read at Combat/PedScript.5.cs:228 and 1 more.
+        // Whether the player uses a gamepad this tick; then the pad's cancel button closes the
+        // menus and its accept button stands for Enter.
         internal bool inputActive;
 
-        // Undeclared before; set and read at Combat/PedScript.5.cs:252 and 2 more.
+        // Whether the key of the chosen attack was held at the last tick; letting it go ends what
+        // the powered character is doing (PedState.Cleanup).
         internal bool wasPressed;
 
         // Each tick while the mod is on: the bars of the powered player (activeGrab), bottom left:
@@ -132,13 +132,13 @@ namespace Combat
             Trainer.MenuScreen.DrawRect(0.025 + 0.075 * part, y, 0.15 * part, 0.008, color);
         }
 
-        // Undeclared before; set and read at Combat/PedScript.5.cs:328 and 1 more.
+        // Whether the player was dead at the last tick, so that his respawn is seen once.
         internal bool playerWasDead;
 
-        // Undeclared before; read at Combat/PedScript.5.cs:334 (set by ApplySettings).
+        // A setting: when the player respawns, the hostile and stationary spawned characters die.
         internal bool releaseOnRespawn;
 
-        // Undeclared before; read at Combat/PedScript.5.cs:338 (set by ApplySettings).
+        // A setting: when the player respawns, the allied spawned characters die.
         internal bool pruneOnRespawn;
 
         // Each tick (ProcessFrame), while the player is powered: whether he holds a weapon (isArmed,
@@ -184,14 +184,15 @@ namespace Combat
             return ((Engine.NativeCalls.KeyMap)currentEntity).Register(Conversions.ToString((int)control), control, Engine.NativeCalls.controllerControls.None, (IniFile)alertSound, "", false, false);
         }
 
-        // Nothing sets it; read at Combat/Program.cs:250
+        // Lets the crash sequence go on when its target (DefaultAnchor) is gone, instead of ending
+        // there.
         internal static bool suppressNotices;
 
-        // Nothing sets it; read at Combat/Program.cs:322 and 1 more
+        // Silences the sound of the crash sequence's foot marks for the player's character.
         internal static bool isMuted;
 
-        // Undeclared before; set when the script is created and cleared by the first PedState,
-        // which shows the notice.
+        // Set when the script is created and cleared by the first PedState, which shows the
+        // notice.
         internal static bool pendingNotice;
 
         // Reads the spawn definitions again, as start-up does: a file command may name a definition
@@ -201,7 +202,7 @@ namespace Combat
             ((SpawnMod.ScriptMain)fileIndex).LoadEntriesFromFolder((string)ConcatTwo(GetScriptName(), GetLocalizedText(716)), (string)GetLocalizedText(472), System.IO.SearchOption.TopDirectoryOnly);
         }
 
-        // Nothing sets it; read at Combat/PedScript.28.cs:225
+        // Leaves out the push of the crash's impact on the entities around it.
         internal static bool AreaEffectsDisabled;
 
         // The rest of the mod's own settings, read at start-up after the first ones (start-up
@@ -235,16 +236,17 @@ namespace Combat
             keepRunning = true;
         }
 
-        // Nothing sets it; read at Combat/PedScript.26.cs:212
+        // Whether HeightLimit applies (IsBelowHeight); without it no character counts as low.
         internal static bool HasHeightLimit;
 
-        // Nothing sets it; read at Combat/PedScript.26.cs:214
+        // The height below which a character counts as low, when HasHeightLimit is set.
         internal static float HeightLimit;
 
-        // Nothing sets it; read at Combat/PedScript.38.cs:38
+        // Withholds the target of the player's own character (GetTargetEntity gives none).
         internal static bool TargetingSuspended;
 
-        // Nothing sets it; read at Combat/PedScript.23.cs:77
+        // Whether a flying hit also takes a vehicle touching the character when the sweep finds
+        // nothing.
         internal static bool DetectVehicles;
 
         // Starts a screen effect by name for a time (as AimTracker.ProcessBlast does).
@@ -286,22 +288,21 @@ namespace Combat
             return false;
         }
 
-        // Nothing sets it; read at Combat/PedScript.30.cs:39
+        // Keeps a follow going when it has no valid target (UpdateFollowLogic gives up
+        // otherwise).
         internal static bool IsLocked;
 
-        // Same helper as Combat.PedScript.AimTracker.GetNativeHash (Combat/PedScript.2.2.cs:246); called at Combat/PedScript.15.cs:30.
+        // The mod's text under the number (HashLookup), as AimTracker.GetNativeHash gives it.
         internal static object GetNativeHash(int key)
         {
             return HashLookup.Get(key);
         }
 
-        // Same helper as Combat.PedScript.PedState.TaskBase.GetPosition (Combat/PedScript.52.cs:409); called at Combat/PedScript.15.cs:106 and 7 more.
         internal static Vector3 GetPosition(object entity)
         {
             return ((Entity)entity).Position;
         }
 
-        // Same helper as Combat.PedScript.PedState.PedChaseTask.GetVelocity (Combat/n.p.u.5d.cs:270); called at Combat/PedScript.15.cs:119 and 1 more.
         internal static GTA.Math.Vector3 GetVelocity(object entity) => ((GTA.Entity)entity).Velocity;
     }
 }

@@ -1,7 +1,3 @@
-// Members that src uses on Combat.PedScript.PedState but that no file of it declared (notes: gaps.md, part B).
-// A "Nothing sets it" field is read by the code but set by nothing; an
-// "Undeclared before" field is one the code sets and reads; a "Same helper as" member is the
-// small helper a sibling class already defines, with the same body.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -22,50 +18,48 @@ namespace Combat
     {
         partial class PedState
         {
-            // Undeclared before; set and read at Combat/PedScript.9.cs:31 and 2 more.
+            // The grab-and-launch routine; while it runs, the punch and the time scale are left
+            // alone.
             internal Combat.PedScript.PedState.ActivityState Activity;
 
-            // Undeclared before; set and read at Combat/PedScript.9.cs:146 and 1 more.
+            // Whether the last aim ray hit something; Direction4 then holds the hit point.
             internal bool HasAimPoint;
 
-            // Nothing sets it; read at Combat/PedScript.9.cs:230 (whether the aim search takes
-            // props as well, the place where SpawnAnchor passes true)
+            // Whether the punch target search takes props as well; it stays false.
             internal bool TargetFilter;
 
-            // Undeclared before; set by CreatePedRecord for a character spawned hostile (ahead),
-            // read by nothing.
+            // Marks a character spawned hostile, ahead of the player (CreatePedRecord).
             internal bool IsHostile;
 
-            // Undeclared before; set by CreatePedRecord for a character spawned on the road, whose
-            // step (AvoidanceState.Update) then keeps it in its place.
+            // Marks a character spawned on the road (CreatePedRecord); its step
+            // (AvoidanceState.Update) then keeps it in its place.
             internal bool IsStationary;
 
-            // Undeclared before; the settings sheet of a previewed character (OpenSettingsSheet),
-            // read at Combat/PedScript.5.cs:47 and 15 more.
+            // The settings sheet of a previewed character (OpenSettingsSheet); null for any other.
             internal App.MediaPlayer.OptionGroup Menu;
 
-            // Undeclared before; set at Combat/PedScript.21.cs:62, read at Combat/Program.cs:80 and 3
-            // more.
+            // Handles of the entities the flight has already struck, so each is hit once; cleared
+            // at most every 500 ms.
             internal System.Collections.Generic.List<int> HitHandles;
 
-            // Undeclared before; set and read at Combat/Program.cs:83 and 1 more.
+            // When HitHandles was last cleared.
             internal System.DateTime LastHitClearTime;
 
-            // Undeclared before; set and read at Combat/Program.cs:108 and 1 more.
+            // When the left engine sound of the flight started.
             internal System.DateTime ThrusterStartTime;
 
-            // Undeclared before; set and read at Combat/Program.cs:109 and 2 more.
+            // Whether the right engine sound is still to start, 3000 ms after the left one.
             internal bool RightThrusterPending;
 
-            // Nothing sets it; read at Combat/Program.cs:156
+            // Whether the launch pose plays on the upper body with a second clip on top, in place
+            // of the full launch clip that leads to Level 2. It stays false.
             internal bool IsStable;
 
-            // Undeclared before; set at Combat/PedScript.21.cs:67, read at Combat/Program.cs:170 and 1
-            // more.
+            // The phase the launch clip (Headline/Body) starts at.
             internal double AnimPhase;
 
-            // Undeclared before; set at Combat/PedScript.21.cs:68, read at Combat/Program.cs:278 and 2
-            // more.
+            // The phase the launch clip is held at while charging up; Level 3 moves on to flight
+            // once the clip passes it.
             internal double AnimTime;
 
             // Each entity the flying character or its blast hits (RunCrashSequence, ApplyBlastDamage):
@@ -77,72 +71,63 @@ namespace Combat
                 PlayHitSound(position, blast ? TPunchHitSound.strong : TPunchHitSound.medium);
             }
 
-            // Undeclared before; set at Combat/PedScript.21.cs:26, read at Combat/PedScript.44.cs:245
-            // (a pickup of a free target is allowed).
+            // Whether a pickup of a free target is allowed.
             internal bool CanMove;
 
-            // Undeclared before; set at Combat/PedScript.21.cs:27, read at Combat/PedScript.44.cs:231
-            // (a gentle pickup is allowed).
+            // Whether a gentle pickup is allowed.
             internal bool CanAttack;
 
-            // Undeclared before; set at Combat/PedScript.21.cs:28, read at Combat/PedScript.44.cs:252
-            // (a pickup of a heavy target is allowed).
+            // Whether a pickup of a heavy target is allowed.
             internal bool CanGrab;
 
-            // Undeclared before; set and read at Combat/PedScript.21.cs:30.
             internal bool IsVisible;
 
-            // Undeclared before; set and read at Combat/PedScript.21.cs:31.
             internal double SpeedScale;
 
-            // Undeclared before; set and read at Combat/PedScript.21.cs:32.
             internal double DamageScale;
 
-            // Undeclared before; set and read at Combat/PedScript.21.cs:42.
             internal int HealthPoints;
 
-            // Undeclared before; set and read at Combat/PedScript.21.cs:43.
             internal bool CanRun;
 
-            // Undeclared before; set and read at Combat/PedScript.21.cs:60.
             internal double TimeScale;
 
-            // Undeclared before; set and read at Combat/PedScript.21.cs:110.
             internal System.Collections.Generic.List<Combat.PedScript.PedState.HazardSnapshot> hazards;
 
-            // Undeclared before; set and read at Combat/PedScript.21.cs:123.
+            // The DashTracker part, one of the attack parts.
             internal Combat.PedScript.PedState.DashTracker FourthPart;
 
-            // Undeclared before; set and read at Combat/PedScript.21.cs:141.
             internal System.Collections.Generic.List<Combat.PedScript.PedState.TaskBase> QueuedParts;
 
-            // Undeclared before; set at Combat/PedScript.21.cs:150, read at Combat/PedScript.54.cs:75.
+            // The script that created this character, set once all the parts exist.
             internal Combat.PedScript Owner;
 
-            // Undeclared before; set and read at Combat/PedScript.26.cs:159 and 1 more.
+            // When RefreshProximity last took the distances to the anchor; UpdateState ignores
+            // presses within 500 ms of it.
             internal System.DateTime bar;
 
-            // Undeclared before; the play-rate factor of the attack clips, set at
-            // Combat/PedScript.21.cs:115, read at Combat/PedScript.70.cs:141 and 32 more.
+            // The play-rate factor of the attack clips.
             internal double AnimSpeed;
 
-            // Nothing sets it; read at Combat/PedScript.23.cs:17
+            // Whether the collision pass (HandleVehicleImpact) runs; while it is false the pass
+            // does nothing.
             internal bool ImpactEnabled;
 
-            // Nothing sets it; read at Combat/PedScript.23.cs:136 and 1 more
+            // The force the collision pass gives a tracked ped, a quarter of it applied; 0 or less
+            // strikes none.
             internal double TrackedImpactForce;
 
-            // Nothing sets it; read at Combat/PedScript.23.cs:151 and 1 more
+            // The force the collision pass gives any other entity; 0 or less strikes none.
             internal double ImpactForce;
 
-            // Undeclared before; set and read at Combat/PedScript.23.cs:240 and 2 more.
+            // When the collision pass last pinned the character; for 500 ms after, it is pulled
+            // back to pinPosition.
             internal System.DateTime pinStart;
 
-            // Undeclared before; set and read at Combat/PedScript.23.cs:241 and 2 more.
+            // Where the character was pinned.
             internal GTA.Math.Vector3 pinPosition;
 
-            // Undeclared before; the blend-in factor of the attack clips, set at
-            // Combat/PedScript.21.cs:116, read at Combat/PedScript.70.cs:126 and 10 more.
+            // The blend-in factor of the attack clips.
             internal double BlendSpeed;
 
             // The punch-hit sound of that strength, from the character itself.
@@ -166,16 +151,16 @@ namespace Combat
                 Engine.NativeCalls.ShowFloatingText(string.Concat((string)GetSessionValue(), (string)LookupValue(46076), (string)IntToString((int)sound), (string)LookupValue(38884)), at, false, 1d, 55d, false, false, 0d);
             }
 
-            // Undeclared before; set and read at Combat/PedScript.59.cs:313.
+            // Set once AttackContext is in one of its stages 30 to 34; nothing clears it.
             internal bool axw;
 
             // Each tick, after the parts (UpdateSegments): the steps of the powers that run every
             // frame and that nothing else calls: the grab controller, the prop pickup, the vehicle
             // break-in, the grab-and-launch routine, flight (its poses, the hyper mode, the launch
-            // and impact routine, the powered look that flight turns on) and the vision marks. The player also starts each idle attack
-            // part whose key (ProcessPressedKeys) is down on the aimed target, as UpdateFollowLogic
-            // starts its attack, but for ChaseBehavior, which has no per-frame step; and he breaks
-            // into the vehicle he tries to enter as his settings say.
+            // and impact routine, the powered look that flight turns on) and the vision marks. The
+            // player also starts each idle attack part whose key (ProcessPressedKeys) is down on the
+            // aimed target, as UpdateFollowLogic starts its attack, but for ChaseBehavior, which has
+            // no per-frame step; and he breaks into the vehicle he tries to enter as his settings say.
             private void UpdatePowers()
             {
                 ((App.Grabbing.AttachmentController)Handle).ApplyState();
@@ -207,7 +192,7 @@ namespace Combat
                 }
             }
 
-            // Same helper as Combat.PedScript.PedState.BlastEffectRoutine.SetVelocity (Combat/PedScript.64.cs:159); called at Combat/PedScript.46.cs:391.
+            // Sets the entity's velocity, as BlastEffectRoutine.SetVelocity does.
             internal static void SetVelocity(object entity, Vector3 velocity)
             {
                 ((Entity)entity).Velocity = velocity;

@@ -4,8 +4,8 @@ using GTA;
 using GTA.Math;
 using GTA.Native;
 
-// The members that the rest of src/Combat calls (part 4). The decompiled call sites name one helper
-// by many names; each group below keeps those names and shares one body.
+// The members that the rest of src/Combat calls (part 4). One helper often goes by several names;
+// each group below keeps those names and shares one body.
 namespace Engine
 {
     internal static partial class NativeCalls
@@ -326,7 +326,7 @@ namespace Engine
             if (p6 != 1d) SetAnimationSpeed(e, p1, p2, p6);
         }
 
-        // Ends the clips played on top of the main one (the blend value is kept from the call sites).
+        // Ends the clips played on top of the main one (the blend value is not used).
         internal static void StopAnimation(object p0, double p1) { Function.Call(Hash.CLEAR_PED_SECONDARY_TASK, Part4Support.EntityOf(p0)); }
 
         // Ends what the ped is doing, at once or as it can.
@@ -375,7 +375,7 @@ namespace Engine
 
         internal static void PlayPain(object p0, object p1) { Function.Call(Hash.PLAY_PAIN, Part4Support.EntityOf(p0), Convert.ToInt32(p1), 0, 0); }
 
-        // A game sound from the ped (the two values are kept from the call sites).
+        // A game sound from the ped (the two values are not used).
         internal static void PlayPainSound(Ped p0, object p1, double p2, double p3) { ApplyParameters(-1, p1, p0, null); }
 
         // Physical attachment: (entity, parent, bone 1, bone 2, offset 1, offset 2, rotation, fixed

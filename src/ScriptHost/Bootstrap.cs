@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 namespace ScriptHost
 {
     // Start hooks of the text hiding: the callers run them before they touch hidden texts or
-    // metadata. With no decoder in this build there is nothing to unpack, so the hooks are empty.
+    // metadata. There is nothing to unpack, so the hooks are empty.
     internal static class Bootstrap
     {
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -1,5 +1,4 @@
-// Members that src uses on Trainer.MenuScreen but that no file of it declared (notes: gaps.md,
-// part B): its constructors and the handling of a navigation key.
+// The menu's constructors and the handling of a navigation key.
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -237,7 +237,7 @@ namespace GTA.Native
         TASK_VEHICLE_TEMP_ACTION,
         SET_DRAW_ORIGIN,
 
-        // Natives for src/Combat's own parts (issue 7)
+        // Natives for src/Combat's own parts
         _WORLD3D_TO_SCREEN2D,
 
         // Natives for the jobs

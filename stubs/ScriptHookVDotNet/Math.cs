@@ -27,7 +27,6 @@ namespace GTA.Math
         public static Vector3 RelativeTop => new Vector3(0f, 0f, 1f);
         public static Vector3 RelativeBottom => new Vector3(0f, 0f, -1f);
 
-        // double, as the mod's call sites use it (see the surface note).
         public float Length() => (float)System.Math.Sqrt(X * X + Y * Y + Z * Z);
         public float LengthSquared() => X * X + Y * Y + Z * Z;
 

@@ -1,5 +1,5 @@
-// Stand-in for the game's script API (not the real one): native handlers that the powers need
-// (issue 12). See Native.cs for the mechanism.
+// Stand-in for the game's script API (not the real one): native handlers that the powers need.
+// See Native.cs for the mechanism.
 namespace GTA.Native
 {
     internal static partial class StandInNatives

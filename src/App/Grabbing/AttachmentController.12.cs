@@ -1,5 +1,3 @@
-// Members that src uses on App.Grabbing.AttachmentController but that no file of it declared (notes: gaps.md, part B).
-// An "Undeclared before" field is one the code sets and reads.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -54,13 +52,15 @@ namespace App.Grabbing
             IsReversed = true;
         }
 
-        // Nothing sets it, so small vehicles take the general profile in ApplyVehicleProfile.
+        // Whether ApplyVehicleProfile gives small targets their own profile; while it is false
+        // they take the general one.
         internal bool ids;
 
-        // Undeclared before; set and read at App/Grabbing/AttachmentController.2.cs:178 and 15 more.
+        // The stage of the strike that ApplyPlacement starts: 0 idle, then 1 to 5 as
+        // UpdateHitState plays it; while it is above 0 RunBehaviorLoop skips its ticks.
         internal int idx;
 
-        // Undeclared before; set and read at App/Grabbing/AttachmentController.2.cs:269 and 1 more.
+        // The distance factor ApplyPlacement was given; it scales the push of the released target.
         internal double ico;
 
         internal bool CanGrabMore(bool p0) { return ((GrabController)Config).CanGrabMore(p0); }

@@ -1,5 +1,3 @@
-// Members that src uses on App.Grabbing.AttachmentController.AttachmentHandler but that no file of it declared (notes: gaps.md, part B).
-// An "Undeclared before" field is one the code sets and reads.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -20,7 +18,8 @@ namespace App.Grabbing
     {
         partial class AttachmentHandler
         {
-            // Undeclared before; set and read at App/Grabbing/AttachmentController.9.cs:21 and 4 more.
+            // The stage of the grab Tick plays: 0 none, 1 pulls the target in, 2 animates and
+            // attaches, 10 only releases. Only Tick moves it (from 1 to 2), so it stays 0.
             internal int img;
         }
     }

@@ -1,5 +1,3 @@
-// Members that src uses on App.Grabbing.AttachmentController.GrabController but that no file of it declared (notes: gaps.md, part B).
-// An "Undeclared before" field is one the code sets and reads.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -20,10 +18,11 @@ namespace App.Grabbing
     {
         partial class GrabController
         {
-            // Undeclared before; set and read at App/Grabbing/AttachmentController.10.cs:184 and 22 more.
+            // The target ped's hold animation for the current grab anim; TryStartHoldAnim makes it
+            // and SetAnimWeight stops it.
             internal Engine.NativeCalls.PedAssigner holdAnim;
 
-            // Undeclared before; set and read at App/Grabbing/AttachmentController.11.cs:57 and 2 more.
+            // An animation on the target ped that RunGrabSequence stops and clears.
             internal Engine.NativeCalls.PedAssigner inv;
         }
     }
