@@ -357,6 +357,11 @@ namespace Combat
 			public void Update()
 			{
 				PedState agent = (PedState)Agent;
+				// A character whose ped is dead does nothing more.
+				if ( IsEntityDead( agent.Target ) )
+				{
+					return;
+				}
 				agent.UpdateSegments();
 				SetHeroFlag( agent.Filter, false );
 				object target = ((App.MediaPlayer.Squad.Combatant)agent.Filter).SelectTarget( false );

@@ -355,7 +355,7 @@ namespace Combat {
 
             [System.Runtime.CompilerServices.MethodImpl(
                  System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static void SetHeroActive(object state, bool value) => ((PedState)state).ProcessAttacks(value);
+            internal static void SetHeroActive(object state, bool value) => ((PedState)state).boa(value);
 
             /// <summary>
             /// The target must be a Ped; duration is passed straight through to FightAgainst.

@@ -71,6 +71,21 @@ namespace Combat
                 PlayHitSound(position, blast ? TPunchHitSound.strong : TPunchHitSound.medium);
             }
 
+            // Arms the chosen special attack: the first call sets IsActive2, stamps LastUpdate5,
+            // from which ComputeRatio measures the charge, and takes the part of the attack's slot
+            // as DefaultAction; later calls change nothing until ProcessAttacks releases it. The
+            // argument is not read.
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public void boa(bool value)
+            {
+                if (!IsActive2)
+                {
+                    IsActive2 = true;
+                    LastUpdate5 = DateAndTime.Now;
+                    DefaultAction = FindHandler((PedScript.TSpecialAttack)SpecialAttack);
+                }
+            }
+
             // Whether a pickup of a free target is allowed.
             internal bool CanMove;
 

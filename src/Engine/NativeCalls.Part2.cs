@@ -171,7 +171,8 @@ namespace Engine
         // The two peds dislike or hate each other (relationship 4 or 5).
         internal static bool epw(object p0, object p1)
         {
-            return Function.Call<int>(Hash.GET_RELATIONSHIP_BETWEEN_PEDS, (Ped)p0, (Ped)p1) >= 4;
+            int relationship = Function.Call<int>(Hash.GET_RELATIONSHIP_BETWEEN_PEDS, (Ped)p0, (Ped)p1);
+            return relationship == 4 || relationship == 5;
         }
 
         // Something of the kinds p2 lies within p1 units below the entity (p3: the probe's

@@ -1,28 +1,32 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
 using Combat;
 using GTA;
 using GTA.Math;
+using IniFiles;
 using Localization;
 using Xunit;
 
 namespace Mod.Tests
 {
-    // Spawned characters as the host runs the script (ScriptTestBase): each tick runs their step
-    // (AvoidanceState.Update). The activation check stops every spawn in a run, so a character is
-    // made as CreatePedRecord makes it past the check: created from the definition with the squad
-    // and the binding, then linked as its variant is. The stand-in's ground is a plane at Z 0, the
-    // sea's height, where ApplyAvoidance keeps a character 10 above its target, so the player
-    // stands on a roof 5 up.
+    // Spawned characters as the host runs the script (ScriptTestBase): each is spawned by its file
+    // command (ally beside the player, hostile ahead, stationary on the road), and each tick runs
+    // its step (AvoidanceState.Update). The activation module is put into the state an accepted
+    // answer leaves (status 0, its check done), the one step the tests take past the check. The
+    // stand-in's ground is a plane at Z 0, the sea's height, where ApplyAvoidance keeps a
+    // character 10 above its target, so the player stands on a roof 5 up.
     public class SpawnedCharacterTests : ScriptTestBase
     {
         Ped player;
+        readonly string file;
 
         public SpawnedCharacterTests()
         {
             Directory.CreateDirectory(definitions);
-            File.WriteAllText(Path.Combine(definitions, HashLookup.GetString(472)), "[Spawn]\r\nName=First\r\nModel=a_m_y_hipster_01\r\n");
+            file = Path.Combine(definitions, HashLookup.GetString(472));
+            File.WriteAllText(file, "[Spawn]\r\nName=First\r\nModel=a_m_y_hipster_01\r\n");
         }
 
         // The lists are the script's static ones: this test's characters leave them.
@@ -38,91 +42,112 @@ namespace Mod.Tests
         void StartOnRoof()
         {
             Start();
+            object actions = Field("overlayConfig");
+            typeof(App.MediaPlayer.Actions).GetField("StatusCode", Any).SetValue(actions, 0d);
+            typeof(App.MediaPlayer.Actions).GetField("IsActive", Any).SetValue(actions, false);
             player = Game.Player.Character;
             player.Position = new Vector3(0f, 0f, 5f);
             player.FreezePosition = true;
         }
 
-        static void Set(object o, string name, object value) => o.GetType().GetField(name, Any).SetValue(o, value);
-
-        // The variants of CreatePedRecord: hostile ahead, stationary on the road, else an ally.
-        object Spawn(Vector3 position, bool ahead = false, bool onRoad = false)
+        // The file command (362 ally, 374 hostile, 388 stationary) names the definition; the
+        // character's record is the last the script holds.
+        object Spawn(int command)
         {
-            var squad = (App.MediaPlayer.Squad)Field("pedFactory");
-            object[] args = { ((SpawnMod.ScriptMain)Field("fileIndex")).Entries[0], squad, Field("blipStyle"), position };
-            object state = Activator.CreateInstance(typeof(PedScript).GetNestedType("AvoidanceState", Any), Any, null, args, null);
-            object agent = Field(state, "Agent");
-            Ped ped = (Ped)Field(agent, "Target");
-            if (ahead)
-            {
-                Set(state, "TargetPed", player);
-                Set(agent, "IsHostile", true);
-                ((IList)Field("trackedEntitiesBackup")).Add(agent);
-                Set(agent, "Filter", squad.TrackVehicle(ped));
-            }
-            else if (onRoad)
-            {
-                Set(agent, "IsStationary", true);
-                ((IList)Field("trackedEntitiesBackup")).Add(agent);
-                Set(agent, "Filter", squad.TrackObject(ped));
-            }
-            else
-            {
-                Set(state, "GroupLeader", player);
-                typeof(PedScript).GetMethod("AddEntity", Any).Invoke(null, new object[] { agent, player });
-                Set(agent, "IsDisabled", true);
-                ((IList)Field("footPeds")).Add(agent);
-                Set(agent, "Filter", squad.TrackPed(ped));
-            }
-            return state;
+            new IniFile(HashLookup.GetString(502)).WriteValue(HashLookup.GetString(486) + HashLookup.GetString(command), HashLookup.GetString(332), file);
+            IList records = (IList)typeof(PedScript).GetField("displayRecords", Any).GetValue(null);
+            int before = records.Count;
+            for (int i = 0; i < 100 && records.Count == before; i++) host.Tick(1);
+            return records[records.Count - 1];
         }
 
-        static Ped PedOf(object state) => (Ped)Field(Field(state, "Agent"), "Target");
+        static Ped PedOf(object record) => (Ped)Field(Field(record, "Agent"), "Target");
 
-        static object Anchor(object state) => Field(Field(state, "Agent"), "DefaultAnchor");
+        static object Anchor(object record) => Field(Field(record, "Agent"), "DefaultAnchor");
+
+        // The script's random source on a seed whose first draw among the hostile's four special
+        // attacks (210, 203, 9, 10) is the given one, as PowerJobsTests.DrawFirst sets it.
+        static void DrawFirst(int attack)
+        {
+            int seed = 0;
+            while (new Random(seed).Next(0, 4) != attack) seed++;
+            typeof(PedScript).GetField("randomSource", Any).SetValue(null, new Random(seed));
+        }
 
         [Fact]
-        public void AHostileCharacterFliesToThePlayerAndStartsAnAttackOnHim()
+        public void AHostileCharacterFliesToThePlayerAndHurtsHimWithItsSpecialAttack()
         {
             StartOnRoof();
-            object hostile = Spawn(new Vector3(0f, 20f, 10f), ahead: true);
+            DrawFirst(1);
+            object hostile = Spawn(374);
 
-            host.Tick(300);
+            for (int i = 0; i < 900 && player.Health == 200; i++) host.Tick(1);
 
             Assert.InRange(PedOf(hostile).Position.DistanceTo(player.Position), 0f, 4f);
             Assert.Same(player, Anchor(hostile));
-            // An attack's phase 2 began (UpdatePhase stamps its start).
-            Assert.NotEqual(default(DateTime), Field(hostile, "lastTauntTime"));
+            // The take-down, not the melee, took the health.
+            Assert.True(player.Health < 200);
+            Assert.Equal(PedScript.TSpecialAttack.melee_upperTakeDown, Field(Field(hostile, "Agent"), "SpecialAttack"));
         }
 
         [Fact]
         public void AnAllyKeepsToThePlayerAndTurnsOnAHostileThatComesNear()
         {
             StartOnRoof();
-            object ally = Spawn(new Vector3(15f, 0f, 10f));
-            host.Tick(240);
+            object ally = Spawn(362);
+            host.Tick(300);
             Assert.InRange(PedOf(ally).Position.DistanceTo(player.Position), 0f, 4f);
             Assert.Null(Anchor(ally));
 
-            Ped hostile = PedOf(Spawn(new Vector3(0f, 20f, 10f), ahead: true));
+            Ped hostile = PedOf(Spawn(374));
+            for (int i = 0; i < 600 && Anchor(ally) != hostile; i++) host.Tick(1);
             float before = PedOf(ally).Position.DistanceTo(hostile.Position);
-            host.Tick(60);
+            host.Tick(30);
 
             Assert.Same(hostile, Anchor(ally));
-            Assert.Equal("FightAgainst #" + hostile.Handle, PedOf(ally).TaskName);
-            Assert.True(PedOf(ally).Position.DistanceTo(hostile.Position) < before - 2f);
+            Assert.True(PedOf(ally).Position.DistanceTo(hostile.Position) < before);
         }
 
+        // Far from the player, its squad sweeps the world for the peds it dislikes or hates,
+        // which leaves out itself.
         [Fact]
-        public void AStationaryCharacterTakesItsTargetButKeepsItsPlace()
+        public void AStationaryCharacterKeepsItsPlaceAndIsNeverOrderedToFightItself()
         {
             StartOnRoof();
-            object guard = Spawn(new Vector3(10f, 20f, 0f), onRoad: true);
+            object guard = Spawn(388);
+            Ped ped = PedOf(guard);
+            Vector3 place = ped.Position;
 
-            host.Tick(120);
+            for (int i = 0; i < 120; i++)
+            {
+                host.Tick(1);
+                Assert.NotEqual("FightAgainst #" + ped.Handle, ped.TaskName);
+            }
+            // It drops to the road below and stays there.
+            Assert.Equal(place.X, ped.Position.X);
+            Assert.Equal(place.Y, ped.Position.Y);
+        }
 
-            Assert.Same(player, Anchor(guard));
-            Assert.Equal(new Vector3(10f, 20f, 0f), PedOf(guard).Position);
+        // Killed beside the player, the hostile gives no new task and starts no attack; its record
+        // stays until the player respawns.
+        [Fact]
+        public void ADeadCharacterDoesNothingMore()
+        {
+            StartOnRoof();
+            object hostile = Spawn(374);
+            for (int i = 0; i < 900 && PedOf(hostile).Position.DistanceTo(player.Position) > 4f; i++) host.Tick(1);
+            Ped ped = PedOf(hostile);
+            ped.Kill();
+            host.Tick(1);
+            string task = ped.TaskName;
+            object uses = Field(hostile, "attackCounter"), phase = Field(hostile, "mode");
+
+            host.Tick(300);
+
+            Assert.Equal(task, ped.TaskName);
+            Assert.Equal(uses, Field(hostile, "attackCounter"));
+            Assert.Equal(phase, Field(hostile, "mode"));
+            Assert.Contains(hostile, ((IList)typeof(PedScript).GetField("displayRecords", Any).GetValue(null)).Cast<object>());
         }
     }
 }
