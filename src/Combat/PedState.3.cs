@@ -159,8 +159,9 @@ namespace Combat
             // break-in, the grab-and-launch routine, flight (its poses, the hyper mode, the launch
             // and impact routine, the powered look that flight turns on) and the vision marks. The
             // player also starts each idle attack part whose key (ProcessPressedKeys) is down on the
-            // aimed target, as UpdateFollowLogic starts its attack, but for ChaseBehavior, which has
-            // no per-frame step; and he breaks into the vehicle he tries to enter as his settings say.
+            // aimed target, as UpdateFollowLogic starts its attack (with no valid target in reach
+            // none starts), but for ChaseBehavior, which has no per-frame step; and he breaks into
+            // the vehicle he tries to enter as his settings say.
             private void UpdatePowers()
             {
                 ((App.Grabbing.AttachmentController)Handle).ApplyState();
@@ -178,7 +179,7 @@ namespace Combat
                 }
                 foreach (TaskBase part in Candidates2)
                 {
-                    if (IsHandlerReady(part) && !part.HasPain() && HasSlotItem(Context, part.slot) && !(part is ChaseBehavior))
+                    if (IsHandlerReady(part) && !part.HasPain() && HasSlotItem(Context, part.slot) && !(part is ChaseBehavior) && IsValidEntity(DefaultAnchor))
                     {
                         Entity target = (Entity)DefaultAnchor;
                         part.ResolveTarget(ref target, Direction4, true);

@@ -29,7 +29,7 @@ namespace Mod.Tests
             // The attacks' keys, in the binding's section of the character's settings file (the
             // mod's own, which the player's state uses).
             Directory.CreateDirectory(NativeCalls.GetScriptName());
-            File.WriteAllText(NativeCalls.GetScriptName() + NativeCalls.eds() + HashLookup.kgy(42574), "[]\r\n203=L\r\n210=K\r\n10=H\r\n");
+            File.WriteAllText(NativeCalls.GetScriptName() + NativeCalls.eds() + HashLookup.kgy(42574), "[]\r\n203=L\r\n210=K\r\n212=J\r\n213=U\r\n10=H\r\n");
         }
 
         object State => Field(script, "activeGrab");
@@ -104,6 +104,28 @@ namespace Mod.Tests
             host.Tick(2);
             Assert.Equal(0, Stage("NinthPart"));
             Assert.DoesNotContain("exception", output.ToString());
+        }
+
+        [Fact]
+        public void TheStandingGroundPunchesKeysWithNobodyInReachLeaveTheTickRunning()
+        {
+            StartPowered();
+            // The player steps aside, with nobody ahead of him in reach.
+            player.Position = new Vector3(-20f, 0f, 0f);
+            host.Tick(10);
+            Press(Keys.J);
+            host.Tick(10);
+            Press(Keys.U);
+            host.Tick(10);
+            Assert.DoesNotContain("exception", output.ToString());
+
+            // Back by the ped, a take-down takes it down.
+            player.Position = Vector3.Zero;
+            host.Tick(10);
+            Press(Keys.L);
+            host.Tick(40);
+            Assert.True(near.Health < 200);
+            Assert.True(near.Velocity.Y > 1f);
         }
 
         [Fact]
