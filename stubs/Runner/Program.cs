@@ -170,7 +170,7 @@ namespace Runner
                 if (p.LookTask != null) sb.Append(" look=" + p.LookTask);
                 if (p.CurrentVehicle != null) sb.Append($" in=#{p.CurrentVehicle.Handle}:{p.SeatIndex}");
                 if (p.Weapons.Current.Hash != WeaponHash.Unarmed) sb.Append(" weapon=" + p.Weapons.Current.Hash);
-                if (p.AnimDict != null) sb.Append($" anim={p.AnimDict}/{p.AnimName}@{p.AnimCurrentTime:0.00}{(p.IsPlayingAnim ? "" : " (ended)")}");
+                foreach (var c in p.Clips) sb.Append($" anim={c.Dict}/{c.Name}@{c.CurrentTime:0.00}{(c.IsPlaying ? "" : " (ended)")}");
             }
             if (e is Vehicle v && v.DamageLog.Count > 0) sb.Append(" damage=[" + string.Join("; ", v.DamageLog) + "]");
             if (e.AttachedTo != null) sb.Append($" attached-to=#{e.AttachedTo.Handle}");

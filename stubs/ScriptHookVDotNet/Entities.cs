@@ -359,12 +359,13 @@ namespace GTA
         public Tasks Task { get; }
         public WeaponCollection Weapons { get; }
         /// <summary>Stand-in: the last task given ("WanderAround", "FleeFrom 1.0,2.0,0.0", "FightAgainst #12"), or null.
-        /// A new task ends a go-to.</summary>
-        public string TaskName { get => taskName; set { taskName = value; goToTarget = null; } }
+        /// A new task ends a go-to or run-to.</summary>
+        public string TaskName { get => taskName; set { taskName = value; goToTarget = null; goToPoint = null; } }
         string taskName;
 
-        // ---- go-to (TASK_GO_TO_ENTITY) ----
+        // ---- go-to (TASK_GO_TO_ENTITY) and run-to (Tasks.RunTo) ----
         Entity goToTarget;
+        Vector3? goToPoint;
         float goToDistance, goToSpeed;
         Vector3 walkVelocity;
         internal void GoTo(Entity target, float distance, float speed)
@@ -372,12 +373,19 @@ namespace GTA
             TaskName = "GoToEntity #" + target?.Handle;
             goToTarget = target; goToDistance = distance; goToSpeed = speed;
         }
+        /// <summary>A run-to walks as a go-to does, toward the point, at the move rate the API gives
+        /// the task (4), until within 0.5 of it.</summary>
+        internal void RunTo(Vector3 position, string task)
+        {
+            TaskName = task;
+            goToPoint = position; goToDistance = 0.5f; goToSpeed = 4f;
+        }
         /// <summary>Each frame of a go-to, a living ped on its feet walks at the task's speed toward
         /// the target, turned to it. Once within the task's distance, or when the walk ends
         /// otherwise, it stands, unless something else has moved it since.</summary>
         internal void Walk()
         {
-            Vector3 to = goToTarget != null && goToTarget.Exists() ? goToTarget.Position - Position : Vector3.Zero;
+            Vector3 to = goToTarget != null && goToTarget.Exists() ? goToTarget.Position - Position : goToPoint.HasValue ? goToPoint.Value - Position : Vector3.Zero;
             to.Z = 0f;
             float d = to.Length();
             bool walks = d > goToDistance && IsAlive && !ragdoll && !IsInAir;
@@ -445,40 +453,22 @@ namespace GTA
         public void Resurrect() { Health = MaxHealth; StopRagdoll(); }
 
         // ---- animation (TASK_PLAY_ANIM) ----
-        public string AnimDict { get; internal set; }
-        public string AnimName { get; internal set; }
-        public int AnimStartTime { get; internal set; }
-        /// <summary>Stand-in: the phase at AnimStartTime and the rate since then (SET_ENTITY_ANIM_SPEED).</summary>
-        public float AnimStartPhase { get; internal set; }
-        public float AnimRate { get; internal set; } = 1f;
-        public int AnimDuration { get; internal set; } = 1000;
-        public bool AnimLooped { get; internal set; }
-        /// <summary>Stays on its last frame when done (anim flag 2), so it still counts as playing.</summary>
-        public bool AnimHoldLastFrame { get; internal set; }
-        /// <summary>Stand-in: starts an anim as TASK_PLAY_ANIM does (flags: 1 = loop, 2 = hold the last frame).</summary>
+        /// <summary>Stand-in: the clips the ped plays, in the order they were started; each runs and
+        /// ends on its own. A clip started again starts over.</summary>
+        public List<Clip> Clips { get; } = new List<Clip>();
+        /// <summary>Stand-in: the clip of that dictionary and name, or null.</summary>
+        public Clip GetClip(string dict, string name) => Clips.Find(c => c.Dict == dict && c.Name == name);
+        /// <summary>Stand-in: the dictionary and name of the clip started last, or null.</summary>
+        public string AnimDict => Clips.Count > 0 ? Clips[Clips.Count - 1].Dict : null;
+        public string AnimName => Clips.Count > 0 ? Clips[Clips.Count - 1].Name : null;
+        /// <summary>Stand-in: starts a clip as TASK_PLAY_ANIM does (flags: 1 = loop, 2 = hold the last frame).</summary>
         public void PlayAnim(string dict, string name, int durationMs = -1, int flags = 0, float startPhase = 0f)
         {
-            AnimDict = dict; AnimName = name; AnimStartTime = Game.GameTime; AnimStartPhase = startPhase; AnimRate = 1f;
-            AnimDuration = durationMs > 0 ? durationMs : 1000;
-            AnimLooped = (flags & 1) != 0; AnimHoldLastFrame = (flags & 2) != 0;
+            StopAnim(dict, name);
+            Clips.Add(new Clip(dict, name, durationMs, flags, startPhase));
         }
-        /// <summary>Playing: looped, holding its last frame, or not yet at its end.</summary>
-        public bool IsPlayingAnim => AnimDict != null && (AnimLooped || AnimHoldLastFrame || AnimCurrentTime < 1f);
-        public void StopAnim() { AnimDict = AnimName = null; }
-        /// <summary>Stand-in: goes on from the given phase (SET_ENTITY_ANIM_CURRENT_TIME).</summary>
-        public void SetAnimTime(float phase) { AnimStartPhase = phase; AnimStartTime = Game.GameTime; }
-        /// <summary>Stand-in: goes on from the current phase at the given rate (negative runs backward).</summary>
-        public void SetAnimRate(float rate) { AnimStartPhase = AnimCurrentTime; AnimStartTime = Game.GameTime; AnimRate = rate; }
-        /// <summary>0..1 over the duration (1 s unless given), from the game timer.</summary>
-        public float AnimCurrentTime
-        {
-            get
-            {
-                if (AnimDict == null) return 0f;
-                float t = AnimStartPhase + (Game.GameTime - AnimStartTime) * AnimRate / AnimDuration;
-                return AnimLooped ? t % 1f : System.Math.Min(1f, System.Math.Max(0f, t));
-            }
-        }
+        public void StopAnim() { Clips.Clear(); }
+        public void StopAnim(string dict, string name) { Clips.RemoveAll(c => c.Dict == dict && c.Name == name); }
 
         // ---- bones ----
         public Vector3 GetBoneCoord(Bone bone) => GetBoneCoordById((int)bone);
@@ -539,6 +529,42 @@ namespace GTA
         protected override void OnDelete() { LeaveVehicleNow(false); }
     }
 
+    /// <summary>Stand-in: a clip a ped plays (TASK_PLAY_ANIM), timed by the game timer.</summary>
+    public sealed class Clip
+    {
+        internal Clip(string dict, string name, int durationMs, int flags, float startPhase)
+        {
+            Dict = dict; Name = name; StartTime = Game.GameTime; StartPhase = startPhase;
+            Duration = durationMs > 0 ? durationMs : 1000;
+            Looped = (flags & 1) != 0; HoldLastFrame = (flags & 2) != 0;
+        }
+        public string Dict { get; }
+        public string Name { get; }
+        public int StartTime { get; private set; }
+        /// <summary>The phase at StartTime and the rate since then (SET_ENTITY_ANIM_SPEED).</summary>
+        public float StartPhase { get; private set; }
+        public float Rate { get; private set; } = 1f;
+        public int Duration { get; }
+        public bool Looped { get; }
+        /// <summary>Stays on its last frame when done (anim flag 2), so it still counts as playing.</summary>
+        public bool HoldLastFrame { get; }
+        /// <summary>Playing: looped, holding its last frame, or not yet at its end.</summary>
+        public bool IsPlaying => Looped || HoldLastFrame || CurrentTime < 1f;
+        /// <summary>Goes on from the given phase (SET_ENTITY_ANIM_CURRENT_TIME).</summary>
+        public void SetTime(float phase) { StartPhase = phase; StartTime = Game.GameTime; }
+        /// <summary>Goes on from the current phase at the given rate (negative runs backward).</summary>
+        public void SetRate(float rate) { StartPhase = CurrentTime; StartTime = Game.GameTime; Rate = rate; }
+        /// <summary>0..1 over the duration (1 s unless given), from the game timer.</summary>
+        public float CurrentTime
+        {
+            get
+            {
+                float t = StartPhase + (Game.GameTime - StartTime) * Rate / Duration;
+                return Looped ? t % 1f : System.Math.Min(1f, System.Math.Max(0f, t));
+            }
+        }
+    }
+
     /// <summary>Ped tasks: the stand-in records the last task as a string on the ped (Ped.TaskName).</summary>
     public sealed class Tasks
     {
@@ -554,7 +580,7 @@ namespace GTA
         public void ClearAllImmediately() { Set(null); ped.LookTask = null; ped.StopAnim(); ped.StopRagdoll(); }
         public void ClearSecondary() { ped.LookTask = null; ped.StopAnim(); }
         public void ClearLookAt() { ped.LookTask = null; }
-        public void ClearAnimation(string animDict, string animName) { if (ped.AnimDict == animDict && ped.AnimName == animName) ped.StopAnim(); }
+        public void ClearAnimation(string animDict, string animName) { ped.StopAnim(animDict, animName); }
         public void Cower(int duration) => Set("Cower");
         public void FightAgainst(Ped target) => FightAgainst(target, -1);
         public void FightAgainst(Ped target, int duration) => Set("FightAgainst #" + target?.Handle);
@@ -572,7 +598,7 @@ namespace GTA
         public void LookAt(Vector3 position, int duration = -1) { ped.LookTask = "LookAt " + V(position); }
         public void LookAt(Entity target, int duration = -1) { ped.LookTask = "LookAt #" + target?.Handle; }
         public void RunTo(Vector3 position) => RunTo(position, false, -1);
-        public void RunTo(Vector3 position, bool ignorePaths, int timeout = -1) => Set("RunTo " + V(position));
+        public void RunTo(Vector3 position, bool ignorePaths, int timeout = -1) => ped.RunTo(position, "RunTo " + V(position));
         public void ShootAt(Vector3 position, int duration = -1) => Set("ShootAt " + V(position));
         public void ShootAt(Ped target, int duration = -1) => Set("ShootAt #" + target?.Handle);
         public void TurnTo(Vector3 position, int duration = -1) => Set("TurnTo " + V(position));

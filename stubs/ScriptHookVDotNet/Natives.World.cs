@@ -151,18 +151,19 @@ namespace GTA.Native
         static object AnimDictRequest(InputArgument[] a) => null;
         [Native(Hash.HAS_ANIM_DICT_LOADED)] static object AnimDictLoaded(InputArgument[] a) => true;
         /// <summary>Flags 1 = loop, 2 = hold the last frame. Without a duration the anim is taken to last 1 s.
-        /// The rate argument (a[7]) is the phase the anim starts at, as in the game.</summary>
+        /// It plays beside the ped's other clips, each ending on its own. The rate argument (a[7]) is
+        /// the phase the anim starts at, as in the game.</summary>
         [Native(Hash.TASK_PLAY_ANIM)]
         static object TaskPlayAnim(InputArgument[] a) { P(a, 0)?.PlayAnim(S(a, 1), S(a, 2), I(a, 5), I(a, 6), F(a, 7)); return null; }
-        static bool Playing(Ped p, InputArgument[] a) => p != null && p.AnimDict != null && p.AnimDict == S(a, 1) && p.AnimName == S(a, 2);
+        static Clip Playing(Ped p, InputArgument[] a) => p?.GetClip(S(a, 1), S(a, 2));
         [Native(Hash.IS_ENTITY_PLAYING_ANIM)]
-        static object IsPlayingAnim(InputArgument[] a) { var p = P(a, 0); return Playing(p, a) && p.IsPlayingAnim; }
+        static object IsPlayingAnim(InputArgument[] a) => Playing(P(a, 0), a)?.IsPlaying ?? false;
         [Native(Hash.GET_ENTITY_ANIM_CURRENT_TIME)]
-        static object AnimCurrentTime(InputArgument[] a) { var p = P(a, 0); return Playing(p, a) ? p.AnimCurrentTime : 0f; }
+        static object AnimCurrentTime(InputArgument[] a) => Playing(P(a, 0), a)?.CurrentTime ?? 0f;
         [Native(Hash.SET_ENTITY_ANIM_CURRENT_TIME)]
-        static object SetAnimCurrentTime(InputArgument[] a) { var p = P(a, 0); if (Playing(p, a)) p.SetAnimTime(F(a, 3)); return null; }
+        static object SetAnimCurrentTime(InputArgument[] a) { Playing(P(a, 0), a)?.SetTime(F(a, 3)); return null; }
         [Native(Hash.STOP_ANIM_TASK)]
-        static object StopAnim(InputArgument[] a) { var p = P(a, 0); if (Playing(p, a)) p.StopAnim(); return null; }
+        static object StopAnim(InputArgument[] a) { P(a, 0)?.StopAnim(S(a, 1), S(a, 2)); return null; }
 
         // ---- models ----
         [Native(Hash.GET_HASH_KEY)] static object GetHashKey(InputArgument[] a) => Model.HashName(S(a, 0));

@@ -11,7 +11,7 @@ namespace GTA.Native
 
         /// <summary>(ped, dict, name, speed): the anim goes on from its current phase at that rate.</summary>
         [Native(Hash.SET_ENTITY_ANIM_SPEED)]
-        static object SetAnimSpeed(InputArgument[] a) { var p = P(a, 0); if (Playing(p, a)) p.SetAnimRate(F(a, 3)); return null; }
+        static object SetAnimSpeed(InputArgument[] a) { Playing(P(a, 0), a)?.SetRate(F(a, 3)); return null; }
 
         /// <summary>(entity, parent, bone1, bone2, pos1 xyz, pos2 xyz, rot xyz, ...): attached at parent's bone1 + pos1.</summary>
         [Native(Hash.ATTACH_ENTITY_TO_ENTITY_PHYSICALLY)]

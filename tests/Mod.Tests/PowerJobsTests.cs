@@ -129,6 +129,24 @@ namespace Mod.Tests
         }
 
         [Fact]
+        public void ATakeDownStartedInFlightRunsThroughItsStagesToItsEnd()
+        {
+            StartPowered();
+            // The ped stands further ahead, held in place, so that the throw leaves it in reach.
+            near.Position = new Vector3(0f, 5f, 0f);
+            near.FreezePosition = true;
+            Press(Keys.F);
+            host.Tick(30);
+
+            // The player runs up to it, throws it, seizes it again and slams it down: two hits of
+            // half his ComponentE (15) each; then the take-down ends.
+            Press(Keys.L);
+            host.Tick(200);
+            Assert.Equal(170, near.Health);
+            Assert.Equal(0, Stage("FinisherField"));
+        }
+
+        [Fact]
         public void AMeleeHitOnThePedInReachGoesOnToTheBite()
         {
             StartPowered();
