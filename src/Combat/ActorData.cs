@@ -57,9 +57,9 @@ namespace Combat
                 // step, as UpdateState's own step of 1.
                 MaxAltitude = 1d;
                 HipAngle = 1d;
-                // The values the code's comments give where they are used: the blast's HealthRatio
-                // 0.4, the threshold 0.5, the boost's Altitude 10, the thrust's target 20, the
-                // ragdoll limit 3 and the damages of the attacks.
+                // The blast's HealthRatio 0.4, the threshold (GetThresholdValue) 0.5, the boost's
+                // Altitude 10, the thrust's target 20, the ragdoll limit 3 and the damages of the
+                // attacks.
                 HealthRatio = 0.4;
                 PulseAmount = 0.5;
                 TremorAmount = 0.5;

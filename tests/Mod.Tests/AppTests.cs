@@ -102,18 +102,6 @@ namespace Mod.Tests
         }
 
         [Fact]
-        public void ASoundOfTheModRendersAndPlaysItsFileAtItsRate()
-        {
-            string file = NewClip();
-            Engine.NativeCalls.PlaySound(file, 0.83);
-
-            var graph = (FilterGraph)MediaPlayer.GetInstance().MediaControl;
-            Assert.Equal(Path.GetFullPath(file), graph.RenderedFile);
-            Assert.Equal(GraphState.Running, graph.State);
-            Assert.Equal(0.83, graph.Rate, 3);
-        }
-
-        [Fact]
         public void PlayerPausesSeeksAndChangesVolumeAndRate()
         {
             var player = new MediaPlayer();

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Combat;
 using Engine;
@@ -222,19 +223,43 @@ namespace Mod.Tests
             Assert.DoesNotContain(Frame.Shapes, shape => shape.StartsWith("spotlight"));
         }
 
+        // The hit's sound plays from the victim and is kept up each tick: its volume follows the
+        // distance to the camera, which moves with the player, and at its end its media player
+        // stops. (A missing file: see NativeCallsPart4Tests.AMissingSoundFileStaysSilent.)
         [Fact]
-        public void TheHeartRipOffTakesItsDamageTimesThePlayersFactorFromTheVictim()
+        public void TheHeartRipOffTakesItsDamageTimesThePlayersFactorFromTheVictimWithItsHitSound()
         {
-            // The player's settings (the mod's own file) bind the rip-off (9) to H and give his
-            // damage factor.
-            File.WriteAllText(NativeCalls.GetScriptName() + NativeCalls.eds() + HashLookup.kgy(42574),
-                "[]\r\n9=H\r\n[" + HashLookup.kgy(18108) + "]\r\nSpeedA=0.25\r\n");
-            StartPowered();
-            Press(Keys.H);
-            host.Tick(60);
-            // Its damage (TurnRate, 200) times the factor and the full blend.
-            Assert.Equal(150, near.Health);
-            Assert.Equal(200, far.Health);
+            // One second of sound for the stand-in's filter graph.
+            string sound = NativeCalls.eas() + HashLookup.kgy(71098);
+            File.WriteAllBytes(sound, new byte[16000]);
+            try
+            {
+                // The player's settings (the mod's own file) bind the rip-off (9) to H and give
+                // his damage factor.
+                File.WriteAllText(NativeCalls.GetScriptName() + NativeCalls.eds() + HashLookup.kgy(42574),
+                    "[]\r\n9=H\r\n[" + HashLookup.kgy(18108) + "]\r\nSpeedA=0.25\r\n");
+                StartPowered();
+                Press(Keys.H);
+                host.Tick(40);
+                // Its damage (TurnRate, 200) times the factor and the full blend.
+                Assert.Equal(150, near.Health);
+                Assert.Equal(200, far.Health);
+
+                // Full volume x (1 - 5.2 / 150), in the graph's units (the mod's -2000 to 0).
+                DirectShowLib.FilterGraph graph = DirectShowLib.FilterGraph.Rendered.Last(g => g.RenderedFile == Path.GetFullPath(sound));
+                Assert.Equal(-69, graph.Volume);
+                player.Position = new Vector3(0f, -100f, 0f);
+                host.Tick(2);
+                // Full volume x (1 - 105.2 / 150).
+                Assert.Equal(-1403, graph.Volume);
+                Assert.Equal(DirectShowLib.GraphState.Running, graph.State);
+                host.Tick(70);
+                Assert.Equal(DirectShowLib.GraphState.Stopped, graph.State);
+            }
+            finally
+            {
+                File.Delete(sound);
+            }
         }
 
         [Fact]
@@ -246,10 +271,14 @@ namespace Mod.Tests
             {
                 StartPowered();
                 Press(Keys.LMenu);
-                // The default mode's sound file, at its rate, through the media player.
+                // The default mode's sound file, rendered and playing at its rate, through the
+                // media player.
                 App.MediaPlayer media = App.MediaPlayer.instance;
+                var graph = (DirectShowLib.FilterGraph)media.MediaPosition;
                 Assert.Equal(sound, media.FileName);
-                Assert.Equal(0.93, ((DirectShowLib.FilterGraph)media.MediaPosition).Rate);
+                Assert.Equal(Path.GetFullPath(sound), graph.RenderedFile);
+                Assert.Equal(DirectShowLib.GraphState.Running, graph.State);
+                Assert.Equal(0.93, graph.Rate, 3);
             }
             finally
             {

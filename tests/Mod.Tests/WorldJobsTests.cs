@@ -213,41 +213,24 @@ namespace Mod.Tests
             foreach (string file in files) File.Delete(file);
         }
 
-        // Played from a ped as a bite's sound is, it is kept up each tick: its volume follows the
-        // distance to the camera, which moves with the player, and at its end its media player
-        // stops, with no other effect started. (A missing file: see
-        // NativeCallsPart4Tests.AMissingSoundFileStaysSilent.)
-        [Fact]
-        public void ASoundFromAPedFollowsThePlayersDistanceAndEndsWithItsFile()
-        {
-            string file = SoundFile(71098);
-            Start();
-            NativeCalls.PlaySound(file, NewPed(0f, 5f), false, 0.75, 150d, false, false, 0d);
-            FilterGraph sound = Players(file).Single();
-            // 0.75 x (1 - 9.1 / 150) of full volume, in the graph's units (the mod's -2000 to 0).
-            Assert.Equal(-591, sound.Volume);
-
-            Game.Player.Character.Position = new Vector3(0f, -100f, 0f);
-            host.Tick(2);
-            // 0.75 x (1 - 109 / 150).
-            Assert.Equal(-1590, sound.Volume);
-            Assert.Equal(GraphState.Running, sound.State);
-            host.Tick(70);
-            Assert.Equal(GraphState.Stopped, sound.State);
-        }
-
         // The first state the script builds (the powered player's, given behind the activation
-        // check as PowerJobsTests gives it) plays the notice, twice; the next one does not.
+        // check as PowerJobsTests gives it) plays the notice, twice; the next one (a dead ped
+        // near the player who rises, as in ConvertedPedTests) does not.
         [Fact]
         public void TheFirstStateOfTheScriptPlaysTheNotice()
         {
             string notice = SoundFile(866);
-            Start();
+            Start(On("isPaused4"));
             object script = host.Scripts[0];
-            System.Reflection.MethodInfo give = script.GetType().GetMethod("UpdatePedBehavior", Any);
-            give.Invoke(script, new object[] { null, Game.Player.Character, true });
-            give.Invoke(script, new object[] { null, NewPed(0f, 5f), true });
-            Assert.Equal(2, Players(notice).Length);
+            script.GetType().GetMethod("UpdatePedBehavior", Any).Invoke(script, new object[] { null, Game.Player.Character, true });
+            FilterGraph[] first = Players(notice);
+            Assert.Equal(2, first.Length);
+
+            Ped dead = NewPed(0f, -30f, true);
+            // It rises within a second; a notice it played would still be playing.
+            host.Tick(60);
+            Assert.True(dead.IsAlive);
+            Assert.Empty(Players(notice).Except(first));
         }
     }
 
