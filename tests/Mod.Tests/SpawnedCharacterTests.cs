@@ -21,6 +21,7 @@ namespace Mod.Tests
     {
         Ped player;
         readonly string file;
+        readonly float gravity = World.Gravity;
 
         public SpawnedCharacterTests()
         {
@@ -29,13 +30,15 @@ namespace Mod.Tests
             File.WriteAllText(file, "[Spawn]\r\nName=First\r\nModel=a_m_y_hipster_01\r\n");
         }
 
-        // The lists are the script's static ones: this test's characters leave them.
+        // The lists are the script's static ones: this test's characters leave them, and the
+        // stand-in's gravity is put back.
         public override void Dispose()
         {
             foreach (string list in new[] { "displayRecords", "trackedEntitiesBackup", "footPeds" })
             {
                 ((IList)typeof(PedScript).GetField(list, Any).GetValue(null)).Clear();
             }
+            World.Gravity = gravity;
             base.Dispose();
         }
 
@@ -65,20 +68,16 @@ namespace Mod.Tests
 
         static object Anchor(object record) => Field(Field(record, "Agent"), "DefaultAnchor");
 
-        // The script's random source on a seed whose first draw among the hostile's four special
-        // attacks (210, 203, 9, 10) is the given one, as PowerJobsTests.DrawFirst sets it.
-        static void DrawFirst(int attack)
-        {
-            int seed = 0;
-            while (new Random(seed).Next(0, 4) != attack) seed++;
-            typeof(PedScript).GetField("randomSource", Any).SetValue(null, new Random(seed));
-        }
-
+        // The stand-in has no roof: with its gravity off the hostile keeps to the player's height,
+        // as it would stand on the roof beside him.
         [Fact]
         public void AHostileCharacterFliesToThePlayerAndHurtsHimWithItsSpecialAttack()
         {
             StartOnRoof();
-            DrawFirst(1);
+            World.Gravity = 0f;
+            // The attack order's seed, set as PowerJobsTests.DrawFirst sets it: on seed 0 the
+            // hostile's first attack is the take-down.
+            typeof(PedScript).GetField("randomSource", Any).SetValue(null, new Random(0));
             object hostile = Spawn(374);
 
             for (int i = 0; i < 900 && player.Health == 200; i++) host.Tick(1);
@@ -87,7 +86,7 @@ namespace Mod.Tests
             Assert.Same(player, Anchor(hostile));
             // The take-down, not the melee, took the health.
             Assert.True(player.Health < 200);
-            Assert.Equal(PedScript.TSpecialAttack.melee_upperTakeDown, Field(Field(hostile, "Agent"), "SpecialAttack"));
+            Assert.Equal(PedScript.TSpecialAttack.melee_upperTakeDown, Field(Field(hostile, "Agent"), "specialAttack"));
         }
 
         [Fact]
