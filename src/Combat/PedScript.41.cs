@@ -66,9 +66,13 @@ namespace Combat
 				{
 					NativeCalls.StartCooldown(Target, 2.0);
 					// Started as UpdateFollowLogic starts a part: the standing ground punches begin in
-					// ResolveTarget and strike in ClearEntries, the other parts begin in ClearEntries.
+					// ResolveTarget, on a valid anchor only, and strike in ClearEntries; the other parts
+					// begin in ClearEntries.
 					global::GTA.Entity anchor = (global::GTA.Entity)DefaultAnchor;
-					((TaskBase)ActiveHandler).ResolveTarget(ref anchor, default(global::GTA.Math.Vector3), true);
+					if (IsValidEntity(DefaultAnchor))
+					{
+						((TaskBase)ActiveHandler).ResolveTarget(ref anchor, default(global::GTA.Math.Vector3), true);
+					}
 					((TaskBase)ActiveHandler).ClearEntries(anchor, default(global::GTA.Math.Vector3));
 				}
 			}

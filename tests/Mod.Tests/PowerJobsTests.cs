@@ -118,6 +118,10 @@ namespace Mod.Tests
             host.Tick(10);
             Press(Keys.U);
             host.Tick(10);
+            // The attack control, its random order drawing the standing ground punch (212) first.
+            DrawFirst(3);
+            Press(Keys.R);
+            host.Tick(10);
             Assert.DoesNotContain("exception", output.ToString());
 
             // Back by the ped, a take-down takes it down.
