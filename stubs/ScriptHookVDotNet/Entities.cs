@@ -382,8 +382,8 @@ namespace GTA
         }
         /// <summary>Each frame of a go-to, a living ped on its feet walks at the task's speed toward
         /// the target, turned to it. Once within the task's distance, or when the walk ends
-        /// otherwise, it stands, unless something else has moved it since.</summary>
-        internal void Walk()
+        /// otherwise, it stands, unless something else has moved it since. True while it walks.</summary>
+        internal bool Walk()
         {
             Vector3 to = goToTarget != null && goToTarget.Exists() ? goToTarget.Position - Position : goToPoint.HasValue ? goToPoint.Value - Position : Vector3.Zero;
             to.Z = 0f;
@@ -393,6 +393,7 @@ namespace GTA
             walkVelocity = walks ? to * (goToSpeed / d) : Vector3.Zero;
             if (walks) Heading = (float)(System.Math.Atan2(-to.X, to.Y) * 180d / System.Math.PI);
             if (walks || own) Velocity = new Vector3(walkVelocity.X, walkVelocity.Y, Velocity.Z);
+            return walks;
         }
         /// <summary>Stand-in: the secondary look-at task, or null.</summary>
         public string LookTask { get; set; }

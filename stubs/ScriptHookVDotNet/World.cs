@@ -34,8 +34,9 @@ namespace GTA
 
         /// <summary>Stand-in: gravity (m/s²) for unattached, unfrozen entities above the ground.</summary>
         public static float Gravity = 9.81f;
-        /// <summary>Stand-in: horizontal slow-down per second for entities on the ground (0 = none).</summary>
-        public static float GroundFriction = 0f;
+        /// <summary>Stand-in: horizontal slow-down per second for peds on the ground, but for one that walks
+        /// (0 = none); a ped thrown along the ground at 12 per second comes to rest within about 3 units.</summary>
+        public static float GroundFriction = 4f;
         /// <summary>Stand-in: number of frames stepped and simulated seconds (scaled by Game.TimeScale).</summary>
         public static int FrameCount { get; private set; }
         public static double SimulatedSeconds { get; private set; }
@@ -203,7 +204,7 @@ namespace GTA
                 if (e is Ped ped && ped.IsInVehicle()) continue;
                 if (e is Vehicle v && v.CruiseSpeed.HasValue) v.Velocity = v.ForwardVector * v.CruiseSpeed.Value;
                 if (e.FreezePosition) { e.Velocity = Vector3.Zero; continue; }
-                (e as Ped)?.Walk();
+                bool slows = e is Ped walker && !walker.Walk();
                 var vel = e.Velocity;
                 if (e.Position.Z > 0f || vel.Z > 0f) vel.Z -= Gravity * dt;
                 var pos = e.Position + vel * dt;
@@ -211,7 +212,7 @@ namespace GTA
                 {
                     pos.Z = 0f;
                     if (vel.Z < 0f) vel.Z = 0f;
-                    if (GroundFriction > 0f) { float k = System.Math.Max(0f, 1f - GroundFriction * dt); vel.X *= k; vel.Y *= k; }
+                    if (GroundFriction > 0f && slows) { float k = System.Math.Max(0f, 1f - GroundFriction * dt); vel.X *= k; vel.Y *= k; }
                 }
                 e.Position = pos;
                 e.Velocity = vel;

@@ -196,9 +196,9 @@ namespace Mod.Tests
             Press(Keys.R);
             host.Tick(1);
             // The player closes in on the ped in reach, at ten times the gap to the point a unit
-            // before it.
+            // before it, less one frame's slow-down on the ground.
             Assert.Equal("DashTracker", Field(State, "ActiveHandler").GetType().Name);
-            Assert.Equal(5f, player.Velocity.Y, 1);
+            Assert.Equal(5f * (1f - World.GroundFriction * Runner.Host.FrameSeconds), player.Velocity.Y, 1);
             Assert.Equal(Vector3.Zero, far.Velocity);
         }
 
@@ -289,9 +289,9 @@ namespace Mod.Tests
                 Assert.Equal(150, near.Health);
                 Assert.Equal(200, far.Health);
 
-                // Full volume x (1 - 5.2 / 150), in the graph's units (the mod's -2000 to 0).
+                // Full volume x (1 - 5.25 / 150), in the graph's units (the mod's -2000 to 0).
                 DirectShowLib.FilterGraph graph = DirectShowLib.FilterGraph.Rendered.Last(g => g.RenderedFile == Path.GetFullPath(sound));
-                Assert.Equal(-69, graph.Volume);
+                Assert.Equal(-70, graph.Volume);
                 player.Position = new Vector3(0f, -100f, 0f);
                 host.Tick(2);
                 // Full volume x (1 - 105.2 / 150).
