@@ -34,7 +34,7 @@ namespace GTA
 
         /// <summary>Stand-in: gravity (m/s²) for unattached, unfrozen entities above the ground.</summary>
         public static float Gravity = 9.81f;
-        /// <summary>Stand-in: horizontal slow-down per second for peds on the ground, but for one that walks
+        /// <summary>Stand-in: horizontal slow-down per second for peds on the ground, except one that walks
         /// (0 = none); a ped thrown along the ground at 12 per second comes to rest within about 3 units.</summary>
         public static float GroundFriction = 4f;
         /// <summary>Stand-in: number of frames stepped and simulated seconds (scaled by Game.TimeScale).</summary>
